@@ -1,0 +1,968 @@
+using com;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+
+using System.Net;
+using System.Data.SqlClient;
+using System.Security;
+using System.Text.RegularExpressions;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.Data;
+using DevExpress.XtraEditors;
+using FOnlineFileStaffs;
+using Newtonsoft.Json;
+using PluginInterface;
+using DateTime = System.DateTime;
+
+namespace AdsPanel
+{
+    public partial class AdsPanel : UserControl
+    {
+        /// <summary>
+        /// Returns a user-facing status message rather than throwing. "Ok" is returned only when a
+        /// new AdsData.xml was written and then read back without error.
+        /// </summary>
+        static string RefreshAdsCache()
+        {
+            string ads_data_file = Application.StartupPath + "\\AdsData.xml";
+            DateTime max = DateTime.Now;
+            // With no local ad file there is nothing to date the cache by, so the cutoff comes
+            // from the newest file in the application folder instead.
+            if (!File.Exists(ads_data_file))
+            {
+                System.IO.DirectoryInfo dir_app = new System.IO.DirectoryInfo(Application.StartupPath);
+                DateTime last_modified_dir_app = DateTime.MinValue;
+                foreach (System.IO.FileInfo fl in dir_app.GetFiles())
+                {
+                    if (fl.LastWriteTime > last_modified_dir_app)
+                    {
+                        last_modified_dir_app = fl.LastWriteTime;
+                    }
+                }
+                if (max > DateTime.MinValue)
+                {
+                    max = last_modified_dir_app;
+                }
+            }
+            else
+            {
+                System.IO.FileInfo f_ads = new System.IO.FileInfo(ads_data_file);
+                max = f_ads.LastWriteTime;
+
+                DataSet ds_valid_ = new DataSet();
+                bool is_xml_invalid = false;
+                try
+                {
+                    // The DataSet is loaded only to test that the file parses. A readable file
+                    // means no refresh, and only a missing or unreadable file leads on to the
+                    // download.
+                    ds_valid_.ReadXml(ads_data_file, XmlReadMode.Auto);
+                }
+                catch
+                {
+                    is_xml_invalid = true;
+                }
+                ds_valid_.Tables.Clear();
+                ds_valid_.Dispose();
+                if (!is_xml_invalid)
+                {
+                    return "Оруулсан өгөгдөлд шинэчлэл хийх шаардлагагүй байна";
+                }
+            }
+            {
+                {
+                    // The download goes to a separate temp file, so a failed or partial download
+                    // never overwrites AdsData.xml.
+                    string tmp = Application.StartupPath + "\\tmpAdsData.xml";
+                    if (!FOnlineFileStaffs.webdata.downloadFromWeb(PluginInterface.FormPlugin.DefaultSettings.UpdateURL, "Ads.xml", tmp, false))
+                    {
+                        return "Системд өгөгдлийн файл алга байна";
+                    }
+                    DataSet ds = new DataSet();
+
+                    try
+                    {
+                        ds.ReadXml(tmp, XmlReadMode.Auto);
+                    }
+                    catch
+                    {
+                        return "Өгөгдлийн файлын уншихад алдаа гарлаа";
+                    }
+
+                    List<AdsRecord> ls_Ads = new List<AdsRecord>();
+                    ls_Ads.Clear();
+
+                    foreach (DataRow dr in ds.Tables["Ads"].Rows)
+                    {
+                        // set_id_ is expected to hold at least three dash-separated numeric parts
+                        // (year, month, day). Rows with fewer parts are skipped, and
+                        // Convert.ToInt32 or the DateTime constructor throws on a non-numeric or
+                        // out-of-range part.
+                        string[] ss_ = dr["set_id_"].ToString().Trim().Split('-');
+                        if (ss_.Length >= 3)
+                        {
+                            DateTime ads_time = new DateTime(Convert.ToInt32(ss_[0]), Convert.ToInt32(ss_[1]), Convert.ToInt32(ss_[2]));
+                            // Keeps only ads at least one whole day older than the cutoff.
+                            // TimeSpan.Days truncates, so an ad dated midnight with a 23:00 cutoff
+                            // on the same day gives 0 days and is left out.
+                            if ((max - ads_time).Days >= 1)
+                            {
+                                AdsRecord itm = new AdsRecord();
+                                itm.Id = Convert.ToInt32(dr["ads_id"]);
+                                itm.Code = dr["set_id_"].ToString().Trim();
+                                itm.Title = dr["img_id"].ToString().Trim();
+                                itm.Description = dr["link_url_main"].ToString().Trim();
+                                // orion_id is optional in the downloaded file. When the column is
+                                // absent or the value is DBNull or null, Priority keeps its
+                                // default.
+                                if(ds.Tables["Ads"].Columns.Contains("orion_id"))
+                                {
+                                    // FormPlugin.NULL is filled with DBNull and null in
+                                    // LoadStaffs, so that must run before this check means
+                                    // anything.
+                                    if(!FormPlugin.NULL.Contains(dr["orion_id"]))
+                                    {
+                                    itm.Priority = Convert.ToInt32(dr["orion_id"]);
+                                    }
+                                }
+                                ls_Ads.Add(itm);
+                            }
+                        }
+                    }
+                    ds.Tables.Clear();
+                    ds.Dispose();
+                    // After sorting, the last entry is dropped, so a list with a single qualifying
+                    // row ends up empty and takes the delete branch below.
+                    if (ls_Ads.Count > 0)
+                    {
+                        ls_Ads.Sort();
+                        ls_Ads.RemoveAt(ls_Ads.Count - 1);
+                    }
+
+                    if (ls_Ads.Count > 0)
+                    {
+                        // The XML is built by hand. Text values go through SecurityElement.Escape
+                        // so that &, <, > and quotes cannot break the markup; the int fields are
+                        // written raw.
+                        StringBuilder ss = new StringBuilder("<?xml version=\"1.0\" standalone=\"yes\"?> ");
+                        ss.Append("<ds_Ads xmlns=\"tmpAds\">");
+                        foreach (AdsRecord ads in ls_Ads)
+                        {
+                            ss.Append("<Ads>");
+                            ss.Append("  <img_id>" + ads.Id.ToString() + "</img_id>");
+                            ss.Append("  <link_url_main>" + SecurityElement.Escape(ads.Code) + "</link_url_main>");
+                            ss.Append("  <link_url_back>" + SecurityElement.Escape(ads.Title) + "</link_url_back>");
+                            ss.Append("  <set_id_>" + SecurityElement.Escape(ads.Description) + "</set_id_>");
+                            ss.Append("  <orion_id>" + ads.Priority.ToString() + "</orion_id>");
+                            ss.Append("</Ads>");
+                        }
+                        ss.Append("</ds_Ads>");
+                        ls_Ads.Clear();
+                        try
+                        {
+                            File.WriteAllText(ads_data_file, ss.ToString());
+                        }
+                        catch(IOException ex)
+                        {
+                            return "Файлыг хуулахад алдаа гарлаа " + ex.Message;
+                        }
+                        // Reading the written file back confirms that it parses before "Ok" is
+                        // reported.
+                        DataSet ds2 = new DataSet();
+                        try
+                        {
+                            ds2.ReadXml(ads_data_file, XmlReadMode.Auto);
+                        }
+                        catch
+                        {
+                            ds2.Tables.Clear();
+                            ds2.Dispose();
+                            return "Уншихад алдаа гарлаа";
+                        }
+                        ds2.Tables.Clear();
+                        ds2.Dispose();
+                        return "Ok";
+                    }
+                    else
+                    {
+                        // With nothing left to keep, the local file is removed. A failed delete is
+                        // ignored, and the next call then finds the old file and treats it as
+                        // valid again.
+                        try
+                        {
+                            File.Delete(ads_data_file);
+                        }
+                        catch { }
+                        return "Оруулсан өгөгдөлд шинэчлэл хийх шаардлагагүй байна";
+                    }
+                }
+            }
+        }
+
+        public void LoadStaffs()
+        {
+            // Fills the shared null-marker list only once, so calling this again does not add
+            // duplicates.
+            if (FormPlugin.NULL.Count == 0)
+            {
+                FormPlugin.NULL.Add(DBNull.Value);
+                FormPlugin.NULL.Add(null);
+            }
+
+            InitializeControls();
+        }
+
+        private void InitializeControls()
+        {
+            DevExpress.Data.CurrencyDataController.DisableThreadingProblemsDetection = true;
+
+            InitializeComponent();
+            hideTimer.Start();
+            adPanel.BackgroundImage = (Image)_static.rm.GetObject("adssplash");
+            // The starting rotation index comes from the day of the month. Day 1 gives 0, day 30
+            // gives 29, and day 31 gives 30, which is reset to 0. The index is incremented before
+            // each use, so the first picture shown is row currentIndex + 1, wrapped.
+            currentIndex = DateTime.Now.Day - 1;
+            if (currentIndex >= 30)
+            {
+                currentIndex = 0;
+            }
+            reconnectTimer.Start();
+
+            // An empty nd_username means credentials were never set, so only the setup button is
+            // offered. Otherwise only the guide button is shown.
+            if (FormPlugin.DefaultSettings.nd_username != string.Empty)
+            {
+                btSetNDCred.Visible = false;
+                btOpenNDZaavar.Visible = true;
+            }
+            else
+            {
+                btSetNDCred.Visible = true;
+                btOpenNDZaavar.Visible = false;
+            }
+
+            // IsWorkerTracked keeps a worker from being queued twice. The queue runs its entries
+            // strictly one after another in ProcessQueue.
+            if (!Is_In_Offline_Mode && !IsWorkerTracked(backgroundWorker))
+            {
+                adList.Add(new AdItem(backgroundWorker));
+            }
+
+            if (!Is_In_Offline_Mode && !IsWorkerTracked(cacheWorker))
+            {
+                adList.Add(new AdItem(cacheWorker));
+            }
+
+            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && !IsWorkerTracked(showWorker))
+            {
+                adList.Add(new AdItem(showWorker));
+            }
+
+            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_no_hasah_strict && !IsWorkerTracked(openWorker))
+            {
+                adList.Add(new AdItem(openWorker));
+            }
+
+
+            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && EBarimt_Staffs.Actions.posapi2_regno != string.Empty)
+            {
+
+                imageLoader.DoWork += new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
+                if (!IsWorkerTracked(imageLoader))
+                {
+                    adList.Add(new AdItem(imageLoader));
+                }
+            }
+        }
+
+
+
+        void VerifyOrionToken(object sender, DoWorkEventArgs e)
+        {
+
+            FormPlugin.Common_Output ret = FormPlugin.GetOrionSuulgatsToken();
+            if (!ret.is_succeeded)
+            {
+                ExecuteNonQuerySafe(ret.msg, FormPlugin.DBRes.conn);
+            }
+
+        }
+
+        /// <summary>
+        /// Writes an empty info entry only while a user is logged in.
+        /// </summary>
+        void NotifyUserAsync(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (isLoggedIn)
+            {
+                writeLog(string.Empty, FormPlugin.HomeMessageType.Info, Color.Red, false, true, false, null, string.Empty, null);
+            }
+        }
+
+        /// <summary>
+        /// Timer handler. Each block below gates a background job on state flags or a tick counter
+        /// and usually only enqueues it, while ProcessQueue starts the queued workers one at a
+        /// time. Most blocks set their flag before enqueueing, so they fire once per control
+        /// lifetime.
+        /// </summary>
+        void OnTick(object sender, EventArgs e)
+        {
+            // The flag is never cleared here, so this folder cleanup runs on the first tick only.
+            // The first file that cannot be deleted stops the loop, and the rest stay.
+            if (!isLoadingReclams)
+            {
+                isLoadingReclams = true;
+                foreach (string file in Directory.GetFiles(Application.StartupPath + StringLookup.bp(-1312294431), StringLookup.bp(-1312294439), SearchOption.TopDirectoryOnly))
+                {
+                    try
+                    {
+                        File.Delete(file);
+                    }
+                    catch (IOException ex)
+                    {
+                        writeLog(StringLookup.bp(-1312294451) + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black, false, false, true, null, string.Empty, null);
+                        break;
+                    }
+                }
+            }
+
+            if (is_start_finished && !isSupplierLoaded && FormPlugin.DefaultSettings.is_log_user_action)
+            {
+                isSupplierLoaded = true;
+                if (suppInfoWorker == null)
+                {
+                    suppInfoWorker = new BackgroundWorker();
+                    suppInfoWorker.DoWork += new DoWorkEventHandler(LoadSessionId);
+                }
+                if (!IsWorkerTracked(suppInfoWorker) && !suppInfoWorker.IsBusy)
+                {
+                    adList.Add(new AdItem(suppInfoWorker));
+                }
+            }
+
+            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && !is_AMAR_zahialga_opened && emiinsanBoxState == StringLookup.bp(-1312299327) && !Is_In_Offline_Mode && is_start_finished && IsReady())
+            {
+                lastSupplierIndex++;
+                // The counter reads 0 after the increment only when it started at -1, which forces
+                // an immediate run. Otherwise the job runs every refreshDelay ticks. This worker
+                // is started directly, outside the queue.
+                if (lastSupplierIndex == 0 || refreshDelay <= lastSupplierIndex)
+                {
+                    lastSupplierIndex = 0;
+                    if (reclamSmallWorker == null)
+                    {
+                        reclamSmallWorker = new BackgroundWorker();
+                        reclamSmallWorker.DoWork += new DoWorkEventHandler(LoadAmarTables);
+                        reclamSmallWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLoadTablesCompleted);
+                    }
+                    reclamSmallWorker.RunWorkerAsync();
+                }
+            }
+
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && !isBannerEnabled && !isBannerBusy)
+            {
+                isBannerBusy = true;
+                if (productWorker == null)
+                {
+                    productWorker = new BackgroundWorker();
+                    productWorker.DoWork += new DoWorkEventHandler(LoadAnnouncementImage);
+                    productWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnAnnouncementLoaded);
+                }
+                if (!IsWorkerTracked(productWorker) && !productWorker.IsBusy)
+                {
+                    adList.Add(new AdItem(productWorker));
+                }
+            }
+
+            if (!Is_In_Offline_Mode && isBannerBusy && is_start_finished && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && IsReady() && !isAnnouncementShown && !isBannerEnabled)
+            {
+                ShowStartupAnnouncement();
+            }
+
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && !is_Img_Main_Back_Loaded && FormPlugin.DefaultSettings.suulgats_id > -1 && FormPlugin.orion_token != string.Empty)
+            {
+                imageIndex++;
+                // Enqueues the cleanup worker once pageSize ticks have passed, provided it is
+                // neither running nor already queued.
+                if (pageSize <= imageIndex && !cleanWorker.IsBusy && !IsWorkerTracked(cleanWorker))
+                {
+                    adList.Add(new AdItem(cleanWorker));
+                }
+            }
+
+            // Rotation only advances while the picture loader is idle, so at most one picture
+            // download or decode is in flight.
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !bw_ReclamPic.IsBusy)
+            {
+                selectedAdIndex++;
+                if (selectedAdIndex >= maxAdCount && FormPlugin.orion_token != string.Empty)
+                {
+                    selectedAdIndex = 0;
+                    // On the first cycle that reaches maxAdCount, the picture list is fetched and
+                    // AdvanceReclamPicture shows the first picture. After that, each cycle just
+                    // steps the index. With 5 rows, index 4 steps to 5 and wraps to 0.
+                    if (!isLoadingOffers)
+                    {
+                        isLoadingOffers = true;
+                        if (photoWorker == null)
+                        {
+                            photoWorker = new BackgroundWorker();
+                            photoWorker.DoWork += new DoWorkEventHandler(FetchReclams);
+                            photoWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AdvanceReclamPicture);
+                        }
+                        photoWorker.RunWorkerAsync();
+                    }
+                    else if (adTable != null && adTable.Rows.Count > 0)
+                    {
+                        currentIndex++;
+                        if (currentIndex >= adTable.Rows.Count)
+                        {
+                            currentIndex = 0;
+                        }
+                        bw_ReclamPic.RunWorkerAsync(currentIndex);
+                    }
+                }
+            }
+
+            if (!isReclamShown && !Is_In_Offline_Mode && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.is_enable_VAT && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished)
+            {
+                tickCounter++;
+                // Fires once after maxRetries qualifying ticks. isReclamShown keeps it from firing
+                // again.
+                if (tickCounter >= maxRetries && !checkWorker.IsBusy)
+                {
+                    isReclamShown = true;
+                    if (!IsWorkerTracked(checkWorker))
+                    {
+                        adList.Add(new AdItem(checkWorker));
+                    }
+                }
+            }
+
+            if (!isBusy && !Is_In_Offline_Mode)
+            {
+                displayDelay++;
+                if (displayDelay >= columnCount && !loadWorker.IsBusy && !IsWorkerTracked(loadWorker))
+                {
+                    adList.Add(new AdItem(loadWorker));
+                }
+            }
+
+            if (FormPlugin.com_is_supplier && FormPlugin.DefaultSettings.active_warehouse_id > -1 && orion_partner_id > -1 && isActive && FormPlugin.orion_token != string.Empty && is_start_finished && emiinsanBoxState != StringLookup.bp(-1312296620))
+            {
+                rotationStep++;
+                // Needs the counter both above rowHeight and a multiple of 10. With rowHeight 25,
+                // the first run is at tick 30 and the counter then restarts from 0.
+                if (rowHeight < rotationStep && rotationStep % 10 == 0 && !bannerWorker.IsBusy)
+                {
+                    rotationStep = 0;
+                    if (!IsWorkerTracked(bannerWorker))
+                    {
+                        adList.Add(new AdItem(bannerWorker));
+                    }
+                }
+            }
+
+            if (orion_partner_id > -1 && FormPlugin.orion_token != string.Empty && is_start_finished)
+            {
+                fadeStep++;
+                if (panelWidth < fadeStep && fadeStep % 10 == 0 && !saveWorker.IsBusy)
+                {
+                    fadeStep = 0;
+                    if (!IsWorkerTracked(saveWorker))
+                    {
+                        adList.Add(new AdItem(saveWorker));
+                    }
+                }
+            }
+
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isOfferBusy && !refreshWorker2.IsBusy && !IsWorkerTracked(refreshWorker2))
+            {
+                adList.Add(new AdItem(refreshWorker2));
+            }
+
+            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.orion_token != string.Empty)
+            {
+                // frameCount == 0 lets the first qualifying tick enqueue right away. After that,
+                // the job is enqueued every refreshInterval ticks.
+                if (frameCount == 0 || frameCount >= refreshInterval)
+                {
+                    frameCount = 0;
+                    if (!closeWorker.IsBusy && !IsWorkerTracked(closeWorker))
+                    {
+                        adList.Add(new AdItem(closeWorker));
+                    }
+                }
+                frameCount++;
+            }
+
+            if (!Is_In_Offline_Mode && !is_Img_LoginBack_Loaded && FormPlugin.DefaultSettings.suulgats_id > -1 && FormPlugin.orion_token != string.Empty && is_start_finished)
+            {
+                if (offerWorker == null)
+                {
+                    offerWorker = new BackgroundWorker();
+                    offerWorker.DoWork += new DoWorkEventHandler(LoadAdImage);
+                }
+                if (!IsWorkerTracked(offerWorker) && !offerWorker.IsBusy)
+                {
+                    // The flag is set before enqueueing so that this image load is requested only
+                    // once.
+                    is_Img_LoginBack_Loaded = true;
+                    if (!IsWorkerTracked(offerWorker))
+                    {
+                        adList.Add(new AdItem(offerWorker));
+                    }
+                }
+            }
+
+            if (!Is_In_Offline_Mode && !isSupplierBusy && FormPlugin.orion_token != string.Empty)
+            {
+                hoverIndex++;
+                // Enqueues once the counter passes maxLoadAttempts. isSupplierBusy then blocks any
+                // further enqueue.
+                if (maxLoadAttempts < hoverIndex)
+                {
+                    if (supplierWorker == null)
+                    {
+                        supplierWorker = new BackgroundWorker();
+                        supplierWorker.DoWork += new DoWorkEventHandler(ImportStaffBankAccounts);
+                    }
+                    if (!IsWorkerTracked(supplierWorker) && !supplierWorker.IsBusy)
+                    {
+                        isSupplierBusy = true;
+                        adList.Add(new AdItem(supplierWorker));
+                    }
+                }
+            }
+
+            if (is_start_finished && isBannerEnabled && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && !isSuppInfoLoaded)
+            {
+                isSuppInfoLoaded = true;
+                logLoader.DoWork += new DoWorkEventHandler(SyncMerchantTin);
+                logLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnTinSyncCompleted);
+                if (!IsWorkerTracked(logLoader))
+                {
+                    adList.Add(new AdItem(logLoader));
+                }
+            }
+
+            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && !isSuppInfoBusy)
+            {
+                isSuppInfoBusy = true;
+                if (IsSyncStillFresh())
+                {
+                    cacheLoader.DoWork += new DoWorkEventHandler(EnsureExchangeUrl);
+                    cacheLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnBankImportCompleted);
+                    if (!IsWorkerTracked(cacheLoader))
+                    {
+                        adList.Add(new AdItem(cacheLoader));
+                    }
+                }
+            }
+
+            if (is_start_finished && !isDirectOrderBusy && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2)
+            {
+                isDirectOrderBusy = true;
+                if (directOrderWorker == null)
+                {
+                    directOrderWorker = new BackgroundWorker();
+                    directOrderWorker.DoWork += new DoWorkEventHandler(SyncExchangeUrlMode);
+                }
+                if (!IsWorkerTracked(directOrderWorker))
+                {
+                    adList.Add(new AdItem(directOrderWorker));
+                }
+            }
+
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && is_start_finished && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isProductBusy && dt_AMAR_Reclams_Huge != null && dt_AMAR_Reclams_Huge.Rows.Count > 0)
+            {
+                if (categoryWorker == null)
+                {
+                    categoryWorker = new BackgroundWorker();
+                    categoryWorker.DoWork += new DoWorkEventHandler(DownloadReclamImages);
+                }
+                if (!IsWorkerTracked(categoryWorker) && !categoryWorker.IsBusy)
+                {
+                    isProductBusy = true;
+                    adList.Add(new AdItem(categoryWorker));
+                }
+            }
+
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isReclamHugeLoaded)
+            {
+                isReclamHugeLoaded = true;
+                reclamHugeWorker = new BackgroundWorker();
+                reclamHugeWorker.DoWork += new DoWorkEventHandler(SyncJorSentStatuses);
+                if (!IsWorkerTracked(reclamHugeWorker))
+                {
+                    adList.Add(new AdItem(reclamHugeWorker));
+                }
+            }
+
+            if (is_start_finished && isInitialized && FormPlugin.DefaultSettings.is_enable_VAT)
+            {
+                isInitialized = false;
+                writeLog(StringLookup.bp(-1312294598), FormPlugin.HomeMessageType.Warning, Color.Red, false, true, false, null, string.Empty, null);
+            }
+
+            if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isPhotoListBusy)
+            {
+                isPhotoListBusy = true;
+                if (statusWorker == null)
+                {
+                    statusWorker = new BackgroundWorker();
+                    statusWorker.DoWork += new DoWorkEventHandler(RunOfferCheck);
+                    statusWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnOfferCheckCompleted);
+                }
+                if (!IsWorkerTracked(statusWorker))
+                {
+                    adList.Add(new AdItem(statusWorker));
+                }
+            }
+
+            if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isStatusBusy && is_AMAR_offer_module_opened_first_time && isPhotoListBusy)
+            {
+                isStatusBusy = true;
+                if (refreshWorker == null)
+                {
+                    refreshWorker = new BackgroundWorker();
+                    refreshWorker.DoWork += new DoWorkEventHandler(LoadOfferTables);
+                    refreshWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(ShowOfferMessage);
+                }
+                if (!IsWorkerTracked(refreshWorker))
+                {
+                    adList.Add(new AdItem(refreshWorker));
+                }
+            }
+
+            if (FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && is_start_finished && !isStartupBusy)
+            {
+                isStartupBusy = true;
+                announcementWorker = new BackgroundWorker();
+                announcementWorker.DoWork += new DoWorkEventHandler(SaveSuulgatsSettings);
+                if (!IsWorkerTracked(announcementWorker))
+                {
+                    adList.Add(new AdItem(announcementWorker));
+                }
+            }
+
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isCategoryBusy)
+            {
+                isCategoryBusy = true;
+                photoListWorker = new BackgroundWorker();
+                photoListWorker.DoWork += new DoWorkEventHandler(SyncInsuranceStatuses);
+                photoListWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnSyncCompleted2);
+                if (!IsWorkerTracked(photoListWorker))
+                {
+                    adList.Add(new AdItem(photoListWorker));
+                }
+            }
+
+            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && is_start_finished && !isCustomMsgShown)
+            {
+                isCustomMsgShown = true;
+                startupWorker = new BackgroundWorker();
+                startupWorker.DoWork += new DoWorkEventHandler(LogUserActionsIfDue);
+                startupWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLogWorkerCompleted);
+                if (!IsWorkerTracked(startupWorker))
+                {
+                    adList.Add(new AdItem(startupWorker));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs the queue head to completion before moving on. On one tick an idle, not-yet-started
+        /// head is marked active and started. On a later tick, once it is no longer busy, it is
+        /// removed. An empty queue does nothing.
+        /// </summary>
+        void ProcessQueue(object sender, EventArgs e)
+        {
+            if (adList.Count == 0)
+            {
+                return;
+            }
+            // A head that is busy but was never marked active, for example one started outside the
+            // queue, is left waiting until it goes idle.
+            if (!adList[0].IsActive)
+            {
+                if (!adList[0].Worker.IsBusy)
+                {
+                    adList[0].IsActive = true;
+                    adList[0].Worker.RunWorkerAsync();
+                    return;
+                }
+            }
+            else if (!adList[0].Worker.IsBusy)
+            {
+                adList.Remove(adList[0]);
+            }
+        }
+
+        void FetchReclams(object sender, DoWorkEventArgs e)
+        {
+            // The list is fetched only while adTable is null, and new rows are appended to
+            // whatever the table already holds.
+            if (adTable == null)
+            {
+                FormPlugin.exec_sql_input inp = new FormPlugin.exec_sql_input();
+                inp.db_name = "FastfoodTechdb";
+                inp.query = "SELECT acc_movements.acc_movements_id AS ins_id_warehouse,acc_movements.warehouse_id,reason_warehouse.reason_warehouse_valute AS gun,acc_movements.acc_movements_act_date AS uusegsen_ognoo FROM dbo.acc_movements INNER JOIN reason_warehouse ON acc_movements.reason_warehouse_id = reason_warehouse.reason_warehouse_id WHERE acc_movements.acc_movements_no LIKE '%' + '-nem-out:' + @mID + '-' + @wID  + ':' + '-' + @mRow + ':' AND reason_warehouse.reason_warehouse_code = 113";
+
+                string json_out = FormPlugin.GetResultFromWebapi("exec_sql", Newtonsoft.Json.JsonConvert.SerializeObject(inp),"[]",true);
+
+                inp.query = string.Empty;
+
+                // Both an empty reply and the literal text "null" mean no data, and adTable then
+                // stays null.
+                if (json_out != "null" && json_out != string.Empty)
+                {
+
+                    List<List<object>> json_out_info = Newtonsoft.Json.JsonConvert.DeserializeObject<List<List<object>>>(json_out);
+
+                    if (adTable == null)
+                    {
+                        adTable = new DataTable("result");
+                        adTable.Columns.Add("ins_id_warehouse", typeof(int));
+                        adTable.Columns.Add("warehouse_id", typeof(int));
+                        adTable.Columns.Add("gun", typeof(string));
+                        adTable.Columns.Add("bilL_no", typeof(string));
+                        adTable.Columns.Add("uusegsen_ognoo", typeof(DateTime));
+                        adTable.Columns.Add("status", typeof(string));
+                    }
+                    for (int i = 0; i < json_out_info.Count; i++)
+                    {
+                        List<object> lst = json_out_info[i];
+                        DataRow dre = adTable.NewRow();
+
+                        // Each result row is a positional array of six values in column order: id,
+                        // warehouse, gun, bill URL, creation time, status. Reordering the columns
+                        // shifts every field.
+                        dre["ins_id_warehouse"] = Convert.ToInt32(lst[0]);
+                        dre["warehouse_id"] = Convert.ToInt32(lst[1]);
+                        dre["gun"] = lst[2].ToString().Trim();
+                        dre["bilL_no"] = lst[3].ToString().Trim();
+                        dre["uusegsen_ognoo"] = Convert.ToDateTime(lst[4].ToString().Trim());
+                        dre["status"] = lst[5].ToString().Trim();
+                        adTable.Rows.Add(dre);
+                    }
+                }
+            }
+        }
+
+        void AdvanceReclamPicture(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (adTable != null && adTable.Rows.Count > 0)
+            {
+                currentIndex++;
+                if (currentIndex >= adTable.Rows.Count)
+                {
+                    currentIndex = 0;
+                }
+                bw_ReclamPic.RunWorkerAsync(currentIndex);
+            }
+
+        }
+        /// <summary>
+        /// e.Argument is the row index in adTable, and bilL_no holds the picture URL. The picture
+        /// is cached under Reclams, named from the index and creation time, so a changed timestamp
+        /// produces a new cache file. Row 3 with a .jpg URL gives "\ads_3_d_" + "yy_MM_dd_HH_mm_ss"
+        /// of that time + ".jpg".
+        /// </summary>
+        void DownloadReclamPicture(object sender, DoWorkEventArgs e)
+        {
+            int ads_id = Convert.ToInt32(e.Argument);
+            string filePath = adTable.Rows[ads_id]["bilL_no"].ToString();
+            DateTime ads_time = DateTime.Now;
+            try
+            {
+                // An unreadable creation time falls back to now, which gives a new file name on
+                // every call and so a fresh download.
+                ads_time = Convert.ToDateTime(adTable.Rows[ads_id]["uusegsen_ognoo"]);
+            }
+            catch
+            {
+                ads_time = DateTime.Now;
+            }
+            string martPicName = string.Empty;
+            string ext_ = string.Empty;
+            string[] splitter = filePath.Split('/');
+
+            if (splitter.Length > 0)
+            {
+                // A URL ending in '/' has an empty last segment, so there is no file name to cache
+                // under and the row is skipped.
+                if (splitter[splitter.Length - 1].Trim() != string.Empty)
+                {
+                    ext_ = System.IO.Path.GetExtension(splitter[splitter.Length - 1].Trim()).ToLower();
+                }
+                else
+                {
+                    return;
+                }
+            }
+            else
+            {
+                return;
+            }
+
+            martPicName = "\\ads_" + ads_id.ToString() + "_d_" + string.Format("{0:yy_MM_dd_HH_mm_ss}", ads_time) + ext_;
+
+            if (File.Exists(Application.StartupPath + @"\Reclams" + martPicName))
+            {
+                try
+                {
+                    reclamImage = Image.FromFile(Application.StartupPath + @"\Reclams" + martPicName);
+                }
+                catch (IOException ex)
+                {
+                    writeLog(StringLookup.bp(-1312293021) + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black, false, true, true, null, string.Empty, null);
+                }
+            }
+            else
+            {
+                WebRequest req = WebRequest.Create(filePath);
+                try
+                {
+                    using (WebResponse webResponse = req.GetResponse())
+                    using (Stream stream = webResponse.GetResponseStream())
+                    {
+                        reclamImage = System.Drawing.Image.FromStream(stream);  //set the img to the image located at your server
+                    }
+                }
+                catch (WebException ex)
+                {
+                    // The download error is logged only when the internet is reachable, so being
+                    // offline does not flood the log.
+                    if (FormPlugin.CheckForInternetConnection())
+                    {
+                        writeLog(StringLookup.bp(-1312293634) + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black, false, true, true, null, string.Empty, null);
+                    }
+                    return;
+                }
+                try
+                {
+                    // Only jpg, jpeg, png and bmp pictures are cached. Other extensions are still
+                    // displayed but downloaded again each time.
+                    if (ext_ == ".jpg" || ext_ == ".jpeg")
+                    {
+                        reclamImage.Save(Application.StartupPath + @"\Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Jpeg); //save the img to your local 
+                    }
+                    if (ext_ == ".png")
+                    {
+                        reclamImage.Save(Application.StartupPath + @"\Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Png); //save the img to your local 
+                    }
+                    if (ext_ == ".bmp")
+                    {
+                        reclamImage.Save(Application.StartupPath + @"\Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Bmp); //save the img to your local 
+                    }
+                }
+                catch (IOException ex)
+                {
+                    writeLog(StringLookup.bp(-1312293740) + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black, false, true, true, null, string.Empty, null);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs on the UI thread after the loader finishes. The panel gets a clone so the loaded
+        /// image can be disposed at once, which also releases the file lock that Image.FromFile
+        /// holds on the cached file.
+        /// </summary>
+        void ApplyReclamPicture(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (reclamImage != null)
+            {
+                try
+                {
+                    adPanel.BackgroundImage = (Image)reclamImage.Clone();
+                    reclamImage.Dispose();
+                    reclamImage = null;
+                }
+                catch { }
+            }
+        }
+
+        private void OpenClickedLink(object sender, HtmlElementEventArgs e)
+        {
+            Regex rgx = new Regex("href=\"([^\"]*)");
+            string strHref = (sender as HtmlElement).OuterHtml;
+            // Only links marked full_page='1' are handled. Of those, only absolute http or https
+            // URLs are passed to the shell; any other scheme or a relative link is ignored.
+            if (strHref.Contains("full_page='1'"))
+            {
+                string link = rgx.Match(strHref).Groups[1].Value;
+                Uri linkUri;
+                if (Uri.TryCreate(link, UriKind.Absolute, out linkUri)
+                    && (linkUri.Scheme == Uri.UriSchemeHttp || linkUri.Scheme == Uri.UriSchemeHttps))
+                {
+                    Process.Start(linkUri.AbsoluteUri);
+                }
+            }
+        }
+
+        private void OnSetCredentialsClick(object sender, EventArgs e)
+        {
+            FSetNDCred fsnc = new FSetNDCred();
+            fsnc.Conn = FormPlugin.DBRes.conn;
+            if (fsnc.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {
+                DataSet ds = new DataSet();
+                // The buttons switch and the guide opens only when this procedure returns no rows
+                // for the active warehouse.
+                if (!FillDataSet(ds, "exec webapi_nd_Zaavar_Huuli_get_where_id " + FormPlugin.DefaultSettings.active_warehouse_id.ToString(), "webapi_nd_Zaavar_Huuli_get_where_id", null, CommandType.Text))
+                {
+                    return;
+                }
+                if (ds.Tables["webapi_nd_Zaavar_Huuli_get_where_id"].Rows.Count == 0)
+                {
+                    btSetNDCred.Visible = false;
+                    btOpenNDZaavar.Visible = true;
+                    ndUserPassShowF10Handlers();
+                    OpenFirstGuide(null, null);
+                }
+            }
+            fsnc.Dispose();
+        }
+
+        private void OpenFirstGuide(object sender, EventArgs e)
+        {
+            // Helper programs are started from the application folder, and a missing executable
+            // only produces a message box.
+            if (File.Exists(Application.StartupPath + "\\NDajiltan.exe"))
+            {
+
+                Process.Start(new System.Diagnostics.ProcessStartInfo(Application.StartupPath + "\\NDajiltan.exe"));
+            }
+            else
+            {
+                MessageBox.Show(this.ParentForm, "Программ олдсонгай");
+            }
+
+        }
+
+        private void OpenSecondGuide(object sender, EventArgs e)
+        {
+            if (File.Exists(Application.StartupPath + "\\AMAR.exe"))
+            {
+                
+                Process.Start(new System.Diagnostics.ProcessStartInfo(Application.StartupPath + "\\AMAR.exe"));
+            }
+            else
+            {
+                MessageBox.Show(this.ParentForm, "Программ олдсонгай");
+            }
+        }
+
+    }
+}

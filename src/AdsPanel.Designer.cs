@@ -1,0 +1,7 @@
+namespace AdsPanel
+{
+    partial class AdsPanel
+    {
+
+    }
+}
