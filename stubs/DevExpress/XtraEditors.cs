@@ -1,0 +1,42 @@
+// Stand-in for DevExpress.XtraEditors: each control is a thin subclass of the Windows Forms control it
+// resembles; designer-only properties hold their values.
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+}
+
+namespace DevExpress.XtraEditors
+{
+    public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
+    public enum LineLocation { Default, Top, Bottom, Center, Left, Right }
+    public enum LabelLineOrientation { Default, Horizontal, Vertical }
+
+    public class XtraForm : Form
+    {
+        public XtraForm() { Appearance = new AppearanceObject(this); }
+        public AppearanceObject Appearance { get; }
+    }
+
+    public class LabelControl : Label
+    {
+        public LabelControl() { Appearance = new AppearanceObject(this); }
+        public AppearanceObject Appearance { get; }
+        public new LabelAutoSizeMode AutoSizeMode { get; set; }
+        public Color LineColor { get; set; }
+        public LineLocation LineLocation { get; set; }
+        public LabelLineOrientation LineOrientation { get; set; }
+        public DashStyle LineStyle { get; set; }
+    }
+
+    public class SimpleButton : Button
+    {
+        public SimpleButton() { Appearance = new AppearanceObject(this); }
+        public AppearanceObject Appearance { get; }
+        public Controls.BorderStyles ButtonStyle { get; set; }
+    }
+}
