@@ -40,3 +40,16 @@ namespace DevExpress.XtraEditors
         public Controls.BorderStyles ButtonStyle { get; set; }
     }
 }
+
+namespace DevExpress.XtraEditors
+{
+    public static class XtraMessageBox
+    {
+        public static DialogResult Show(string text) => MessageBox.Show(text);
+        public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) =>
+            MessageBox.Show(text, caption, buttons, icon);
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) =>
+            MessageBox.Show(owner, text, caption, buttons, icon);
+    }
+}
