@@ -1,4 +1,3 @@
-using com;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,8 +13,6 @@ using System.Text.RegularExpressions;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Data;
 using DevExpress.XtraEditors;
 using FOnlineFileStaffs;
@@ -417,7 +414,7 @@ namespace AdsPanel
                         if (photoWorker == null)
                         {
                             photoWorker = new BackgroundWorker();
-                            photoWorker.DoWork += new DoWorkEventHandler(FetchReclams);
+                            photoWorker.DoWork += new DoWorkEventHandler(LoadReclamList);
                             photoWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AdvanceReclamPicture);
                         }
                         photoWorker.RunWorkerAsync();
@@ -760,6 +757,50 @@ namespace AdsPanel
             }
         }
 
+        /// <summary>
+        /// Fetches the list only while adTable is null, so after one successful load the
+        /// list is not refreshed. On failure the table stays null and the error goes to the
+        /// indicator.
+        /// </summary>
+        private void LoadReclamList(object sender, DoWorkEventArgs e)
+        {
+            if (adTable == null)
+            {
+                PluginInterface.FormPlugin _bws = new PluginInterface.FormPlugin();
+                DataSet ds = new DataSet();
+                PluginInterface.FormPlugin.Common_Output res = _bws.webapi_dbres_fill_full(ds, "GET_AMAR_PRT_DATA_RECLAM_CALL_LIST", true, @"action", @"get_ImageList_from_partner", @"input2");
+                _bws.Dispose();
+
+                if (!res.is_succeeded)
+                {
+                    writeLog.Invoke(res.msg, PluginInterface.FormPlugin.HomeMessageType.Normal, Color.Black, false, false, true, null, string.Empty, null);
+                    return;
+                }
+
+                adTable = new DataTable(@"dtImageQty");
+                adTable.Columns.Add(@"Column1", typeof(System.Int32));
+                adTable.Columns.Add(@"INVID", typeof(System.Int32));
+                adTable.Columns.Add(@"Column2", typeof(System.String));
+                adTable.Columns.Add(@"INVCODE", typeof(System.String));
+                adTable.Columns.Add(@"INVDT1", typeof(System.DateTime));
+                adTable.Columns.Add(@"ImgXoriginName", typeof(System.String));
+
+                foreach (DataRow dr in ds.Tables[@"get_ImageList_from_partner"].Rows)
+                {
+                    DataRow drr = adTable.NewRow();
+
+                    drr["Column1"] = dr["Column1"];
+                    drr["INVID"] = dr["INVID"];
+                    drr["Column2"] = dr["Column2"];
+                    drr["INVCODE"] = dr["INVCODE"];
+                    drr["INVDT1"] = dr["INVDT1"];
+                    drr["ImgXoriginName"] = dr["ImgXoriginName"];
+
+                    adTable.Rows.Add(drr);
+                }
+            }
+        }
+
         void AdvanceReclamPicture(object sender, RunWorkerCompletedEventArgs e)
         {
             if (adTable != null && adTable.Rows.Count > 0)
@@ -774,7 +815,7 @@ namespace AdsPanel
 
         }
         /// <summary>
-        /// e.Argument is the row index in adTable, and bilL_no holds the picture URL. The picture
+        /// e.Argument is the row index in adTable, and INVCODE holds the picture URL. The picture
         /// is cached under Reclams, named from the index and creation time, so a changed timestamp
         /// produces a new cache file. Row 3 with a .jpg URL gives "\ads_3_d_" + "yy_MM_dd_HH_mm_ss"
         /// of that time + ".jpg".
@@ -782,13 +823,13 @@ namespace AdsPanel
         void DownloadReclamPicture(object sender, DoWorkEventArgs e)
         {
             int ads_id = Convert.ToInt32(e.Argument);
-            string filePath = adTable.Rows[ads_id]["bilL_no"].ToString();
+            string filePath = adTable.Rows[ads_id]["INVCODE"].ToString();
             DateTime ads_time = DateTime.Now;
             try
             {
                 // An unreadable creation time falls back to now, which gives a new file name on
                 // every call and so a fresh download.
-                ads_time = Convert.ToDateTime(adTable.Rows[ads_id]["uusegsen_ognoo"]);
+                ads_time = Convert.ToDateTime(adTable.Rows[ads_id]["INVDT1"]);
             }
             catch
             {

@@ -807,50 +807,6 @@ namespace AdsPanel
         }
 
         /// <summary>
-        /// Fetches the list only while dt_Reclam_Picture is null, so after one successful load the
-        /// list is not refreshed. On failure the table stays null and the error goes to the
-        /// indicator.
-        /// </summary>
-        private void bw_ReclamList_DoWork(object sender, DoWorkEventArgs e)
-        {
-            if (dt_Reclam_Picture == null)
-            {
-                PluginInterface.FormPlugin _bws = new PluginInterface.FormPlugin();
-                DataSet ds = new DataSet();
-                PluginInterface.FormPlugin.Common_Output res = _bws.webapi_dbres_fill_full(ds, "GET_AMAR_PRT_DATA_RECLAM_CALL_LIST", true, @"action", @"get_ImageList_from_partner", @"input2");
-                _bws.Dispose();
-
-                if (!res.is_succeeded)
-                {
-                    h_indicators.Invoke(res.msg, PluginInterface.FormPlugin.HomeMessageType.Normal, Color.Black, false, false, true, null, string.Empty, null);
-                    return;
-                }
-
-                dt_Reclam_Picture = new DataTable(@"dtImageQty");
-                dt_Reclam_Picture.Columns.Add(@"Column1", typeof(System.Int32));
-                dt_Reclam_Picture.Columns.Add(@"INVID", typeof(System.Int32));
-                dt_Reclam_Picture.Columns.Add(@"Column2", typeof(System.String));
-                dt_Reclam_Picture.Columns.Add(@"INVCODE", typeof(System.String));
-                dt_Reclam_Picture.Columns.Add(@"INVDT1", typeof(System.DateTime));
-                dt_Reclam_Picture.Columns.Add(@"ImgXoriginName", typeof(System.String));
-
-                foreach (DataRow dr in ds.Tables[@"get_ImageList_from_partner"].Rows)
-                {
-                    DataRow drr = dt_Reclam_Picture.NewRow();
-
-                    drr["Column1"] = dr["Column1"];
-                    drr["INVID"] = dr["INVID"];
-                    drr["Column2"] = dr["Column2"];
-                    drr["INVCODE"] = dr["INVCODE"];
-                    drr["INVDT1"] = dr["INVDT1"];
-                    drr["ImgXoriginName"] = dr["ImgXoriginName"];
-
-                    dt_Reclam_Picture.Rows.Add(drr);
-                }
-            }
-        }
-
-        /// <summary>
         /// Shows the next picture only if the list has rows.
         /// </summary>
         private void bw_ReclamList_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

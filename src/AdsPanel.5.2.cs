@@ -6,7 +6,6 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using DevExpress.XtraGrid;
 using Newtonsoft.Json;
 using PluginInterface;
 using System.Net.NetworkInformation;
@@ -958,6 +957,273 @@ VALUES(getdate()
             {
                 writeLog(result_set_box.msg, FormPlugin.HomeMessageType.Info, Color.Red, false, false, true, null, string.Empty, null);
             }
+        }
+
+        /// <summary>
+        /// Reads the panel messages for the current user and posts each one with its font, colour
+        /// and click action.
+        /// </summary>
+        private void ShowHomeMessage(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            int msg_id;
+            string text, hyperlinktype;
+
+            bool show_QR, show_quest;
+
+            System.Drawing.FontStyle fs;
+
+            Color col;
+            string[] arrCol;
+
+            int last_modified_command_read;
+        
+
+            last_modified_command_read = 0;
+
+            // A non-numeric stored number falls back to 0, the same as an empty one.
+            if (FormPlugin.last_successfull_update_no != string.Empty)
+            {
+                try
+                {
+                    last_modified_command_read = Convert.ToInt32(FormPlugin.last_successfull_update_no);
+                }
+                catch
+                {
+                    last_modified_command_read = 0;
+                }
+            }
+
+            System.Data.DataSet ds = new System.Data.DataSet();
+            FormPlugin fp = new FormPlugin();
+            fp.webapi_add_sql_param("@user_id", "int", 0).value = FormPlugin.DefaultSettings.suulgats_id;
+            fp.webapi_add_sql_param("@last_send_command_id", "int", 0).value = last_modified_command_read;
+
+            FormPlugin.Common_Output resp = fp.webapi_dbres_fill_full(ds, @"conn.STA_GetClientPanelMessage", true, "client", "query", "ctaa_msg");
+            if (!resp.is_succeeded)
+            {
+                fp.Dispose();
+                // An empty error message fails silently.
+                if (resp.msg != string.Empty)
+                    writeLog(resp.msg, PluginInterface.FormPlugin.HomeMessageType.ErrorShow, Color.Red, false, true, false, null, string.Empty, null);
+                return;
+            }
+            if (ds.Tables["query"].Rows.Count == 0)
+                return;
+
+            foreach (DataRow dr in ds.Tables["query"].Rows)
+            {
+                string hyperlink = string.Empty;
+                text = string.Empty;
+                text = dr["text"].ToString().Trim();
+                // An empty text ends processing of all remaining rows, not just this one.
+                if (text == string.Empty)
+                    return;
+
+                string fontFamily = "Microsoft Sans Serif";
+                if (dr["font_name"] != DBNull.Value)
+                    fontFamily = dr["font_name"].ToString().Trim();
+
+                int fontSize = 10;
+                if (dr["font_size"] != DBNull.Value)
+                    fontSize = Convert.ToInt32(dr["font_size"]);
+
+                string font_style = "regular";
+                if (dr["font_style"] != DBNull.Value)
+                    font_style = dr["font_style"].ToString().Trim();
+
+                string fontColor = string.Empty;
+                if (dr["font_color"] != DBNull.Value)
+                    fontColor = dr["font_color"].ToString().Trim();
+
+                show_QR = false;
+                if (dr["show_QR"] != DBNull.Value)
+                    show_QR = Convert.ToBoolean(dr["show_QR"]);
+                show_quest = false;
+                if (dr["show_quest"] != DBNull.Value)
+                    show_quest = Convert.ToBoolean(dr["show_quest"]);
+                
+                if (dr["hyperlink"] != DBNull.Value)
+                    hyperlink = dr["hyperlink"].ToString().Trim();
+
+                hyperlinktype = string.Empty;
+                if (dr["hyperlinks_type"] != DBNull.Value)
+                    hyperlinktype = dr["hyperlinks_type"].ToString().Trim();
+
+                msg_id = -1;
+                // ADS_LOCATION is passed on as the message id, and -1 marks a row without one.
+                if (dr["ADS_LOCATION"] != DBNull.Value)
+                    msg_id = Convert.ToInt32(dr["ADS_LOCATION"]);
+
+                // Red is used when no colour is given. A value with exactly three comma-separated
+                // parts, such as "0, 128, 255", goes to FromArgb. Any other part count keeps red.
+                // Text with no comma after its first character is looked up by colour name.
+                // Non-numeric parts, or numbers outside 0 to 255, throw and end the worker.
+                col = Color.Red;
+                if (fontColor != string.Empty)
+                {
+                    if (fontColor.IndexOf(',') > 0)
+                    {
+                        arrCol = fontColor.Split(',');
+                        if (arrCol.Length == 3)
+                            col = Color.FromArgb(Convert.ToInt32(arrCol[0].Trim()), Convert.ToInt32(arrCol[1].Trim()), Convert.ToInt32(arrCol[2].Trim()));
+                    }
+                    else
+                        col = Color.FromName(fontColor);
+                }
+                fs = System.Drawing.FontStyle.Regular;
+                // Only "bold" or "italic", in any case, change the style. Combined or other values
+                // stay regular.
+                if (font_style.ToLower() == "bold")
+                {
+                    fs = System.Drawing.FontStyle.Bold;
+                }
+                if (font_style.ToLower() == "italic")
+                {
+                    fs = System.Drawing.FontStyle.Italic;
+                }
+
+                if (hyperlink != string.Empty)
+                {
+                    if (show_QR)
+                    {
+                        if (FormPlugin.orion_token == string.Empty)
+                        {
+                            writeLog(@"Quest Token Not Found.", PluginInterface.FormPlugin.HomeMessageType.ErrorShow, Color.Red, false, true, false, null, string.Empty, null);        
+                            // A missing token stops this message and every later one.
+                            return;
+                        }
+                        // The token is joined with '&' when the link already has a query string,
+                        // and with '?' otherwise. For example, page?id=1 becomes
+                        // page?id=1&token_application=<token>.
+                        if (hyperlink.Contains(@"?"))
+                            hyperlink = hyperlink + @"&token_application=" + FormPlugin.orion_token;
+                        else
+                            hyperlink = hyperlink + @"?token_application=" + FormPlugin.orion_token;
+                    }
+
+                    if (show_quest)
+                    {
+                        // -1 marks an unknown user. Like a missing token, it stops all remaining
+                        // messages.
+                        if (FormPlugin.DefaultSettings.suulgats_id == -1)
+                        {
+                            writeLog(@"User ID Not Found.", PluginInterface.FormPlugin.HomeMessageType.ErrorShow, Color.Red, false, true, false, null, string.Empty, null);
+                            return;
+                        }
+                        if (hyperlink.Contains(@"?"))
+                            hyperlink = hyperlink + @"&s_org_id=" + FormPlugin.DefaultSettings.suulgats_id.ToString();
+                        else
+                            hyperlink = hyperlink + @"?s_org_id=" + FormPlugin.DefaultSettings.suulgats_id.ToString();
+                    }
+                }
+
+                // hyperlink is declared inside the loop, so each click handler captures its own
+                // row's link, with the token and user id already appended.
+                if (hyperlink != string.Empty)
+                    writeLog(text, PluginInterface.FormPlugin.HomeMessageType.PleasureWork, col, false, true, false, delegate(object submitted_input, PluginInterface.IctaaSendResult result)
+                                                                                                                               {
+                                                                                                                                   DirectoryInfo dirInfo = new DirectoryInfo(@"../plugin/ctaa_driver/");
+                                                                                                                                   foreach (FileInfo fileinf in dirInfo.GetFiles("ctaa.exe"))
+                                                                                                                                   {
+                                                                                                                                       // The link is quoted so that spaces and '&' reach
+                                                                                                                                       // the program as one argument. Nothing starts when
+                                                                                                                                       // ctaa.exe is not found.
+                                                                                                                                       System.Diagnostics.Process.Start(@"plugin/ctaa_driver/" + fileinf.Name, "\"" + hyperlink + "\"");
+                                                                                                                                   }
+                                                                                                                               }, 
+                                                                                                                               msg_id.ToString(), 
+                                                                                                                               new Font(fontFamily, fontSize, fs));
+                else
+                {
+                    if (hyperlinktype == string.Empty)
+                        writeLog(text, PluginInterface.FormPlugin.HomeMessageType.PleasureWork, col, false, true, false, null, msg_id.ToString(), new Font(fontFamily, fontSize, fs));
+                    else
+                    {
+                        if (hyperlinktype == @"OPEN_DOORS")
+                            writeLog(text, PluginInterface.FormPlugin.HomeMessageType.PleasureWork, col, false, true, false, delegate(object submitted_input, PluginInterface.IctaaSendResult result)
+                                                                                                                   {
+                                                                                                                       FormPlugin.ShowModule("LANRORIO_Ifxs_JustDoor", null);
+                                                                                                                   }, 
+                                                                                                                       msg_id.ToString(), 
+                                                                                                                       new Font(fontFamily, fontSize, fs));
+                        // This message is posted only when the car count query returns no rows.
+                        // Any row suppresses it and also ends processing of every later message.
+                        if ( hyperlinktype == @"OPEN_DOORS_CARCOUNT" )
+                        {
+                            DataSet ds2 = new DataSet();
+                          
+                            FormPlugin.Common_Output resp2 = fp.webapi_dbres_fill_full(ds2, @"conn.Sta_Get_CustomerCarCount " + FormPlugin.DefaultSettings.suulgats_id.ToString() + @"", false, "client", "dt_CarCount", "IBB_QP_StartupCtaaPanel");
+
+                            if (!resp2.is_succeeded)
+                            {
+                                fp.Dispose();
+                                using (DataSet t = ds2)
+                                {
+                                    t.Tables.Clear();
+                                    t.Dispose();
+                                }
+                                writeLog(resp2.msg, PluginInterface.FormPlugin.HomeMessageType.ErrorShow, Color.Black, false, true, false, null, string.Empty, null);
+                                return;
+                            }
+                            if (ds2.Tables["dt_CarCount"].Rows.Count > 0)
+                            {
+                                fp.Dispose();
+                                using (DataSet t = ds2)
+                                {
+                                    t.Tables.Clear();
+                                    t.Dispose();
+                                }
+                                return;
+                            }
+
+                            writeLog(text, PluginInterface.FormPlugin.HomeMessageType.PleasureWork, col, false, true, false, delegate(object submitted_input, PluginInterface.IctaaSendResult result)
+                                                                                                                   {
+                                                                                                                       QueryResponseData qrd = new QueryResponseData();
+
+                                                                                                                       FQuestQPayInfoModel kk = new FQuestQPayInfoModel();
+                                                                                                                       kk.com_id = FormPlugin.com_regno;
+                                                                                                                       kk.datasbae_name = FormPlugin.DBRes.conn.Database;
+                                                                                                                       kk.datasbae_server = FormPlugin.com_server;
+                                                                                                                       kk.ebarimt_user_name = string.Empty;
+                                                                                                                       kk.ebarimt_password = string.Empty;
+
+                                                                                                                       kk.download_app = "LDAAA1";
+                                                                                                                       kk.download_listen = "127.0.0.1:1111";
+                                                                                                                       kk.download_ping_url = string.Empty;
+                                                                                                                       kk.download_product = string.Empty;
+
+                                                                                                                       kk.is_list_exchange_log_active = 0;
+                                                                                                                       kk.is_emd_db_conn_ok = FormPlugin.is_db_online;
+                                                                                                                       kk.is_token_work_ok = 0;
+                                                                                                                       kk.on_startup_msg = 0;
+
+                                                                                                                       kk.qpay_custom_terminal_id = FormPlugin.com_regno + @"01";
+                                                                                                                       kk.qpay_app_name = string.Empty;
+
+                                                                                                                       kk.lastmodifieddata = 0;
+                                                                                                                       kk.staffs_upd_time = 30;
+
+                                                                                                                       qrd.data_type = DataTableType.FQuestQPayInfoModel;
+                                                                                                                       qrd.data = new List<FQuestQPayInfoModel> { kk };
+
+                                                                                                                       // The module receives the dispatcher name, the
+                                                                                                                       // module name and the payload, in this order.
+                                                                                                                       object[] input = { "com.quest.rennoro.pos.dispatcher", "JustDoorModule", qrd };
+
+                                                                                                                       FormPlugin.ShowModule("IBB_StartupCtaaPanel", input);
+                                                                                                                   },
+                                                                                                                       msg_id.ToString(),
+                                                                                                                       new Font(fontFamily, fontSize, fs));
+                            using (DataSet t = ds2)
+                            {
+                                t.Tables.Clear();
+                                t.Dispose();
+                            }
+                        }
+                    }
+                }
+            }
+            fp.Dispose();
         }
     }
 }

@@ -623,6 +623,43 @@ and (ii.Instructed=0 or ii.Instructed is null) and ReceiptCode is not null and p
         }
 
         /// <summary>
+        /// Loads the AMAR offer reports (direct orders, all offers) for the host. With check_last_call
+        /// the tables already loaded are kept and no call is made.
+        /// </summary>
+        private static FormPlugin.Common_Output LoadOffers(bool check_last_call)
+        {
+            FormPlugin.Common_Output result = new FormPlugin.Common_Output();
+            if (check_last_call && dt_AMAR_Offer_DirectOrder != null && dt_AMAR_Offer_All != null)
+            {
+                result.is_succeeded = true;
+                return result;
+            }
+            using (FormPlugin wsp = new FormPlugin())
+            {
+                foreach (string report in new[] { "REPORT_AMAR_OFFER_DIRECTORDER", "REPORT_AMAR_OFFER_ALL" })
+                {
+                    DataSet ds = new DataSet();
+                    wsp.webapi_add_sql_param("@com_regno", SqlDbType.NVarChar, 50).value = FormPlugin.com_regno;
+                    wsp.webapi_add_sql_param("@suulgats_db", SqlDbType.NVarChar, 50).value = FormPlugin.DBRes.conn == null ? (object)DBNull.Value : FormPlugin.DBRes.conn.Database;
+                    wsp.webapi_add_sql_param("@is_db_online", SqlDbType.Bit, 0).value = FormPlugin.is_db_online;
+                    wsp.webapi_add_sql_param("@warehouse_id", SqlDbType.Int, 0).value = FormPlugin.DefaultSettings.active_warehouse_id;
+                    result = wsp.webapi_dbres_fill_full(ds, report, true, "ReturnValue", "dt0", "retrieve_report_is_failed");
+                    if (!result.is_succeeded || !ds.Tables.Contains("dt0"))
+                    {
+                        result.is_succeeded = false;
+                        return result;
+                    }
+                    if (report == "REPORT_AMAR_OFFER_ALL")
+                        dt_AMAR_Offer_All = ds.Tables["dt0"].Copy();
+                    else
+                        dt_AMAR_Offer_DirectOrder = ds.Tables["dt0"].Copy();
+                }
+            }
+            return result;
+        }
+
+
+        /// <summary>
         /// The parameterless overload passes true to LoadOffers.
         /// </summary>
         public static FormPlugin.Common_Output AMAR_Offer_Create()
@@ -632,6 +669,217 @@ and (ii.Instructed=0 or ii.Instructed is null) and ReceiptCode is not null and p
         public static FormPlugin.Common_Output AMAR_Offer_Create(bool check_last_call)
         {
             return LoadOffers(check_last_call);
+        }
+
+        /// <summary>
+        /// Өнөөдрийн зарлалуудыг webapi-аас татаж мессежээр харуулна.
+        /// </summary>
+        private void LoadAdItems(object sender, DoWorkEventArgs e)
+        {
+            isOfferBusy = true;
+            DataRow dr;
+            DataSet ds = new DataSet();
+            PluginInterface.FormPlugin form_plugin;
+            PluginInterface.FormPlugin.Common_Output web_res;
+            int i;
+            string[] vals;
+            form_plugin = new PluginInterface.FormPlugin();
+
+            form_plugin.webapi_add_sql_param("@regno", "NVarChar", 50, PluginInterface.FormPlugin.com_regno);
+            form_plugin.webapi_add_sql_param("@db_name", "NVarChar", 50, PluginInterface.FormPlugin.DBRes.conn.Database);
+            form_plugin.webapi_add_sql_param("@db_name_server", "NVarChar", 50, PluginInterface.FormPlugin.com_server);
+            form_plugin.webapi_add_sql_param("@warehouse_id", "Int", 0, PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id);
+            web_res = form_plugin.webapi_dbres_fill_full(ds, "api/ads/get_for_today", false, "tb_allow_pa_tags_api", "tb_ads", "tb_ads");
+            // On failure the run stops before any message is posted. An empty msg means it stops
+            // without telling the user.
+            if (!web_res.is_succeeded)
+            {
+                if (web_res.msg != string.Empty)
+                    writeLog(web_res.msg, PluginInterface.FormPlugin.HomeMessageType.MessageBox, Color.Red);
+                return;
+            }
+            form_plugin.Dispose();
+            // Kept for OpenSelectedItem: a click on the panel or on an ad's message opens the selected row.
+            todayAds = ds.Tables["tb_ads"];
+
+            // Rows are walked from last to first, so messages are posted in reverse row order. The
+            // tag passed with each message is still the row's own index in tb_ads.
+            for (i = ds.Tables["tb_ads"].Rows.Count - 1; i >= 0; i--)
+            {
+                AdsItem sp = new AdsItem();
+                
+
+                sp.owner = this;
+                dr = ds.Tables["tb_ads"].Rows[i];
+
+                sp.this_ads_id = string.Empty;
+                string prop_title = string.Empty;
+                sp.prop_tag = string.Empty;
+                sp.prop_picture_url = string.Empty;
+                sp.prop_text = string.Empty;
+                sp.prop_url = string.Empty;
+                sp.prop_detail_url = string.Empty;
+                sp.prop_start_time = System.DateTime.Now;
+                string prop_font_name = "Arial";
+                string prop_color_str = "0,61,234";
+                string prop_font_style_str = "regular";
+                int prop_font_size_int = 10;
+
+
+                sp.prop_promotion_id = -1;
+
+                sp.this_ads_id = dr["ID"].ToString().Trim();
+
+                try
+                {
+                    // A missing or non-numeric PromotionID throws here and skips the whole ad with
+                    // a message. All other columns fall back to the defaults set above only when
+                    // they are DBNull or null.
+                    sp.prop_promotion_id = Convert.ToInt32(dr["PromotionID"].ToString().Trim());
+                    if (dr["title"] != DBNull.Value && dr["title"] != null)
+                        prop_title = dr["title"].ToString().Trim();
+                    if (dr["tag"] != DBNull.Value && dr["tag"] != null)
+                        sp.prop_tag = dr["tag"].ToString().Trim();
+                    if (dr["picture_url"] != DBNull.Value && dr["picture_url"] != null)
+                        sp.prop_picture_url = dr["picture_url"].ToString().Trim();
+                    if (dr["text"] != DBNull.Value && dr["text"] != null)
+                        sp.prop_text = dr["text"].ToString().Trim();
+                    if (dr["url"] != DBNull.Value && dr["url"] != null)
+                        sp.prop_url = dr["url"].ToString().Trim();
+                    if (dr["start_date"] != DBNull.Value && dr["start_date"] != null)
+                        sp.prop_start_time = Convert.ToDateTime(dr["start_date"].ToString().Trim());
+                    if (dr["font_name"] != DBNull.Value && dr["font_name"] != null)
+                        prop_font_name = dr["font_name"].ToString().Trim();
+                    if (dr["font_size"] != DBNull.Value && dr["font_size"] != null)
+                    {
+                        // A bad font size does not skip the ad; it silently returns to 10.
+                        try
+                        {
+                            prop_font_size_int = Convert.ToInt32(dr["font_size"].ToString().Trim());
+                        }
+                        catch
+                        {
+                            prop_font_size_int = 10;
+                        }
+                    }
+                    if (dr["color_code"] != DBNull.Value && dr["color_code"] != null)
+                        prop_color_str = dr["color_code"].ToString().Trim();
+                    if (dr["font_style"] != DBNull.Value && dr["font_style"] != null)
+                        prop_font_style_str = dr["font_style"].ToString().Trim();
+                    if (dr["detail_url"] != DBNull.Value && dr["detail_url"] != null)
+                        sp.prop_detail_url = dr["detail_url"].ToString().Trim();
+
+                }
+                catch (Exception ex)
+                {
+                    writeLog("Зарлалын параметрыг дуудаж чадсангүй. id=" + sp.this_ads_id + ". " + ex.Message, PluginInterface.FormPlugin.HomeMessageType.MessageBox, Color.Red);
+                    continue;
+                }
+
+
+                // Only "bold" or "italic" in any case changes the style. Any other value,
+                // including a combination, stays regular.
+                FontStyle prop_font_style = FontStyle.Regular;
+                if (prop_font_style_str.ToLower() == "bold")
+                    prop_font_style = FontStyle.Bold;
+                if (prop_font_style_str.ToLower() == "italic")
+                    prop_font_style = FontStyle.Italic;
+
+                Color use_color = Color.FromArgb(0, 61, 234);
+                try
+                {
+                    // A comma anywhere but the first character selects the "R,G,B" form, for
+                    // example "0,61,234" gives Color.FromArgb(0, 61, 234). With any count of parts
+                    // other than three, the default blue is kept. A part outside 0-255 or not a
+                    // number throws, and the ad is skipped.
+                    if (prop_color_str.IndexOf(',') > 0)
+                    {
+                        vals = prop_color_str.Split(',');
+                        if (vals.Length == 3)
+                            use_color = Color.FromArgb(Convert.ToInt32(vals[0].Trim()), Convert.ToInt32(vals[1].Trim()), Convert.ToInt32(vals[2].Trim()));
+                    }
+                    else
+                        use_color = Color.FromName(prop_color_str);
+                }
+                catch (Exception ex)
+                {
+                    writeLog("Зарлалын өнгийг дуудаж чадсангүй. id=" + sp.this_ads_id + ". " + ex.Message, PluginInterface.FormPlugin.HomeMessageType.MessageBox, Color.Red);
+                    continue;
+                }
+
+                // Font creation can throw here, for example on a size of zero or below. That is
+                // reported, and the loop still goes on to the next row.
+                try
+                {
+                    writeLog(prop_title, PluginInterface.FormPlugin.HomeMessageType.PromotionAppeared, use_color, false, true, false, new PluginInterface.TOnCustomMsgClick(sp._CLICKED), i.ToString(), new Font(prop_font_name, (float)prop_font_size_int, prop_font_style));
+                }
+                catch (Exception ex)
+                {
+                    writeLog("Зарлалыг татаж чадсангүй. " + ex.Message, PluginInterface.FormPlugin.HomeMessageType.MessageBox, Color.Black, false, false, true);
+                }
+            }
+
+        }
+
+        private void OpenSelectedItem(object sender, EventArgs e)
+        {
+            // A negative suulgats_id blocks viewing before any row is read.
+            if (PluginInterface.FormPlugin.DefaultSettings.suulgats_id < 0)
+            {
+                MessageBox.Show(this.ParentForm, "Зарлал харахын тулд борлуулалтын цэгтэй холбогдсон байх шаардлагатай.");
+                return;
+            }
+
+            // A value of todayAdIndex below 1 is treated as no announcement being open.
+            if (todayAdIndex < 1)
+            {
+                MessageBox.Show(this.ParentForm, "Одоогоор нээхээр сонгосон (ажиллаж байгаа) зарлал байхгүй байна.");
+                return;
+            }
+
+            if (todayAds != null)
+            {
+                int prop_promotion_id = Convert.ToInt32(todayAds.Rows[todayAdIndex]["PromotionID"]);
+                string prop_detail_url =
+                    todayAds.Rows[todayAdIndex]["detail_url"].ToString().Trim();
+                object[] poss = new object[] { prop_promotion_id, prop_detail_url };
+
+                // A null resultList is the only failure signal checked from ShowModule.
+                if (PluginInterface.FormPlugin.ShowModule("AdsPanel.AdsOneForm", poss).resultList == null)
+                {
+                    MessageBox.Show(this.ParentForm, "Зарлал харуулж чадсангүй.");
+                }
+            }
+        }
+
+        /// <summary>Today's ads (tb_ads) as LoadAdItems fetched them, and the row OpenSelectedItem opens.</summary>
+        private DataTable todayAds;
+        private int todayAdIndex = -1;
+
+        /// <summary>
+        /// One of today's ads, posted by LoadAdItems as a home message. A click on the message selects
+        /// its row and opens it as a click on the panel does.
+        /// </summary>
+        internal sealed class AdsItem
+        {
+            public AdsPanel owner;
+            public string this_ads_id, prop_tag, prop_picture_url, prop_text, prop_url, prop_detail_url;
+            public DateTime prop_start_time;
+            public int prop_promotion_id;
+
+            public void _CLICKED(object submitted_input, IctaaSendResult result)
+            {
+                DataTable ads = owner.todayAds;
+                for (int i = 0; ads != null && i < ads.Rows.Count; i++)
+                {
+                    if (ads.Rows[i]["ID"].ToString().Trim() == this_ads_id)
+                    {
+                        owner.todayAdIndex = i;
+                        owner.OpenSelectedItem(owner, EventArgs.Empty);
+                        return;
+                    }
+                }
+            }
         }
     }
 }

@@ -14,8 +14,6 @@ using FOnlineFileStaffs;
 using System.Web;
 
 using System.Net.NetworkInformation;
-using FEBarimtStaffs;
-using FEMDStaffs;
 using Newtonsoft.Json;
 
 
@@ -27,10 +25,10 @@ namespace AdsPanel
 
         /// <summary>
         /// Fetches two offer reports through the web service and keeps copies of them. It also
-        /// prepares the notice text gt and the click handler gu for the completion handler. It
+        /// prepares the notice text lastMessageText and the click handler customMsgClickHandler for the completion handler. It
         /// returns at once when the offline module is not initialized.
         /// </summary>
-        private void backgroundWorkerDoHomeMsgInfo_DoWork(object sender, DoWorkEventArgs e)
+        private void LoadOfferTables(object sender, DoWorkEventArgs e)
         {
             if (!IsInitializedMEDATAOfflineModule())
             {
@@ -58,7 +56,7 @@ namespace AdsPanel
 
                 if (webapi_result.msg != string.Empty)
                 {
-                    cs.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                    writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 }
 
                 return;
@@ -88,7 +86,7 @@ namespace AdsPanel
 
                 if (webapi_result.msg != string.Empty)
                 {
-                    cs.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                    writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 }
 
                 return;
@@ -124,35 +122,57 @@ namespace AdsPanel
                 }
             }
 
-            gu = FOffer_fill1;
+            customMsgClickHandler = FOffer_fill1;
 
-            // An empty gt means no notice and no reminder timer. Example: 12 rows give
+            // An empty lastMessageText means no notice and no reminder timer. Example: 12 rows give
             // "ХАРГАЛ.САНАЛ/12".
-            gt = string.Empty;
+            lastMessageText = string.Empty;
             if (dt_AMAR_Offer_All.Rows.Count > 0)
             {
-                gt = "ХАРГАЛ.САНАЛ/" + dt_AMAR_Offer_All.Rows.Count.ToString();
+                lastMessageText = "ХАРГАЛ.САНАЛ/" + dt_AMAR_Offer_All.Rows.Count.ToString();
             }
         }
+
+        /// <summary>
+        /// The offer reports need the local database (its name goes to the service): true when the
+        /// host's connection is set and the panel is not in offline mode.
+        /// </summary>
+        private static bool IsInitializedMEDATAOfflineModule()
+        {
+            return !Is_In_Offline_Mode && FormPlugin.DBRes.conn != null;
+        }
+
+        /// <summary>
+        /// A click on the offers notice: opens the host's offer module with the loaded reports.
+        /// </summary>
+        private void FOffer_fill1(object submitted_input, IctaaSendResult result)
+        {
+            is_AMAR_offer_module_opened_first_time = false;
+            if (FormPlugin.ShowModule("FOffer", new object[] { dt_AMAR_Offer_DirectOrder, dt_AMAR_Offer_All }).resultList == null)
+            {
+                writeLog("FOffer: module not found", FormPlugin.HomeMessageType.Info, Color.Black);
+            }
+        }
+
 
         /// <summary>
         /// Runs on the thread that started the worker. The Windows Forms timers created here tick
         /// on that thread.
         /// </summary>
-        private void backgroundWorkerDoHomeMsgInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void ShowOfferMessage(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (gt != string.Empty)
+            if (lastMessageText != string.Empty)
             {
-                cs.Invoke(gt, FormPlugin.HomeMessageType.BalloonTipCustomBold, Color.FromArgb(215, 0, 234), false, true, false, gu, "HomeMsg_Offers_Show_AND_Analyzed", new Font(FormPlugin.fontFamilyName1, 10, FontStyle.Bold));
+                writeLog.Invoke(lastMessageText, FormPlugin.HomeMessageType.BalloonTipCustomBold, Color.FromArgb(215, 0, 234), false, true, false, customMsgClickHandler, "HomeMsg_Offers_Show_AND_Analyzed", new Font(FormPlugin.fontFamilyName1, 10, FontStyle.Bold));
 
-                // gq is created once, so later completions refresh the notice without stacking
+                // refreshTimer is created once, so later completions refresh the notice without stacking
                 // reminder timers.
-                if (gq == null)
+                if (refreshTimer == null)
                 {
-                    gq = new Timer();
-                    gq.Interval = 30 * 1000;
-                    gq.Tick += offerReminderTimer_Tick;
-                    gq.Start();
+                    refreshTimer = new Timer();
+                    refreshTimer.Interval = 30 * 1000;
+                    refreshTimer.Tick += offerReminderTimer_Tick;
+                    refreshTimer.Start();
                 }
             }
         }
@@ -166,63 +186,63 @@ namespace AdsPanel
         {
             // The blink timer is created once. It stops itself after five steps, and each reminder
             // tick starts it again unless it is already running.
-            if (gs == null)
+            if (blinkTimer == null)
             {
-                gs = new Timer();
-                gs.Interval = 700;
-                gs.Tick += offerBlinkTimer_Tick;
+                blinkTimer = new Timer();
+                blinkTimer.Interval = 700;
+                blinkTimer.Tick += offerBlinkTimer_Tick;
             }
 
-            if (!gs.Enabled)
+            if (!blinkTimer.Enabled)
             {
-                gs.Start();
+                blinkTimer.Start();
             }
 
             int n = 3 * 60 * 60 * 1000;
-            if (gq.Interval != n)
+            if (refreshTimer.Interval != n)
             {
-                gq.Stop();
-                gq.Interval = n;
-                gq.Start();
+                refreshTimer.Stop();
+                refreshTimer.Interval = n;
+                refreshTimer.Start();
             }
         }
 
         /// <summary>
         /// Every 700 ms the notice is redrawn in the next of five colours, ending on the purple it
-        /// was first shown in. A full cycle takes about 3.5 seconds, after which gr resets to 0.
+        /// was first shown in. A full cycle takes about 3.5 seconds, after which blinkStep resets to 0.
         /// </summary>
         private void offerBlinkTimer_Tick(object sender, EventArgs e)
         {
-            gr++;
+            blinkStep++;
 
-            // Green covers any gr value outside 1..5.
+            // Green covers any blinkStep value outside 1..5.
             Color c = Color.Green;
-            if (gr == 1)
+            if (blinkStep == 1)
             {
                 c = Color.Green;
             }
-            if (gr == 2)
+            if (blinkStep == 2)
             {
                 c = Color.Yellow;
             }
-            if (gr == 3)
+            if (blinkStep == 3)
             {
                 c = Color.DarkBlue;
             }
-            if (gr == 4)
+            if (blinkStep == 4)
             {
                 c = Color.DarkCyan;
             }
-            if (gr == 5)
+            if (blinkStep == 5)
             {
                 c = Color.FromArgb(215, 0, 234);
             }
 
-            cs.Invoke(gt, FormPlugin.HomeMessageType.BalloonTipCustomBold, c, false, true, false, gu, "HomeMsg_Offers_Show_AND_Analyzed", new Font(FormPlugin.fontFamilyName1, 10, FontStyle.Bold));
-            if (gr >= 5)
+            writeLog.Invoke(lastMessageText, FormPlugin.HomeMessageType.BalloonTipCustomBold, c, false, true, false, customMsgClickHandler, "HomeMsg_Offers_Show_AND_Analyzed", new Font(FormPlugin.fontFamilyName1, 10, FontStyle.Bold));
+            if (blinkStep >= 5)
             {
-                gr = 0;
-                gs.Stop();
+                blinkStep = 0;
+                blinkTimer.Stop();
             }
         }
 
@@ -233,7 +253,7 @@ namespace AdsPanel
         /// </summary>
         private void backgroundWorkerDoHomeMsgInfo1_DoWork(object sender, DoWorkEventArgs e)
         {
-            SqlConnection connTemp = new_connect();
+            SqlConnection connTemp = OpenInnerDbConnection();
             if (connTemp == null)
             {
                 return;
@@ -256,7 +276,7 @@ namespace AdsPanel
                 {
                 }
 
-                cs.Invoke("[41.35]" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                writeLog.Invoke("[41.35]" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 return;
             }
 
@@ -274,7 +294,7 @@ namespace AdsPanel
                 // A complaint added 50 hours ago is about 2.08 days old and triggers the notice.
                 if ((DateTime.Now - Convert.ToDateTime(obj)).TotalDays >= 2)
                 {
-                    cs.Invoke("Хүлээгдсээр байгаа гомдол байна!", FormPlugin.HomeMessageType.BalloonTipOnceUnder, Color.Red, false, true, false, null, "HOME_ANNOUNCEMENT_2DAY_WAITING_COMPLAINT", null);
+                    writeLog.Invoke("Хүлээгдсээр байгаа гомдол байна!", FormPlugin.HomeMessageType.BalloonTipOnceUnder, Color.Red, false, true, false, null, "HOME_ANNOUNCEMENT_2DAY_WAITING_COMPLAINT", null);
                 }
             }
         }
@@ -284,11 +304,11 @@ namespace AdsPanel
         /// refresh time and, when that is older or missing, runs the stored procedure for a new id.
         /// The id is then stored in cs_userprofiles and reported through the web service.
         /// </summary>
-        private void backgroundWorkerDoHomeMsgInfo2_DoWork(object sender, DoWorkEventArgs e)
+        private void SaveSuulgatsSettings(object sender, DoWorkEventArgs e)
         {
             SqlCommand comm;
 
-            SqlConnection conn = new_connect();
+            SqlConnection conn = OpenInnerDbConnection();
             if (conn == null)
             {
                 return;
@@ -313,7 +333,7 @@ namespace AdsPanel
                 }
                 comm.Dispose();
 
-                cs.Invoke("[19.27]" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Black, false, false, true, null, string.Empty, null);
+                writeLog.Invoke("[19.27]" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Black, false, false, true, null, string.Empty, null);
                 return;
             }
             if (obj_attr != null && obj_attr != DBNull.Value)
@@ -355,7 +375,7 @@ namespace AdsPanel
                 }
                 comm.Dispose();
 
-                cs.Invoke("[19.29]" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Black, false, false, true, null, string.Empty, null);
+                writeLog.Invoke("[19.29]" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Black, false, false, true, null, string.Empty, null);
                 return;
             }
             comm.Dispose();
@@ -378,7 +398,7 @@ namespace AdsPanel
                 }
                 comm.Dispose();
 
-                cs.Invoke("[19.30_" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Black, false, false, true, null, string.Empty, null);
+                writeLog.Invoke("[19.30_" + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Black, false, false, true, null, string.Empty, null);
                 return;
             }
 
@@ -403,7 +423,7 @@ namespace AdsPanel
 
                 if (webapi_result.msg != string.Empty)
                 {
-                    cs.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                    writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 }
 
                 return;
@@ -421,7 +441,7 @@ namespace AdsPanel
             {
                 if (connInner != null && connInner.State == ConnectionState.Open)
                 {
-                    SendAgentActions(connInner);
+                    SaveSessionRecord(connInner);
                 }
             }
         }
@@ -446,11 +466,11 @@ namespace AdsPanel
         }
 
         /// <summary>
-        /// Forwards every argument to cs unchanged.
+        /// Forwards every argument to writeLog unchanged.
         /// </summary>
         private static void WriteLog(string msg, FormPlugin.HomeMessageType msgType, Color msgColor, bool isBold, bool isOnce, bool isOnIcon, TOnCustomMsgClick onClick, string msgKey, Font msgFont)
         {
-            cs.Invoke(msg, msgType, msgColor, isBold, isOnce, isOnIcon, onClick, msgKey, msgFont);
+            writeLog.Invoke(msg, msgType, msgColor, isBold, isOnce, isOnIcon, onClick, msgKey, msgFont);
         }
 
         private void backgroundWorkerDoHomeMsgInfo3_DoWork(object sender, DoWorkEventArgs e)
@@ -471,7 +491,7 @@ namespace AdsPanel
 
             if (b_is_vista_or_server2008)
             {
-                cs.Invoke("VISTA болон SERVER_2008 дээр ажиллахад хүрэлцээгүй порт бий! Та дагалдах цонхноос харна уу!", FormPlugin.HomeMessageType.BalloonTipOnceUnder, Color.Red, true, true, false, null, string.Empty, new Font(FormPlugin.fontFamilyName1, 10, FontStyle.Regular));
+                writeLog.Invoke("VISTA болон SERVER_2008 дээр ажиллахад хүрэлцээгүй порт бий! Та дагалдах цонхноос харна уу!", FormPlugin.HomeMessageType.BalloonTipOnceUnder, Color.Red, true, true, false, null, string.Empty, new Font(FormPlugin.fontFamilyName1, 10, FontStyle.Regular));
             }
         }
 
@@ -481,9 +501,9 @@ namespace AdsPanel
         /// an empty table gives DBNull, which skips the age check and is sent as the start
         /// timestamp.
         /// </summary>
-        private void backgroundWorkerSendActions_DoWork(object sender, DoWorkEventArgs e)
+        private void LogUserActionsIfDue(object sender, DoWorkEventArgs e)
         {
-            SqlConnection conn0 = new_connect();
+            SqlConnection conn0 = OpenInnerDbConnection();
             if (conn0 == null)
             {
                 return;
@@ -506,7 +526,7 @@ namespace AdsPanel
                 {
                 }
 
-                cs.Invoke("[86.23] " + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                writeLog.Invoke("[86.23] " + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 return;
             }
             comm0.Dispose();
@@ -557,7 +577,7 @@ namespace AdsPanel
 
                 if (webapi_result.msg != string.Empty)
                 {
-                    cs.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                    writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 }
 
                 return;
@@ -623,7 +643,7 @@ namespace AdsPanel
                     comm_insupd.Parameters.Clear();
                     comm_insupd.Dispose();
 
-                    cs.Invoke("[86.25.1] - " + Row["co_regno"].ToString() + "-ны үйлдлийн лог-ыг шинэчлэхэд алдаа гарлаа! Алдаа: " + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                    writeLog.Invoke("[86.25.1] - " + Row["co_regno"].ToString() + "-ны үйлдлийн лог-ыг шинэчлэхэд алдаа гарлаа! Алдаа: " + ex.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                     return;
                 }
             }
@@ -641,16 +661,23 @@ namespace AdsPanel
             DS_action.Dispose();
         }
 
-        private void backgroundWorkerSendActions_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void OnLogWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
         }
 
 
         /// <summary>
-        /// Sets hl only when the report succeeds with an empty dt0. A returned row or a failure
-        /// leaves hl as it was. The prompt itself is shown by the completion handler.
+        /// Set by RunOfferCheck when the installation has no state change on the server, and read by
+        /// OnOfferCheckCompleted, which then asks for the DigiPay request.
         /// </summary>
-        private void backgroundWorkerExecuteAgentSpecAction_DoWork(object sender, DoWorkEventArgs e)
+        private bool isDigiPayRequestDue;
+
+
+        /// <summary>
+        /// Sets isDigiPayRequestDue only when the report succeeds with an empty dt0. A returned row or a failure
+        /// leaves isDigiPayRequestDue as it was. The prompt itself is shown by the completion handler.
+        /// </summary>
+        private void RunOfferCheck(object sender, DoWorkEventArgs e)
         {
             FormPlugin f_ws = new FormPlugin();
             f_ws.webapi_add_sql_param("@suulgats_id", SqlDbType.Int, 0).value = FormPlugin.DefaultSettings.suulgats_id;
@@ -663,7 +690,7 @@ namespace AdsPanel
             {
                 if (webapi_result.msg != string.Empty)
                 {
-                    cs.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                    writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 }
 
                 return;
@@ -675,13 +702,13 @@ namespace AdsPanel
                     return;
                 }
 
-                hl = true;
+                isDigiPayRequestDue = true;
             }
         }
 
-        private void backgroundWorkerExecuteAgentSpecAction_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void OnOfferCheckCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (hl)
+            if (isDigiPayRequestDue)
             {
                 FDigiPayReq_Ask form = new FDigiPayReq_Ask();
                 // Modal over the parent form; the form is disposed once the dialog closes.
@@ -716,7 +743,7 @@ namespace AdsPanel
                 f.Dispose();
                 if (webapi_result.msg != string.Empty)
                 {
-                    cs.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                    writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 }
                 return;
             }
@@ -730,7 +757,7 @@ namespace AdsPanel
         /// </summary>
         private void backgroundWorkerCheckSendEmail_DoWork(object sender, DoWorkEventArgs e)
         {
-            SqlConnection conn = new_connect();
+            SqlConnection conn = OpenInnerDbConnection();
             if (conn == null)
             {
                 return;
@@ -747,7 +774,7 @@ namespace AdsPanel
                 sqldataadapter1.Dispose();
                 DS_temp.Dispose();
 
-                cs.Invoke("[20.42.FSTEY] " + sqlEX.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                writeLog.Invoke("[20.42.FSTEY] " + sqlEX.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 return;
             }
             sqldataadapter1.Dispose();
@@ -773,20 +800,20 @@ namespace AdsPanel
             FormPlugin.Common_Output webapi_result = FSendDataToEMYaam.SendChosenLogData(-1, dt_todaydate, conn);
             if (webapi_result.msg != string.Empty)
             {
-                cs.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
+                writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
             }
         }
 
         #endregion
 
         /// <summary>
-        /// hn is disposed with the control when disposing is true, and base.Dispose always runs.
+        /// components is disposed with the control when disposing is true, and base.Dispose always runs.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && hn != null)
+            if (disposing && components != null)
             {
-                hn.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

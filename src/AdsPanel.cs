@@ -16,25 +16,12 @@ namespace AdsPanel
     public partial class AdsPanel : System.Windows.Forms.UserControl
     {
         #region User events
-        public static event TOnNDUserPassShowF10 onNDUserPassShowF10;
-        public static event TOnWriteLog onWriteLog;
         #endregion
 
         #region ........Variables..............................................
-        public static bool Is_In_Offline_Mode
-        {
-            get { return is_in_offline_mode; }
-            set { is_in_offline_mode = value; }
-        }
-        [Browsable(false)]
-        private static bool is_in_offline_mode = false;
-
-        public static bool is_start_finished = false;
         private bool check_net_connection = true;
-        private List<AdvBackgWorker> backWorkers = new List<AdvBackgWorker>();
         private int setting_id = 14;
         private int setting_check_cnt;
-        public static bool is_show_zahialga_menu = true;
         private int default_zahialga_id = -1;
         private DataTable dt_settings;
         private int ebarimt_auth_cnt;
@@ -113,8 +100,6 @@ namespace AdsPanel
         bool is_set_ssh_and_publicrsa;
 
         static bool is_show_notif_in_progress = false;
-        public static int orion_partner_id = -1;
-        public static int last_startup_announcement_num = -1;
 
         public static bool __IsPartner1
         {
@@ -169,16 +154,11 @@ namespace AdsPanel
         private string last_message_text = string.Empty;
         private TOnCustomMsgClick custom_msg_click;
 
-        private IContainer components;
         private Panel pnl_main;
         private ToolTip toolTip1;
-        public SimpleButton btSetNDCred;
-        public SimpleButton btOpenNDZaavar;
-        public SimpleButton btOpenZahialgaZaavar;
         #endregion
 
         #region ........Workers................................................
-        public BackgroundWorker bw_ReclamPic;
         private BackgroundWorker bw_1;
         private BackgroundWorker bw_2;
         private BackgroundWorker bw_3;
@@ -232,14 +212,6 @@ namespace AdsPanel
         #endregion
      
         #region ........Main..................................................
-        public AdsPanel()
-        {
-            if (FormPlugin.NULL.Count==0)
-            {
-                FormPlugin.NULL.Add(DBNull.Value);
-                FormPlugin.NULL.Add(null);
-            }
-        }
 
         #endregion
         #region ........Feature................................................
@@ -252,16 +224,12 @@ namespace AdsPanel
         string eshop_last_order_no = string.Empty;
         bool IsEshopOrdersKeepOpenFormAtStart;
         bool IsEshopOrdersPanel;
-        public static Image img_Main_Back = null;
-        public static bool is_Img_Main_Back_Loaded = false;
-        public static bool is_Img_LoginBack_Loaded = false;
 
         #endregion
         #region ......Zahialga..............................................
         
         bool show_ts_id_itemselect;
         bool show_ts_no_itemselect;
-        public static bool is_forbid_posmain_f8 = false;
         
         int last_modiimg_id = -1;
         int reload_modiimg_periodically_sec = 1200;
@@ -296,14 +264,9 @@ namespace AdsPanel
         #endregion
         #region ........Functions..............................................
 
-        public static void LoadTohirgoo()
-        {
-            LoadTohirgooFromDb();
-        }
-
         private bool IsBackWorkerInList(BackgroundWorker worker)
         {
-            foreach (AdvBackgWorker item in backWorkers)
+            foreach (AdItem item in adList)
             {
                 if (item.Worker == worker)
                 {
@@ -357,16 +320,6 @@ namespace AdsPanel
             byte[] resultArray = tdesAlgorithm.CreateDecryptor().TransformFinalBlock(message, 0, message.Length);
             tdesAlgorithm.Clear();
             return System.Text.Encoding.UTF32.GetString(resultArray);
-        }
-
-        private static string ShiftChars(string target)
-        {
-            string result = string.Empty;
-            for (int i = 0; i < target.Length; i++)
-            {
-                result += char.ConvertFromUtf32((int)target[i] + (i + 1) * 2);
-            }
-            return result;
         }
     }
 }

@@ -27,8 +27,10 @@ namespace PluginInterface
             public static decimal vat_percent = 10;
             public static DateTime export_start_date = DateTime.Today;
             public static string nd_username = "", nd_password = "", posapi3_URL_base = "", active_warehouse_merchantTin = "";
-            public static string district_code = "", posapi_regno = "", UpdateURL = "", ExportImport_Folder = "";
-            public static string printer_name = "", posapi_id = "", pos_display_name = "", epos_reader_id = "", epos_bank = "";
+            public static string district_code = "", UpdateURL = "", ExportImport_Folder = "";
+            public static string printer_name = "", pos_display_name = "", epos_reader_id = "", epos_bank = "";
+            // Compared with DBNull by the plug-in, so typed object.
+            public static object posapi_regno = "", posapi_id = "";
             public static string posapi_branchNo = "", epos_kanb_prg_name = "", CartReader_PortName = "";
             public static string Http_Upload_Username = "", Http_Upload_Password = "", Http_Upload_DirOnRemote = "", Http_Upload_BaseURL = "";
             public static string FileArchive_Upload_UserName = "", FileArchive_Upload_Password = "", FileArchive_UploadURL = "";
