@@ -4,4 +4,6 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build example/ExampleHost.csproj -v q -nologo
 cd example/bin/Debug/net48
+# The plug-in names its files with Windows separators (StartupPath + "\\x.cfg"); Mono maps them.
+export MONO_IOMAP=all
 exec mono ExampleHost.exe "$@"

@@ -1,8 +1,10 @@
 // The example host: does the host's part for the plug-in and no more. It reads host.cfg, sets the SDK's
-// values, shows its window and, when a module (type) name is given on the command line, opens that
-// module through FormPlugin.ShowModule as the host's menus do.
+// values and opens the local database connection, loads the panel's settings (AdsPanel.LoadTohirgoo), shows
+// its window with the AdsPanel on it (after LoadStaffs) and what the panel logs, and, when a module (type)
+// name is given on the command line, opens that module through FormPlugin.ShowModule as the host's menus do.
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -18,14 +20,49 @@ namespace ExampleHost
             Dictionary<string, string> settings = ReadSettings(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host.cfg"));
             string value;
             if (settings.TryGetValue("webapi_url", out value)) FormPlugin.WebApiUrl = value;
+            if (settings.TryGetValue("connection_string", out value)) FormPlugin.ConnectionString = value;
 
             // Load the plug-in's assembly so its modules can be found by name.
             System.Reflection.Assembly.Load("AdsPanel");
 
             Application.EnableVisualStyles();
             Form main = new Form { Text = "Host", Size = new Size(1000, 700), StartPosition = FormStartPosition.CenterScreen };
-            ListBox log = new ListBox { Dock = DockStyle.Bottom, Height = 180, Name = "log" };
+            ListBox log = new ListBox { Dock = DockStyle.Bottom, Height = 180, Name = "log", HorizontalScrollbar = true };
             main.Controls.Add(log);
+            IntPtr handle = main.Handle; // the log is written from the panel's workers through BeginInvoke
+            Action<string> write = text =>
+            {
+                Console.WriteLine(text);
+                if (main.IsDisposed) return;
+                main.BeginInvoke((Action)(() => { log.Items.Add(text); log.TopIndex = log.Items.Count - 1; }));
+            };
+            Application.ThreadException += (s, e) => write("unhandled: " + e.Exception);
+
+            // What the panel logs and posts as home messages goes to the host's list.
+            AdsPanel.AdsPanel.onWriteLog += (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) =>
+                write("[" + type + "] " + msg);
+            AdsPanel.AdsPanel.onNDUserPassShowF10 += () => write("ND credentials set: F10 shown");
+
+            // The host's own connection to the local database.
+            FormPlugin.DBRes.conn = new SqlConnection(FormPlugin.ConnectionString);
+            try
+            {
+                FormPlugin.DBRes.conn.Open();
+            }
+            catch (Exception ex)
+            {
+                write("local database: " + ex.Message);
+            }
+
+            write("settings: " + AdsPanel.AdsPanel.LoadTohirgoo());
+
+            AdsPanel.AdsPanel panel = new AdsPanel.AdsPanel();
+            panel.LoadStaffs();
+            panel.Location = new Point(10, 10);
+            main.Controls.Add(panel);
+            main.Shown += (s, e) => AdsPanel.AdsPanel.is_start_finished = true;
+            main.FormClosed += (s, e) => AdsPanel.AdsPanel.OnProgramClosedActions(FormPlugin.DBRes.conn);
+
             if (args.Length > 0)
                 main.Shown += (s, e) => main.BeginInvoke((Action)(() =>
                 {

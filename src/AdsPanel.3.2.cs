@@ -319,6 +319,8 @@ namespace AdsPanel
             if (!isLoadingReclams)
             {
                 isLoadingReclams = true;
+                // A folder that does not exist has nothing to delete (GetFiles would throw on this timer tick).
+                if (Directory.Exists(Application.StartupPath + StringLookup.bp(-1312294431)))
                 foreach (string file in Directory.GetFiles(Application.StartupPath + StringLookup.bp(-1312294431), StringLookup.bp(-1312294439), SearchOption.TopDirectoryOnly))
                 {
                     try
