@@ -1,0 +1,4 @@
+CREATE SCHEMA harvalt
+GO
+CREATE SCHEMA ads
+GO
