@@ -151,7 +151,7 @@ public sealed partial class TSqlEngine
     { "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "BEGIN", "END", "RETURN", "EXEC", "EXECUTE",
       "CREATE", "DROP", "ALTER", "TRUNCATE", "PRINT", "WHILE", "COMMIT", "ROLLBACK", "GRANT", "USE" };
     static readonly HashSet<string> Joiners = new(StringComparer.OrdinalIgnoreCase)
-    { "UNION", "ALL", "EXCEPT", "INTERSECT", "ON", "AS", "DELETE", "UPDATE", "(" };
+    { "UNION", "ALL", "EXCEPT", "INTERSECT", "AS", "(" };
 
     sealed class Parser(List<Tok> t)
     {
@@ -198,7 +198,8 @@ public sealed partial class TSqlEngine
                 if (depth == 0 && cases == 0 && k.K == K.Word && Starters.Contains(k.T))
                 {
                     var prev = r.Count > 0 ? r[^1] : head;
-                    bool joined = prev != null && Joiners.Contains(prev.T);
+                    bool joined = prev != null && (Joiners.Contains(prev.T) || (prev.Is("ON") && (k.Is("DELETE") || k.Is("UPDATE")))
+                        || ((prev.Is("DELETE") || prev.Is("UPDATE")) && k.Is("SET")));
                     if (!joined && !seen && head != null &&
                         ((head.Is("INSERT") && k.Is("SELECT")) || (head.Is("UPDATE") && k.Is("SET")) || head.Is("WITH")))
                         seen = joined = true;
@@ -259,6 +260,7 @@ public sealed partial class TSqlEngine
             case "ROLLBACK": Rollback(); return;
             case "EXEC": case "EXECUTE": CallFromBatch(t, f, o); return;
             case "SELECT":
+                t = [.. t];
                 var targets = Assignments(t);
                 if (targets.Count > 0)
                 {
@@ -306,6 +308,7 @@ public sealed partial class TSqlEngine
     DataTable Query(List<Tok> t, Frame f, List<TSqlResult> o)
     {
         var used = new HashSet<string>();
+        var cat = Catalog();
         var sql = Translate(t, f, used);
         bool ddl = t[0].Is("CREATE") || t[0].Is("ALTER") || t[0].Is("DROP");
         for (int attempt = 0; ; attempt++)
@@ -327,7 +330,7 @@ public sealed partial class TSqlEngine
                 DataTable dt = null;
                 using (var r = cmd.ExecuteReader())
                 {
-                    if (r.FieldCount > 0) dt = ReadTable(r, t);
+                    if (r.FieldCount > 0) dt = ReadTable(r, t, cat);
                     else rowCount = Math.Max(0, r.RecordsAffected);
                 }
                 if (tx != null) tx.Release("s");
@@ -393,17 +396,18 @@ public sealed partial class TSqlEngine
         };
     }
 
-    DataTable ReadTable(NpgsqlDataReader r, List<Tok> stmt)
+    DataTable ReadTable(NpgsqlDataReader r, List<Tok> stmt, Cat cat)
     {
-        var cat = Catalog();
         var local = new Dictionary<string, string>();
-        foreach (var k in stmt) if (k.Ident) local.TryAdd(k.Low, k.Orig);
+        for (int i = 0; i < stmt.Count; i++)
+            if (stmt[i].Ident && !(i + 1 < stmt.Count && stmt[i + 1].Op("("))) local.TryAdd(stmt[i].Low, stmt[i].Orig);
+            else if (stmt[i].K == K.Str && i > 0 && stmt[i - 1].Is("AS")) local.TryAdd(stmt[i].T[1..^1].ToLowerInvariant(), stmt[i].T[1..^1]);
         var dt = new DataTable();
         var conv = new Func<object, object>[r.FieldCount];
         for (int i = 0; i < r.FieldCount; i++)
         {
             string n = r.GetName(i), low = n.ToLowerInvariant();
-            if (n == "?column?") n = "";
+            if (n == "?column?" || (!local.ContainsKey(low) && !cat.Columns.Contains(low))) n = "";   // no name, as SQL Server gives
             else if (n == low) n = local.GetValueOrDefault(low) ?? cat.Names.GetValueOrDefault(low) ?? n;
             var type = r.GetFieldType(i); conv[i] = x => x;
             string special = cat.Special.GetValueOrDefault(low), pgt = r.GetDataTypeName(i);
@@ -434,7 +438,7 @@ public sealed partial class TSqlEngine
     sealed class Cat
     {
         public Dictionary<string, string> Names = new(), Special = new();
-        public HashSet<string> Text = new();
+        public HashSet<string> Text = new(), Columns = new();
     }
     static readonly ConcurrentDictionary<string, Cat> Catalogs = new();
     static readonly ConcurrentDictionary<string, Proc> Procs = new();
@@ -447,6 +451,7 @@ public sealed partial class TSqlEngine
             while (r.Read())
             {
                 string n = r.GetString(0), ty = r.GetString(1), dom = r.GetString(2);
+                c.Columns.Add(n);
                 (ty is "character varying" or "text" or "character" ? c.Text : other).Add(n);
                 if (dom is "tbit" or "tinyint") c.Special[n] = dom == "tbit" ? "bit" : dom; else if (ty == "smallint") plain.Add(n);
             }

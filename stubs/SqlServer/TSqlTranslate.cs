@@ -241,7 +241,8 @@ public sealed partial class TSqlEngine
                 if (n == "@@identity") o.Add(Raw("tsql.scope_identity()"));
                 else if (n == "@@error") o.Add(Raw("0"));
                 else if (n.StartsWith("@@")) { used.Add("__" + n[2..]); o.Add(Raw("@__" + n[2..])); }
-                else { GetVar(f, n); used.Add(VarName(n)); o.Add(Raw("@" + VarName(n))); }
+                else if (GetVar(f, n) is { Value: null } v && (v.Type == null || IsTextType(v.Type))) o.Add(Raw("NULL"));   // PostgreSQL types it from its place
+                else { used.Add(VarName(n)); o.Add(Raw("@" + VarName(n))); }
                 continue;
             }
             if (k.Ident && i + 1 < t.Count && t[i + 1].Op("."))

@@ -14,6 +14,7 @@ sealed class TI { public byte Type; public int Len; public byte Prec, Scale; pub
 sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<string> log)
 {
     TSqlEngine eng;
+    string db;
     byte packetId;
     static readonly byte[] Collation = [0x09, 0x04, 0xD0, 0x00, 0x34];   // SQL_Latin1_General_CP1_CI_AS
     static readonly Encoding U = Encoding.Unicode;
@@ -24,7 +25,8 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
         {
             while (Read() is var (type, status, p) && p != null)
             {
-                if ((status & 0x08) != 0 && eng != null) { eng.Rollback(); eng.NoCount = false; }   // reset connection (pooling)
+                if ((status & 0x08) != 0 && eng != null) { try { eng.Rollback(); } catch { } eng.NoCount = false; }   // reset connection (pooling)
+                if (eng != null && eng.Connection.State != ConnectionState.Open) { eng.Connection.Dispose(); eng = new TSqlEngine(open(db)); }
                 switch (type)
                 {
                     case 0x12: PreLogin(); break;
@@ -87,7 +89,7 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
     void Login(byte[] p)
     {
         string Str(int at) => U.GetString(p, BitConverter.ToUInt16(p, at), BitConverter.ToUInt16(p, at + 2) * 2);
-        string db = Str(68), user = Str(40);
+        string user = Str(40); db = Str(68);
         var w = new W();
         try
         {
