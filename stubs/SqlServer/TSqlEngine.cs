@@ -5,7 +5,6 @@
 using System.Collections.Concurrent;
 using System.Data;
 using System.Globalization;
-using System.Text;
 using Npgsql;
 using NpgsqlTypes;
 
@@ -30,7 +29,6 @@ public sealed partial class TSqlEngine
     public bool NoCount;
     NpgsqlTransaction tx;
     int rowCount;
-    public bool InTransaction => tx != null;
     public TSqlEngine(NpgsqlConnection openConnection) { Connection = openConnection; }
 
     sealed class Var { public object Value; public string Type; }
@@ -74,7 +72,6 @@ public sealed partial class TSqlEngine
         public bool Op(string o) => K == K.Op && T == o;
         public bool Ident => K is K.Word or K.Quoted;
         public string Low => K == K.Quoted ? Orig.ToLowerInvariant() : T.ToLowerInvariant();
-        public override string ToString() => T;
     }
 
     public static List<Tok> Lex(string s)
@@ -114,7 +111,7 @@ public sealed partial class TSqlEngine
             else
             {
                 string two = i + 1 < n ? s.Substring(i, 2) : "";
-                bool isTwo = two is "<=" or ">=" or "<>" or "!=" or "||" or "::" or "+=" or "-=";
+                bool isTwo = two is "<=" or ">=" or "<>" or "!=" or "||" or "::";
                 i += isTwo ? 2 : 1; r.Add(new Tok(K.Op, isTwo ? two : c.ToString()));
             }
         }
@@ -241,15 +238,12 @@ public sealed partial class TSqlEngine
                 }
                 return;
             case "SET":
-                if (t.Count > 2 && t[1].K == K.Var && (t[2].Op("=") || t[2].Op("+=") || t[2].Op("-=")))
+                if (t.Count > 2 && t[1].K == K.Var && t[2].Op("="))
                 {
                     var v = GetVar(f, t[1].T);
-                    var e = t.GetRange(3, t.Count - 3);
-                    if (!t[2].Op("=")) e = [t[1], new Tok(K.Op, t[2].T[..1]), new Tok(K.Op, "("), .. e, new Tok(K.Op, ")")];
-                    v.Value = Coerce(Scalar(Sel(e), f), v.Type);
+                    v.Value = Coerce(Scalar(Sel(t.GetRange(3, t.Count - 3)), f), v.Type);
                 }
                 else if (t.Count > 2 && t[1].Is("NOCOUNT")) NoCount = t[2].Is("ON");
-                else if (t.Count > 2 && t[1].Is("IDENTITY_INSERT") && t[^1].Is("OFF")) Query(Lex("SELECT tsql.fix_identity()"), f, null);
                 return;   // other SET options are accepted and ignored
             case "RETURN":
                 if (t.Count > 1) f.Status = Convert.ToInt32(Scalar(Sel(t.GetRange(1, t.Count - 1)), f));
@@ -374,7 +368,7 @@ public sealed partial class TSqlEngine
     {
         "int" => NpgsqlDbType.Integer, "bigint" => NpgsqlDbType.Bigint, "smallint" or "tinyint" or "bit" => NpgsqlDbType.Smallint,
         "decimal" or "numeric" or "money" or "smallmoney" => NpgsqlDbType.Numeric, "float" => NpgsqlDbType.Double, "real" => NpgsqlDbType.Real,
-        "datetime" or "smalldatetime" or "datetime2" => NpgsqlDbType.Timestamp, "date" => NpgsqlDbType.Date, "time" => NpgsqlDbType.Time,
+        "datetime" or "smalldatetime" or "datetime2" => NpgsqlDbType.Timestamp, "date" => NpgsqlDbType.Date,
         "uniqueidentifier" => NpgsqlDbType.Uuid, "varbinary" or "binary" or "image" => NpgsqlDbType.Bytea, _ => null
     };
 
@@ -390,7 +384,6 @@ public sealed partial class TSqlEngine
             "decimal" or "numeric" or "money" or "smallmoney" => Convert.ToDecimal(v, ci), "float" => Convert.ToDouble(v, ci), "real" => Convert.ToSingle(v, ci),
             "datetime" or "smalldatetime" or "datetime2" or "date" => v is DateTime d ? DateTime.SpecifyKind(d, DateTimeKind.Unspecified) : Convert.ToDateTime(v, ci),
             "uniqueidentifier" => v is Guid ? v : Guid.Parse(v.ToString()!),
-            "time" => v is TimeSpan ? v : TimeSpan.Parse(v.ToString()!, ci),
             "varbinary" or "binary" or "image" => v,
             _ => v is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fff", ci) : Convert.ToString(v, ci)
         };
@@ -400,8 +393,11 @@ public sealed partial class TSqlEngine
     {
         var local = new Dictionary<string, string>();
         for (int i = 0; i < stmt.Count; i++)
-            if (stmt[i].Ident && !(i + 1 < stmt.Count && stmt[i + 1].Op("("))) local.TryAdd(stmt[i].Low, stmt[i].Orig);
-            else if (stmt[i].K == K.Str && i > 0 && stmt[i - 1].Is("AS")) local.TryAdd(stmt[i].T[1..^1].ToLowerInvariant(), stmt[i].T[1..^1]);
+        {
+            bool alias = i > 0 && stmt[i - 1].Is("AS");
+            if (stmt[i].Ident && !(i + 1 < stmt.Count && stmt[i + 1].Op("("))) { if (alias) local[stmt[i].Low] = stmt[i].Orig; else local.TryAdd(stmt[i].Low, stmt[i].Orig); }
+            else if (stmt[i].K == K.Str && alias) local[stmt[i].T[1..^1].ToLowerInvariant()] = stmt[i].T[1..^1];
+        }
         var dt = new DataTable();
         var conv = new Func<object, object>[r.FieldCount];
         for (int i = 0; i < r.FieldCount; i++)
@@ -415,7 +411,6 @@ public sealed partial class TSqlEngine
             else if (type == typeof(short) && special == "tinyint") { type = typeof(byte); conv[i] = x => Convert.ToByte(x); }
             else if (pgt == "timestamp with time zone") conv[i] = x => ((DateTime)x).ToLocalTime();
             else if (type == typeof(DateOnly)) { type = typeof(DateTime); conv[i] = x => ((DateOnly)x).ToDateTime(TimeOnly.MinValue); }
-            else if (type == typeof(TimeOnly)) { type = typeof(TimeSpan); conv[i] = x => ((TimeOnly)x).ToTimeSpan(); }
             else if (!KnownTypes.Contains(type)) { type = typeof(string); conv[i] = x => Convert.ToString(x, CultureInfo.InvariantCulture); }
             var col = new DataColumn(dt.Columns.Contains(n) && n != "" ? n + i : n == "" ? "Column" + (i + 1) : n, type);
             if (n == "") col.ExtendedProperties["noname"] = true;
@@ -432,7 +427,7 @@ public sealed partial class TSqlEngine
     }
 
     static readonly HashSet<Type> KnownTypes = [typeof(short), typeof(int), typeof(long), typeof(decimal), typeof(double), typeof(float),
-        typeof(bool), typeof(string), typeof(DateTime), typeof(Guid), typeof(byte[]), typeof(TimeSpan), typeof(byte)];
+        typeof(bool), typeof(string), typeof(DateTime), typeof(Guid), typeof(byte[]), typeof(byte)];
 
     // ---------------------------------------------------------------- what the database holds (cached per database)
     sealed class Cat

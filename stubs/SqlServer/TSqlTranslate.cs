@@ -161,7 +161,7 @@ public sealed partial class TSqlEngine
 
     static string Unit(string p) => p switch
     {
-        "year" or "yy" or "yyyy" => "year", "quarter" or "qq" or "q" => "quarter", "month" or "mm" or "m" => "month",
+        "year" or "yy" or "yyyy" => "year", "month" or "mm" or "m" => "month",
         "dayofyear" or "dy" or "y" or "day" or "dd" or "d" or "weekday" or "dw" => "day", "week" or "wk" or "ww" => "week",
         "hour" or "hh" => "hour", "minute" or "mi" or "n" => "minute", "second" or "ss" or "s" => "second", "millisecond" or "ms" => "millisecond",
         _ => throw new TSqlException($"'{p}' is not a recognized datepart option.", 155)
@@ -192,6 +192,7 @@ public sealed partial class TSqlEngine
                     case "getutcdate": case "sysutcdatetime": rep = "(now() AT TIME ZONE 'utc')"; break;
                     case "newid": rep = "gen_random_uuid()"; break;
                     case "scope_identity": rep = "tsql.scope_identity()"; break;
+                    case "count": rep = $"CAST(COUNT({Join(Tr(t.GetRange(i + 2, c - i - 2), f, used))}) AS int)"; break;   // int, as in SQL Server
                     case "isnull": o.Add(Raw("COALESCE")); continue;
                     case "len": o.Add(Raw("length")); continue;
                     case "cast":
@@ -213,21 +214,17 @@ public sealed partial class TSqlEngine
                     case "dateadd":
                         {
                             var u = Unit(args[0][0].Low);
-                            rep = $"(CAST({A(2)} AS timestamp) + ({A(1)}) * INTERVAL '{(u == "quarter" ? "3 month" : "1 " + u)}')";
+                            rep = $"(CAST({A(2)} AS timestamp) + ({A(1)}) * INTERVAL '1 {u}')";
                             break;
                         }
                     case "datediff":
                         {
                             var u = Unit(args[0][0].Low);
                             string a = $"CAST({A(1)} AS timestamp)", b = $"CAST({A(2)} AS timestamp)";
-                            string Cal(string x) => u switch
-                            {
-                                "year" => $"EXTRACT(YEAR FROM {x})", "quarter" => $"(EXTRACT(YEAR FROM {x}) * 4 + EXTRACT(QUARTER FROM {x}))",
-                                _ => $"(EXTRACT(YEAR FROM {x}) * 12 + EXTRACT(MONTH FROM {x}))"
-                            };
+                            string Cal(string x) => u == "year" ? $"EXTRACT(YEAR FROM {x})" : $"(EXTRACT(YEAR FROM {x}) * 12 + EXTRACT(MONTH FROM {x}))";
                             int div = u switch { "week" => 604800, "day" => 86400, "hour" => 3600, "minute" => 60, _ => 1 };
                             string tr = u == "millisecond" ? "milliseconds" : u;
-                            rep = u is "year" or "quarter" or "month"
+                            rep = u is "year" or "month"
                                 ? $"CAST({Cal(b)} - {Cal(a)} AS int)"
                                 : $"CAST(FLOOR((EXTRACT(EPOCH FROM date_trunc('{tr}', {b})) - EXTRACT(EPOCH FROM date_trunc('{tr}', {a}))) * {(u == "millisecond" ? "1000" : "1")} / {div}) AS int)";
                             break;

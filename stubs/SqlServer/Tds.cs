@@ -2,6 +2,7 @@
 // (answered without encryption), login7, SQL batches, RPC (sp_executesql and stored procedures, with OUTPUT
 // parameters), transaction manager requests and attention; answers with COLMETADATA/ROW/DONE, ERROR tokens etc.
 using System.Data;
+using System.Globalization;
 using System.Numerics;
 using System.Text;
 using Npgsql;
@@ -9,7 +10,7 @@ using Npgsql;
 namespace SqlServerStandIn;
 
 /// <summary>A TDS type: its type byte and length/precision/scale (Len 0xFFFF: a (max) type sent in PLP chunks).</summary>
-sealed class TI { public byte Type; public int Len; public byte Prec, Scale; public bool Fixed; }
+sealed class TI { public byte Type; public int Len; public byte Prec, Scale; }
 
 sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<string> log)
 {
@@ -204,7 +205,6 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
         if (ty == typeof(float)) return new TI { Type = 0x6D, Len = 4 };
         if (ty == typeof(Guid)) return new TI { Type = 0x24, Len = 16 };
         if (ty == typeof(byte[])) return new TI { Type = 0xA5, Len = 0xFFFF };
-        if (ty == typeof(TimeSpan)) return new TI { Type = 0x29, Scale = 7 };
         if (ty == typeof(DateTime)) return c.ExtendedProperties.ContainsKey("date") ? new TI { Type = 0x28 } : new TI { Type = 0x6F, Len = 8 };
         if (ty == typeof(decimal))
         {
@@ -214,35 +214,28 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
         return new TI { Type = 0xE7, Len = 0xFFFF };
     }
 
-    static bool IsChar(byte t) => t is 0xE7 or 0xEF or 0xA7 or 0xAF or 0x63 or 0x23;
+    static bool IsChar(byte t) => t is 0xE7 or 0xEF or 0xA7 or 0xAF;
     static bool IsUShortLen(byte t) => t is 0xE7 or 0xEF or 0xA7 or 0xAF or 0xA5 or 0xAD;
 
+    // The nullable types SqlClient sends: INTN BITN DECIMALN/NUMERICN FLTN MONEYN DATETIMN DATEN GUID,
+    // (N)(VAR)CHAR and (VAR)BINARY (Len 0xFFFF: (max), sent in PLP chunks).
     static TI ReadType(BinaryReader r)
     {
         var ti = new TI { Type = r.ReadByte() };
-        switch (ti.Type)
+        if (IsUShortLen(ti.Type)) { ti.Len = r.ReadUInt16(); if (IsChar(ti.Type)) r.ReadBytes(5); }
+        else if (ti.Type is 0x26 or 0x68 or 0x6D or 0x6E or 0x6F or 0x24 or 0x6A or 0x6C)
         {
-            case 0x30 or 0x32: ti.Len = 1; ti.Fixed = true; break;
-            case 0x34: ti.Len = 2; ti.Fixed = true; break;
-            case 0x38 or 0x3B or 0x3A or 0x7A: ti.Len = 4; ti.Fixed = true; break;
-            case 0x7F or 0x3E or 0x3D or 0x3C: ti.Len = 8; ti.Fixed = true; break;
-            case 0x26 or 0x68 or 0x6D or 0x6E or 0x6F or 0x24: ti.Len = r.ReadByte(); break;
-            case 0x6A or 0x6C: ti.Len = r.ReadByte(); ti.Prec = r.ReadByte(); ti.Scale = r.ReadByte(); break;
-            case 0x28: break;
-            case 0x29 or 0x2A or 0x2B: ti.Scale = r.ReadByte(); break;
-            case 0x63 or 0x23 or 0x22: ti.Len = r.ReadInt32(); if (ti.Type != 0x22) r.ReadBytes(5); break;
-            default:
-                if (!IsUShortLen(ti.Type)) throw new NotSupportedException($"parameter type 0x{ti.Type:X2} is not supported");
-                ti.Len = r.ReadUInt16(); if (IsChar(ti.Type)) r.ReadBytes(5); break;
+            ti.Len = r.ReadByte();
+            if (ti.Type is 0x6A or 0x6C) { ti.Prec = r.ReadByte(); ti.Scale = r.ReadByte(); }
         }
+        else if (ti.Type != 0x28) throw new NotSupportedException($"parameter type 0x{ti.Type:X2} is not supported");
         return ti;
     }
 
     static object ReadValue(BinaryReader r, TI ti)
     {
         byte[] d;
-        if (ti.Fixed) d = r.ReadBytes(ti.Len);
-        else if (IsUShortLen(ti.Type) && ti.Len == 0xFFFF)
+        if (IsUShortLen(ti.Type) && ti.Len == 0xFFFF)
         {
             if (r.ReadUInt64() == ulong.MaxValue) return DBNull.Value;
             var ms = new MemoryStream();
@@ -250,124 +243,80 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
             d = ms.ToArray();
         }
         else if (IsUShortLen(ti.Type)) { int n = r.ReadUInt16(); if (n == 0xFFFF) return DBNull.Value; d = r.ReadBytes(n); }
-        else if (ti.Type is 0x63 or 0x23 or 0x22) { int n = r.ReadInt32(); if (n == -1) return DBNull.Value; d = r.ReadBytes(n); }
         else { int n = r.ReadByte(); if (n == 0) return DBNull.Value; d = r.ReadBytes(n); }
         switch (ti.Type)
         {
-            case 0x26 or 0x30 or 0x34 or 0x38 or 0x7F:
-                return d.Length switch { 1 => d[0], 2 => BitConverter.ToInt16(d), 4 => BitConverter.ToInt32(d), _ => BitConverter.ToInt64(d) };
-            case 0x68 or 0x32: return d[0] != 0;
-            case 0x6D or 0x3B or 0x3E: return d.Length == 4 ? BitConverter.ToSingle(d) : BitConverter.ToDouble(d);
-            case 0x6E or 0x3C or 0x7A:
-                return (d.Length == 4 ? BitConverter.ToInt32(d) : (long)BitConverter.ToInt32(d) << 32 | BitConverter.ToUInt32(d, 4)) / 10000m;
+            case 0x26: return d.Length switch { 1 => d[0], 2 => BitConverter.ToInt16(d), 4 => BitConverter.ToInt32(d), _ => BitConverter.ToInt64(d) };
+            case 0x68: return d[0] != 0;
+            case 0x6D: return d.Length == 4 ? BitConverter.ToSingle(d) : BitConverter.ToDouble(d);
+            case 0x6E: return (d.Length == 4 ? BitConverter.ToInt32(d) : (long)BitConverter.ToInt32(d) << 32 | BitConverter.ToUInt32(d, 4)) / 10000m;
             case 0x6A or 0x6C:
                 {
                     var b = new byte[12]; d.AsSpan(1, Math.Min(12, d.Length - 1)).CopyTo(b);
-                    var v = new decimal(BitConverter.ToInt32(b), BitConverter.ToInt32(b, 4), BitConverter.ToInt32(b, 8), false, ti.Scale);
-                    return d[0] == 0 ? -v : v;
+                    return new decimal(BitConverter.ToInt32(b), BitConverter.ToInt32(b, 4), BitConverter.ToInt32(b, 8), d[0] == 0, ti.Scale);
                 }
-            case 0x6F or 0x3D or 0x3A:
+            case 0x6F:
                 return d.Length == 4 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(d)).AddMinutes(BitConverter.ToUInt16(d, 2))
-                    : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d)).AddTicks((long)Math.Round((double)BitConverter.ToUInt32(d, 4) * 100000 / 3));
+                    : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d)).AddTicks((long)Math.Round(BitConverter.ToUInt32(d, 4) * 100000.0 / 3));
             case 0x28: return Day(d, 0);
-            case 0x29: return new TimeSpan(Time(d, d.Length, ti.Scale));
-            case 0x2A: return Day(d, d.Length - 3).AddTicks(Time(d, d.Length - 3, ti.Scale));
-            case 0x2B: return DateTime.SpecifyKind(Day(d, d.Length - 5).AddTicks(Time(d, d.Length - 5, ti.Scale)), DateTimeKind.Utc);
             case 0x24: return new Guid(d);
-            case 0xA7 or 0xAF or 0x23: return Encoding.Latin1.GetString(d);
-            case 0xE7 or 0xEF or 0x63: return U.GetString(d);
+            case 0xA7 or 0xAF: return Encoding.Latin1.GetString(d);
+            case 0xE7 or 0xEF: return U.GetString(d);
             default: return d;
         }
     }
 
     static DateTime Day(byte[] d, int at) => new DateTime(1, 1, 1).AddDays(d[at] | d[at + 1] << 8 | d[at + 2] << 16);
-    static long Time(byte[] d, int n, int scale)
-    {
-        long v = 0; for (int i = n - 1; i >= 0; i--) v = v << 8 | d[i];
-        for (int i = scale; i < 7; i++) v *= 10;
-        return v;
-    }
 
     static void WriteType(W w, TI ti)
     {
         w.B(ti.Type);
-        if (ti.Fixed || ti.Type == 0x28) return;
-        if (ti.Type is 0x29 or 0x2A or 0x2B) { w.B(ti.Scale); return; }
-        if (ti.Type is 0x63 or 0x23 or 0x22) { w.I32(ti.Len); if (ti.Type != 0x22) w.M.Write(Collation); return; }
-        if (IsUShortLen(ti.Type)) { w.U16(ti.Len); if (IsChar(ti.Type)) w.M.Write(Collation); return; }
-        w.B((byte)ti.Len);
-        if (ti.Type is 0x6A or 0x6C) { w.B(ti.Prec); w.B(ti.Scale); }
+        if (IsUShortLen(ti.Type)) { w.U16(ti.Len); if (IsChar(ti.Type)) w.M.Write(Collation); }
+        else if (ti.Type != 0x28) { w.B((byte)ti.Len); if (ti.Type is 0x6A or 0x6C) { w.B(ti.Prec); w.B(ti.Scale); } }
     }
 
     static void WriteValue(W w, TI ti, object v)
     {
-        if (v is null or DBNull)
-        {
-            if (IsUShortLen(ti.Type)) { if (ti.Len == 0xFFFF) w.M.Write(BitConverter.GetBytes(ulong.MaxValue)); else w.U16(0xFFFF); }
-            else if (ti.Type is 0x63 or 0x23 or 0x22) w.I32(-1);
-            else w.B(0);
-            return;
-        }
+        bool plp = IsUShortLen(ti.Type) && ti.Len == 0xFFFF;
+        if (v is null or DBNull) { if (plp) w.M.Write(BitConverter.GetBytes(ulong.MaxValue)); else if (IsUShortLen(ti.Type)) w.U16(0xFFFF); else w.B(0); return; }
         byte[] d;
         switch (ti.Type)
         {
-            case 0x26 or 0x30 or 0x34 or 0x38 or 0x7F: d = BitConverter.GetBytes(Convert.ToInt64(v))[..ti.Len]; break;
-            case 0x68 or 0x32: d = [(byte)(Convert.ToBoolean(v) ? 1 : 0)]; break;
-            case 0x6D or 0x3B or 0x3E: d = ti.Len == 4 ? BitConverter.GetBytes(Convert.ToSingle(v)) : BitConverter.GetBytes(Convert.ToDouble(v)); break;
-            case 0x6E or 0x3C or 0x7A:
-                {
-                    long m = (long)Math.Round(Convert.ToDecimal(v) * 10000);
-                    d = ti.Len == 4 ? BitConverter.GetBytes((int)m) : [.. BitConverter.GetBytes((int)(m >> 32)), .. BitConverter.GetBytes((uint)m)];
-                    break;
-                }
+            case 0x26: d = BitConverter.GetBytes(Convert.ToInt64(v))[..ti.Len]; break;
+            case 0x68: d = [(byte)(Convert.ToBoolean(v) ? 1 : 0)]; break;
+            case 0x6D: d = ti.Len == 4 ? BitConverter.GetBytes(Convert.ToSingle(v)) : BitConverter.GetBytes(Convert.ToDouble(v)); break;
+            case 0x6E:
+                long m = (long)Math.Round(Convert.ToDecimal(v) * 10000);
+                d = ti.Len == 4 ? BitConverter.GetBytes((int)m) : [.. BitConverter.GetBytes((int)(m >> 32)), .. BitConverter.GetBytes((uint)m)];
+                break;
             case 0x6A or 0x6C:
                 {
                     var x = Math.Round(Convert.ToDecimal(v), ti.Scale); var bits = decimal.GetBits(x);
-                    var m = (new BigInteger((uint)bits[2]) << 64 | new BigInteger((uint)bits[1]) << 32 | (uint)bits[0]) * BigInteger.Pow(10, ti.Scale - x.Scale);
-                    var b = m.ToByteArray(isUnsigned: true);
-                    int len = ti.Len == 0 ? 17 : ti.Len;
-                    d = new byte[len]; d[0] = (byte)(x < 0 ? 0 : 1); b.AsSpan(0, Math.Min(b.Length, len - 1)).CopyTo(d.AsSpan(1));
+                    var n = (new BigInteger((uint)bits[2]) << 64 | new BigInteger((uint)bits[1]) << 32 | (uint)bits[0]) * BigInteger.Pow(10, ti.Scale - x.Scale);
+                    var b = n.ToByteArray(isUnsigned: true);
+                    d = new byte[ti.Len]; d[0] = (byte)(x < 0 ? 0 : 1); b.AsSpan(0, Math.Min(b.Length, ti.Len - 1)).CopyTo(d.AsSpan(1));
                     break;
                 }
-            case 0x6F or 0x3D or 0x3A:
+            case 0x6F:
                 {
                     var t = Convert.ToDateTime(v); if (t.Year < 1753) t = new DateTime(1753, 1, 1);
-                    var day = (t.Date - new DateTime(1900, 1, 1)).Days; var ticks = (uint)Math.Round(t.TimeOfDay.Ticks * 3 / 100000.0);
-                    if (ti.Len == 4) d = [.. BitConverter.GetBytes((ushort)day), .. BitConverter.GetBytes((ushort)t.TimeOfDay.TotalMinutes)];
-                    else d = [.. BitConverter.GetBytes(day), .. BitConverter.GetBytes(ticks)];
+                    int day = (t.Date - new DateTime(1900, 1, 1)).Days;
+                    d = ti.Len == 4 ? [.. BitConverter.GetBytes((ushort)day), .. BitConverter.GetBytes((ushort)t.TimeOfDay.TotalMinutes)]
+                        : [.. BitConverter.GetBytes(day), .. BitConverter.GetBytes((uint)Math.Round(t.TimeOfDay.Ticks * 3 / 100000.0))];
                     break;
                 }
             case 0x28: d = Days(Convert.ToDateTime(v)); break;
-            case 0x29: d = TimeBytes(v is TimeSpan ts ? ts.Ticks : Convert.ToDateTime(v).TimeOfDay.Ticks, ti.Scale); break;
-            case 0x2A or 0x2B:
-                {
-                    var t = Convert.ToDateTime(v); if (ti.Type == 0x2B) t = t.ToUniversalTime();
-                    d = [.. TimeBytes(t.TimeOfDay.Ticks, ti.Scale), .. Days(t), .. (ti.Type == 0x2B ? new byte[2] : [])];
-                    break;
-                }
             case 0x24: d = (v is Guid g ? g : Guid.Parse(v.ToString()!)).ToByteArray(); break;
-            case 0xA7 or 0xAF or 0x23: d = Encoding.Latin1.GetBytes(Convert.ToString(v)!); break;
-            case 0xE7 or 0xEF or 0x63: d = U.GetBytes(v is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fff") : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)!); break;
+            case 0xA7 or 0xAF: d = Encoding.Latin1.GetBytes(Convert.ToString(v, CultureInfo.InvariantCulture)!); break;
+            case 0xE7 or 0xEF: d = U.GetBytes(v is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fff") : Convert.ToString(v, CultureInfo.InvariantCulture)!); break;
             default: d = v as byte[] ?? []; break;
         }
-        if (IsUShortLen(ti.Type) && ti.Len == 0xFFFF)
-        {
-            w.M.Write(BitConverter.GetBytes((ulong)d.Length));
-            if (d.Length > 0) { w.I32(d.Length); w.M.Write(d); }
-            w.I32(0);
-        }
+        if (plp) { w.M.Write(BitConverter.GetBytes((ulong)d.Length)); if (d.Length > 0) { w.I32(d.Length); w.M.Write(d); } w.I32(0); }
         else if (IsUShortLen(ti.Type)) { if (d.Length > ti.Len) d = d[..ti.Len]; w.U16(d.Length); w.M.Write(d); }
-        else if (ti.Type is 0x63 or 0x23 or 0x22) { w.I32(d.Length); w.M.Write(d); }
-        else { if (!ti.Fixed) w.B((byte)d.Length); w.M.Write(d); }
+        else { w.B((byte)d.Length); w.M.Write(d); }
     }
 
     static byte[] Days(DateTime t) { int n = (t.Date - DateTime.MinValue).Days; return [(byte)n, (byte)(n >> 8), (byte)(n >> 16)]; }
-    static byte[] TimeBytes(long ticks, int scale)
-    {
-        for (int i = scale; i < 7; i++) ticks /= 10;
-        int len = scale <= 2 ? 3 : scale <= 4 ? 4 : 5;
-        return BitConverter.GetBytes(ticks)[..len];
-    }
 
     // A growing response.
     sealed class W
