@@ -103,6 +103,11 @@ public sealed partial class TSqlEngine
                 for (i++; i < n && (char.IsLetterOrDigit(s[i]) || s[i] is '_' or '@' or '#' or '$'); i++) { }
                 r.Add(new Tok(c == '@' ? K.Var : K.Word, s[st..i]));
             }
+            else if (c == '0' && At(i + 1) is 'x' or 'X')
+            {
+                for (i += 2; i < n && char.IsAsciiHexDigit(s[i]); i++) { }
+                r.Add(new Tok(K.Num, $"'\\x{s[(st + 2)..i]}'::bytea"));
+            }
             else if (char.IsDigit(c) || (c == '.' && char.IsDigit(At(i + 1))))
             {
                 for (i++; i < n && (char.IsDigit(s[i]) || s[i] == '.' || ((s[i] is 'e' or 'E') && char.IsDigit(At(i + 1)))); i++) { }

@@ -40,7 +40,7 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
                 }
             }
         }
-        catch (Exception e) when (e is IOException or EndOfStreamException or InvalidDataException) { log("connection closed: " + e.Message); }
+        catch (Exception e) { log("connection closed: " + e.Message); }
         finally { try { eng?.Rollback(); } catch { } eng?.Connection.Dispose(); s.Dispose(); }
     }
 
@@ -223,6 +223,7 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
     {
         var ti = new TI { Type = r.ReadByte() };
         if (IsUShortLen(ti.Type)) { ti.Len = r.ReadUInt16(); if (IsChar(ti.Type)) r.ReadBytes(5); }
+        else if (ti.Type is 0x63 or 0x23 or 0x22) { ti.Len = r.ReadInt32(); if (ti.Type != 0x22) r.ReadBytes(5); }   // ntext/text/image
         else if (ti.Type is 0x26 or 0x68 or 0x6D or 0x6E or 0x6F or 0x24 or 0x6A or 0x6C)
         {
             ti.Len = r.ReadByte();
@@ -243,6 +244,7 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
             d = ms.ToArray();
         }
         else if (IsUShortLen(ti.Type)) { int n = r.ReadUInt16(); if (n == 0xFFFF) return DBNull.Value; d = r.ReadBytes(n); }
+        else if (ti.Type is 0x63 or 0x23 or 0x22) { int n = r.ReadInt32(); if (n == -1) return DBNull.Value; d = r.ReadBytes(n); }
         else { int n = r.ReadByte(); if (n == 0) return DBNull.Value; d = r.ReadBytes(n); }
         switch (ti.Type)
         {
@@ -260,8 +262,8 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
                     : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d)).AddTicks((long)Math.Round(BitConverter.ToUInt32(d, 4) * 100000.0 / 3));
             case 0x28: return Day(d, 0);
             case 0x24: return new Guid(d);
-            case 0xA7 or 0xAF: return Encoding.Latin1.GetString(d);
-            case 0xE7 or 0xEF: return U.GetString(d);
+            case 0xA7 or 0xAF or 0x23: return Encoding.Latin1.GetString(d);
+            case 0xE7 or 0xEF or 0x63: return U.GetString(d);
             default: return d;
         }
     }
