@@ -327,6 +327,9 @@ public sealed partial class TSqlEngine
         return Procs[Connection.Database + "/" + key] = ParseProc(Lex(src));
     }
 
+    /// <summary>A parameter value that asks for the procedure's default.</summary>
+    public static readonly object Default = new();
+
     /// <summary>Runs a stored procedure; args by name (or by position when Name is null); returns its RETURN status.</summary>
     public int ExecuteProcedure(string name, IList<TSqlParam> args, List<TSqlResult> output)
     {
@@ -344,26 +347,22 @@ public sealed partial class TSqlEngine
         var f = new Frame();
         foreach (var a in args.Where(a => a.Name != null && !p.Params.Any(d => d.Name == VarName(a.Name))))
             throw new TSqlException($"{a.Name} is not a parameter for procedure {p.Name}.", 8145);
+        TSqlParam Arg(int k) => args.FirstOrDefault(x => x.Name != null && VarName(x.Name) == p.Params[k].Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
         for (int k = 0; k < p.Params.Count; k++)
         {
-            var d = p.Params[k];
-            var a = args.FirstOrDefault(x => x.Name != null && VarName(x.Name) == d.Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-            object v = a?.Value;
-            if (a == null || v is Tok)
-                v = d.Def != null ? Scalar(Sel(d.Def), new Frame())
-                    : throw new TSqlException($"Procedure or function '{p.Name}' expects parameter '@{d.Name}', which was not supplied.", 201);
-            f.Vars[d.Name] = new Var { Value = Coerce(v, d.Type), Type = d.Type };
+            var (pn, type, def, _) = p.Params[k];
+            var v = Arg(k)?.Value;
+            if (Arg(k) == null || v == Default)
+                v = def != null ? Scalar(Sel(def), new Frame())
+                    : throw new TSqlException($"Procedure or function '{p.Name}' expects parameter '@{pn}', which was not supplied.", 201);
+            f.Vars[pn] = new Var { Value = Coerce(v, type), Type = type };
         }
         bool nc = NoCount;
         try { Exec(p.Body, f, output); }
         finally
         {
             NoCount = nc;
-            for (int k = 0; k < p.Params.Count; k++)
-            {
-                var a = args.FirstOrDefault(x => x.Name != null && VarName(x.Name) == p.Params[k].Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-                if (a != null && a.Output) a.Value = f.Vars[p.Params[k].Name].Value ?? DBNull.Value;
-            }
+            for (int k = 0; k < p.Params.Count; k++) if (Arg(k) is { Output: true } a) a.Value = f.Vars[p.Params[k].Name].Value ?? DBNull.Value;
         }
         return f.Status;
     }
@@ -382,7 +381,7 @@ public sealed partial class TSqlEngine
                 var e = output ? a.GetRange(0, a.Count - 1) : a;
                 string pn = null;
                 if (e.Count > 2 && e[0].K == K.Var && e[1].Op("=")) { pn = e[0].T; e = e.GetRange(2, e.Count - 2); }
-                object v = e.Count == 1 && e[0].Is("DEFAULT") ? e[0] : e.Count == 1 && e[0].K == K.Var ? GetVar(f, e[0].T).Value : Scalar(Sel(e), f);
+                object v = e.Count == 1 && e[0].Is("DEFAULT") ? Default : e.Count == 1 && e[0].K == K.Var ? GetVar(f, e[0].T).Value : Scalar(Sel(e), f);
                 args.Add(new TSqlParam(pn, v, null, output));
                 outVars.Add(output && e.Count == 1 && e[0].K == K.Var ? e[0].T : null);
             }

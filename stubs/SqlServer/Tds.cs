@@ -134,7 +134,8 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
             {
                 var pn = U.GetString(r.ReadBytes(r.ReadByte() * 2)); byte st = r.ReadByte();
                 var ti = ReadType(r); types.Add(ti);
-                args.Add(new TSqlParam(pn == "" ? null : pn, ReadValue(r, ti), null, (st & 1) != 0));
+                var v = ReadValue(r, ti);
+                args.Add(new TSqlParam(pn == "" ? null : pn, (st & 2) != 0 ? TSqlEngine.Default : v, null, (st & 1) != 0));
             }
             if (r.BaseStream.Position < p.Length) r.ReadByte();
             var res = new List<TSqlResult>(); Exception err = null; int status = 0;

@@ -31,7 +31,7 @@ SQL
 
 # The stand-in: stop the one this script started before on this port, build, start, wait for the port.
 if [ -f "$run.pid" ]; then kill "$(cat "$run.pid")" 2>/dev/null || true; rm -f "$run.pid"; sleep 1; fi
-dotnet build "$here/SqlServer.csproj" -c Release -v q -nologo >/dev/null
+if ! out="$(dotnet build "$here/SqlServer.csproj" -c Release -v q -nologo 2>&1)"; then echo "$out" >&2; exit 1; fi
 nohup dotnet "$here/bin/Release/net10.0/SqlServer.dll" --port "$port" "${dbs[@]}" \
   --pg "Host=127.0.0.1;Port=$pgport;Username=adspanel;Password=adspanel" >"$run.log" 2>&1 &
 echo $! >"$run.pid"
