@@ -50,7 +50,7 @@ public sealed partial class TSqlEngine
         if (j + 1 < t.Count && t[j].Is("WITH") && t[j + 1].Is("TIES")) t.RemoveRange(j, 2);
         int e = i, d = 0;
         for (; e < t.Count; e++) { if (t[e].Op("(")) d++; else if (t[e].Op(")") && d-- == 0) break; }
-        t.InsertRange(e, [Raw("LIMIT ("), .. n, Raw(")")]);
+        t.InsertRange(e, [Raw("LIMIT"), Raw("("), .. n, Raw(")")]);
     }
 
     // '+' between strings → '||': a '+' next to a string literal, a text variable, a text column or a string
