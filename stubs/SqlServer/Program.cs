@@ -8,7 +8,7 @@ using Npgsql;
 using SqlServerStandIn;
 
 int port = 14330;
-string pg = "Host=127.0.0.1;Username=adspanel;Password=adspanel;Include Error Detail=true";
+string pg = TSqlEngine.DefaultServer;
 var dbs = new List<(string Name, string Folder)>();
 for (int i = 0; i < args.Length; i++)
     switch (args[i])

@@ -25,6 +25,8 @@ public sealed class TSqlException(string message, int number = 50000) : Exceptio
 
 public sealed partial class TSqlEngine
 {
+    /// <summary>The PostgreSQL server and role that start.sh sets up (databases are named by ConnectionString).</summary>
+    public const string DefaultServer = "Host=127.0.0.1;Username=adspanel;Password=adspanel";
     public NpgsqlConnection Connection { get; }
     public bool NoCount;
     NpgsqlTransaction tx;
@@ -130,13 +132,13 @@ public sealed partial class TSqlEngine
         return t.Count - 1;
     }
 
-    static List<List<Tok>> Split(List<Tok> t, string sep = ",")
+    static List<List<Tok>> Split(List<Tok> t)
     {
         var r = new List<List<Tok>> { new() };
         for (int d = 0, i = 0; i < t.Count; i++)
         {
             if (t[i].Op("(")) d++; else if (t[i].Op(")")) d--;
-            if (d == 0 && t[i].Op(sep)) r.Add([]); else r[^1].Add(t[i]);
+            if (d == 0 && t[i].Op(",")) r.Add([]); else r[^1].Add(t[i]);
         }
         return r;
     }
@@ -412,7 +414,7 @@ public sealed partial class TSqlEngine
             else if (n == low) n = local.GetValueOrDefault(low) ?? cat.Names.GetValueOrDefault(low) ?? n;
             var type = r.GetFieldType(i); conv[i] = x => x;
             string special = cat.Special.GetValueOrDefault(low), pgt = r.GetDataTypeName(i);
-            if (type == typeof(short) && special == "bit") { type = typeof(bool); conv[i] = x => Convert.ToInt16(x) != 0; }
+            if ((type == typeof(short) || type == typeof(int)) && special == "bit") { type = typeof(bool); conv[i] = x => Convert.ToInt32(x) != 0; }
             else if (type == typeof(short) && special == "tinyint") { type = typeof(byte); conv[i] = x => Convert.ToByte(x); }
             else if (pgt == "timestamp with time zone") conv[i] = x => ((DateTime)x).ToLocalTime();
             else if (type == typeof(DateOnly)) { type = typeof(DateTime); conv[i] = x => ((DateOnly)x).ToDateTime(TimeOnly.MinValue); }

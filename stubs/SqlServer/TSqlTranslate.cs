@@ -65,7 +65,7 @@ public sealed partial class TSqlEngine
         var cat = Catalog();
         var chain = new int[t.Count]; var stack = new Stack<int>(); int id = 0, cur = 0;
         var marked = new HashSet<int>();
-        bool TextVar(Tok k) => f.Vars.TryGetValue(VarName(k.T), out var v) && (v.Type is "nvarchar" or "varchar" or "char" or "nchar" or "text" or "ntext" or "sysname" || (v.Type == null && v.Value is string));
+        bool TextVar(Tok k) => f.Vars.TryGetValue(VarName(k.T), out var v) && (IsTextType(v.Type) || (v.Type == null && v.Value is string));
         bool TextCall(int fn, int open)
         {
             if (TextFns.Contains(t[fn].T)) return true;

@@ -21,7 +21,7 @@ ver="$(ls /usr/lib/postgresql | sort -n | tail -1)"
 pg_lsclusters -h | grep -q "^$ver main" || pg_createcluster "$ver" main >/dev/null
 pg_lsclusters -h | grep -q "^$ver main .* online" || pg_ctlcluster "$ver" main start
 pgport="$(pg_lsclusters -h | awk -v v="$ver" '$1 == v && $2 == "main" {print $3}')"
-su postgres -s /bin/sh -c "psql -q -p $pgport" <<'SQL'
+su postgres -s /bin/sh -c "cd / && psql -q -p $pgport" <<'SQL'
 DO $$BEGIN
   IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'adspanel') THEN
     CREATE ROLE adspanel LOGIN SUPERUSER PASSWORD 'adspanel';
@@ -30,7 +30,10 @@ END$$;
 SQL
 
 # The stand-in: stop the one this script started before on this port, build, start, wait for the port.
-if [ -f "$run.pid" ]; then kill "$(cat "$run.pid")" 2>/dev/null || true; rm -f "$run.pid"; sleep 1; fi
+if [ -f "$run.pid" ]; then
+  pid="$(cat "$run.pid")"; rm -f "$run.pid"
+  if grep -qs SqlServer.dll "/proc/$pid/cmdline"; then kill "$pid"; sleep 1; fi
+fi
 if ! out="$(dotnet build "$here/SqlServer.csproj" -c Release -v q -nologo 2>&1)"; then echo "$out" >&2; exit 1; fi
 nohup dotnet "$here/bin/Release/net10.0/SqlServer.dll" --port "$port" "${dbs[@]}" \
   --pg "Host=127.0.0.1;Port=$pgport;Username=adspanel;Password=adspanel" >"$run.log" 2>&1 &
