@@ -46,8 +46,6 @@ public sealed partial class TSqlEngine
         List<Tok> n;
         if (t[j + 1].Op("(")) { int c = Close(t, j + 1); n = t.GetRange(j + 2, c - j - 2); t.RemoveRange(j, c - j + 1); }
         else { n = [t[j + 1]]; t.RemoveRange(j, 2); }
-        if (j < t.Count && t[j].Is("PERCENT")) t.RemoveAt(j);
-        if (j + 1 < t.Count && t[j].Is("WITH") && t[j + 1].Is("TIES")) t.RemoveRange(j, 2);
         int e = i, d = 0;
         for (; e < t.Count; e++) { if (t[e].Op("(")) d++; else if (t[e].Op(")") && d-- == 0) break; }
         t.InsertRange(e, [Raw("LIMIT"), Raw("("), .. n, Raw(")")]);
@@ -125,23 +123,17 @@ public sealed partial class TSqlEngine
 
     static readonly HashSet<string> NotColumns = new(StringComparer.OrdinalIgnoreCase) { "CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX" };
 
-    // CREATE/ALTER TABLE: column types, IDENTITY, CLUSTERED, ON [PRIMARY], COLLATE, ASC/DESC in keys; CREATE SCHEMA.
+    // CREATE/ALTER TABLE: column types, IDENTITY, CLUSTERED; CREATE SCHEMA.
     static void Ddl(List<Tok> t)
     {
-        if (t.Count > 2 && t[1].Is("SCHEMA"))
-        {
-            int a = t.FindIndex(x => x.Is("AUTHORIZATION")); if (a > 0) t.RemoveRange(a, t.Count - a);
-            t.Insert(2, Raw("IF NOT EXISTS")); return;
-        }
+        if (t.Count > 2 && t[1].Is("SCHEMA")) { t.Insert(2, Raw("IF NOT EXISTS")); return; }
         t.RemoveAll(x => x.Is("CLUSTERED") || x.Is("NONCLUSTERED"));
         if (t.Count < 3 || !t[1].Is("TABLE")) return;
         for (int i = 2, d = 0; i < t.Count; i++)
         {
             var k = t[i];
-            if (k.Op("(")) { d++; if (i > 0 && (t[i - 1].Is("KEY") || t[i - 1].Is("UNIQUE"))) for (int c = Close(t, i), j = c - 1; j > i; j--) if (t[j].Is("ASC") || t[j].Is("DESC")) t.RemoveAt(j); continue; }
+            if (k.Op("(")) { d++; continue; }
             if (k.Op(")")) { d--; continue; }
-            if ((k.Is("ON") || k.Is("TEXTIMAGE_ON")) && i + 1 < t.Count && t[i + 1].Low == "primary") { t.RemoveRange(i, 2); i--; continue; }
-            if (k.Is("COLLATE")) { t.RemoveRange(i, 2); i--; continue; }
             if (k.Is("IDENTITY"))
             {
                 string s = "1", inc = "1"; int n = 1;

@@ -259,8 +259,7 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
                     return new decimal(BitConverter.ToInt32(b), BitConverter.ToInt32(b, 4), BitConverter.ToInt32(b, 8), d[0] == 0, ti.Scale);
                 }
             case 0x6F:
-                return d.Length == 4 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(d)).AddMinutes(BitConverter.ToUInt16(d, 2))
-                    : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d)).AddTicks((long)Math.Round(BitConverter.ToUInt32(d, 4) * 100000.0 / 3));
+                return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d)).AddTicks((long)Math.Round(BitConverter.ToUInt32(d, 4) * 100000.0 / 3));
             case 0x28: return Day(d, 0);
             case 0x24: return new Guid(d);
             case 0xA7 or 0xAF or 0x23: return Encoding.Latin1.GetString(d);
@@ -303,9 +302,7 @@ sealed class TdsSession(Stream s, Func<string, NpgsqlConnection> open, Action<st
             case 0x6F:
                 {
                     var t = Convert.ToDateTime(v); if (t.Year < 1753) t = new DateTime(1753, 1, 1);
-                    int day = (t.Date - new DateTime(1900, 1, 1)).Days;
-                    d = ti.Len == 4 ? [.. BitConverter.GetBytes((ushort)day), .. BitConverter.GetBytes((ushort)t.TimeOfDay.TotalMinutes)]
-                        : [.. BitConverter.GetBytes(day), .. BitConverter.GetBytes((uint)Math.Round(t.TimeOfDay.Ticks * 3 / 100000.0))];
+                    d = [.. BitConverter.GetBytes((t.Date - new DateTime(1900, 1, 1)).Days), .. BitConverter.GetBytes((uint)Math.Round(t.TimeOfDay.Ticks * 3 / 100000.0))];
                     break;
                 }
             case 0x28: d = Days(Convert.ToDateTime(v)); break;
