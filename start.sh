@@ -2,6 +2,8 @@
 # Starts the example host with the plug-in and the stand-ins it needs. Usage: ./start.sh [ModuleName]
 set -euo pipefail
 cd "$(dirname "$0")"
+# The local database: the SQL Server stand-in over PostgreSQL, loaded fresh from db/.
+stubs/SqlServer/start.sh db 14330
 dotnet build example/ExampleHost.csproj -v q -nologo
 cd example/bin/Debug/net48
 # The plug-in names its files with Windows separators (StartupPath + "\\x.cfg"); Mono maps them.
