@@ -28,6 +28,7 @@ namespace AdsPanel
 		private DataSet dsMain = new DataSet();
 		private string MainTableName = "MainTable";
 		private string EmdSendFromSaleLogTableName = "EmdSendFromSaleLogTable";
+		private bool isLoading = true;
 
 		public FSendDataToEMYaam()
 		{

@@ -33,7 +33,7 @@ namespace DevExpress.XtraEditors
         public DashStyle LineStyle { get; set; }
     }
 
-    public class SimpleButton : Button
+    public partial class SimpleButton : Button
     {
         public SimpleButton() { Appearance = new AppearanceObject(this); }
         public AppearanceObject Appearance { get; }

@@ -1,0 +1,1 @@
+namespace AdsPanel { public static class q { public static string ck(int id) { return id.ToString(); } } }

@@ -1,0 +1,59 @@
+// Stand-in for the host SDK's members the plug-in's dialogs call: the loading form's overloads (run a
+// process behind the loading form, then the action for success or failure) and the grid helper that
+// focuses a row by its key.
+using System;
+using System.Data;
+using DevExpress.XtraGrid.Views.Grid;
+
+namespace PluginInterface
+{
+    public partial class FormPlugin
+    {
+        private const string LoadingMessage = "Түр хүлээнэ үү";
+
+        public static bool ShowLoading(FLoadingForm.TheProcess process) =>
+            ShowLoading(process, null, null, LoadingMessage);
+
+        public static bool ShowLoading(FLoadingForm.TheProcess process, FLoadingForm.TheActionIfSucceed ifSucceed) =>
+            ShowLoading(process, ifSucceed, null, LoadingMessage);
+
+        public static bool ShowLoading(FLoadingForm.TheProcess process, FLoadingForm.TheActionIfSucceed ifSucceed, string message) =>
+            ShowLoading(process, ifSucceed, null, message);
+
+        /// <summary>
+        /// Runs the process behind the loading form; then runs ifSucceed, or, when the process threw,
+        /// reports the error and runs ifFailed. True when the process succeeded.
+        /// </summary>
+        public static bool ShowLoading(FLoadingForm.TheProcess process, FLoadingForm.TheActionIfSucceed ifSucceed, Action ifFailed, string message)
+        {
+            Exception error = null;
+            FLoadingForm.Run(() =>
+            {
+                try { process(); }
+                catch (Exception ex) { error = ex; }
+            }, message);
+            if (error == null)
+            {
+                ifSucceed?.Invoke();
+                return true;
+            }
+            SetOrShowErrMsg(error.Message);
+            ifFailed?.Invoke();
+            return false;
+        }
+
+        /// <summary>Focuses the grid's row whose key field holds the id.</summary>
+        public static void SetFocusNewRow_OnGrid(GridView view, DataTable table, int rowId, string keyField)
+        {
+            for (int rowHandle = 0; rowHandle < view.RowCount; rowHandle++)
+            {
+                object key = view.GetRowCellValue(rowHandle, keyField);
+                if (key != null && key != DBNull.Value && Convert.ToInt32(key) == rowId)
+                {
+                    view.FocusedRowHandle = rowHandle;
+                    return;
+                }
+            }
+        }
+    }
+}
