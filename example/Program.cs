@@ -23,9 +23,16 @@ namespace ExampleHost
             System.Reflection.Assembly.Load("AdsPanel");
 
             Application.EnableVisualStyles();
+            // As the host does: an error a module's handler throws is reported, and the host goes on.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Form main = new Form { Text = "Host", Size = new Size(1000, 700), StartPosition = FormStartPosition.CenterScreen };
             ListBox log = new ListBox { Dock = DockStyle.Bottom, Height = 180, Name = "log" };
             main.Controls.Add(log);
+            Application.ThreadException += (s, e) =>
+            {
+                Console.Error.WriteLine(e.Exception);
+                log.Items.Add("error: " + e.Exception.Message);
+            };
             if (args.Length > 0)
                 main.Shown += (s, e) => main.BeginInvoke((Action)(() =>
                 {

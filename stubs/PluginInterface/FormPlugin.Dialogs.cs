@@ -1,8 +1,11 @@
 // Stand-in for the host SDK's members the plug-in's dialogs call: the loading form's overloads (run a
-// process behind the loading form, then the action for success or failure) and the grid helper that
-// focuses a row by its key.
+// process behind the loading form, then the action for success or failure), the grid helper that
+// focuses a row by its key, and how the host's module opener treats errors of a module's Load and Shown.
 using System;
+using System.ComponentModel;
 using System.Data;
+using System.Reflection;
+using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 
 namespace PluginInterface
@@ -53,6 +56,32 @@ namespace PluginInterface
                     view.FocusedRowHandle = rowHandle;
                     return;
                 }
+            }
+        }
+
+        /// <summary>
+        /// As Windows Forms does on Windows, where Load and Shown are raised from the message loop: an
+        /// exception their handlers throw goes to Application.ThreadException and the form stays open.
+        /// (Mono raises both inside ShowDialog, where the exception would end the dialog.)
+        /// </summary>
+        internal static void ReportLoadAndShownErrors(Form form)
+        {
+            EventHandlerList events = (EventHandlerList)typeof(Component)
+                .GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            foreach (string name in new[] { "LoadEvent", "ShownEvent", "EVENT_LOAD", "EVENT_SHOWN" })
+            {
+                object key = typeof(Form).GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+                EventHandler handlers = key == null ? null : events[key] as EventHandler;
+                if (handlers == null) continue;
+                events.RemoveHandler(key, handlers);
+                events.AddHandler(key, (EventHandler)((sender, e) =>
+                {
+                    foreach (EventHandler handler in handlers.GetInvocationList())
+                    {
+                        try { handler(sender, e); }
+                        catch (Exception ex) { Application.OnThreadException(ex); }
+                    }
+                }));
             }
         }
     }

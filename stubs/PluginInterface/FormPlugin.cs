@@ -51,6 +51,7 @@ namespace PluginInterface
                 return result;
             using (Form form = (Form)Activator.CreateInstance(type))
             {
+                ReportLoadAndShownErrors(form);
                 FormPlugin plugin = form as FormPlugin;
                 if (plugin != null)
                     result.dialogResult = plugin.ShowDialog(null, args as object[] ?? (args == null ? null : new[] { args }));
