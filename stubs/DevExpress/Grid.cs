@@ -272,7 +272,7 @@ namespace DevExpress.XtraGrid.Views.Base
             set
             {
                 if (Grid == null || value < 0 || value >= Grid.Rows.Count) return;
-                DataGridViewColumn first = Grid.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+                DataGridViewColumn first = Grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).FirstOrDefault();
                 if (first == null) return;
                 Grid.CurrentCell = Grid.Rows[value].Cells[first.Index];
                 if (Grid.SelectionMode == DataGridViewSelectionMode.FullRowSelect)
