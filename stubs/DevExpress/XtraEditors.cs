@@ -24,9 +24,17 @@ namespace DevExpress.XtraEditors
 
     public class LabelControl : Label
     {
-        public LabelControl() { Appearance = new AppearanceObject(this); }
+        private LabelAutoSizeMode autoSizeMode;
+
+        public LabelControl() { Appearance = new AppearanceObject(this); AutoSize = true; }
         public AppearanceObject Appearance { get; }
-        public new LabelAutoSizeMode AutoSizeMode { get; set; }
+
+        /// <summary>As in DevExpress: the label fits its text, except Vertical (fixed width, wrapped) and None.</summary>
+        public LabelAutoSizeMode AutoSizeMode
+        {
+            get { return autoSizeMode; }
+            set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; }
+        }
         public Color LineColor { get; set; }
         public LineLocation LineLocation { get; set; }
         public LabelLineOrientation LineOrientation { get; set; }
