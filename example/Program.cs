@@ -26,6 +26,8 @@ namespace ExampleHost
             System.Reflection.Assembly.Load("AdsPanel");
 
             Application.EnableVisualStyles();
+            // As the host does: an error a module's handler throws is reported, and the host goes on.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Form main = new Form { Text = "Host", Size = new Size(1000, 700), StartPosition = FormStartPosition.CenterScreen };
             ListBox log = new ListBox { Dock = DockStyle.Bottom, Height = 180, Name = "log", HorizontalScrollbar = true };
             main.Controls.Add(log);

@@ -24,16 +24,24 @@ namespace DevExpress.XtraEditors
 
     public class LabelControl : Label
     {
-        public LabelControl() { Appearance = new AppearanceObject(this); }
+        private LabelAutoSizeMode autoSizeMode;
+
+        public LabelControl() { Appearance = new AppearanceObject(this); AutoSize = true; }
         public AppearanceObject Appearance { get; }
-        public new LabelAutoSizeMode AutoSizeMode { get; set; }
+
+        /// <summary>As in DevExpress: the label fits its text, except Vertical (fixed width, wrapped) and None.</summary>
+        public LabelAutoSizeMode AutoSizeMode
+        {
+            get { return autoSizeMode; }
+            set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; }
+        }
         public Color LineColor { get; set; }
         public LineLocation LineLocation { get; set; }
         public LabelLineOrientation LineOrientation { get; set; }
         public DashStyle LineStyle { get; set; }
     }
 
-    public class SimpleButton : Button
+    public partial class SimpleButton : Button
     {
         public SimpleButton() { Appearance = new AppearanceObject(this); }
         public AppearanceObject Appearance { get; }
