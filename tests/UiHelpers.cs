@@ -61,3 +61,29 @@ namespace AdsPanel.Tests
         public void Dispose() => listener.Close();
     }
 }
+
+namespace AdsPanel.Tests
+{
+    /// <summary>Answers the message boxes the code shows (Mono's MessageBoxForm) and keeps their texts.</summary>
+    public sealed class MessageBoxes : IDisposable
+    {
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+        public readonly List<string> Texts = new List<string>();
+
+        public MessageBoxes(DialogResult answer = DialogResult.OK)
+        {
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (form.GetType().Name != "MessageBoxForm") continue;
+                    Texts.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form));
+                    form.DialogResult = answer;
+                }
+            };
+            timer.Start();
+        }
+
+        public void Dispose() => timer.Dispose();
+    }
+}
