@@ -1,0 +1,44 @@
+#!/usr/bin/env bash
+# Builds and starts the services stand-in in the background (log: stubs/Services/services.log) and waits
+# for its port. It needs PostgreSQL (Debian's package): started here when it does not answer, with a role
+# "services" that may create the central database, which the stand-in drops, creates and loads from
+# central/*.sql at each start. Usage: stubs/Services/start.sh [port] [files folder]
+# (defaults: 5080, stubs/Services/files; host.cfg's webapi_url names the same port).
+set -euo pipefail
+cd "$(dirname "$0")"
+here=$(pwd)
+port=${1:-${SERVICES_PORT:-5080}}
+files=${2:-${SERVICES_FILES:-$here/files}}
+mkdir -p "$files"
+
+if ! command -v pg_isready >/dev/null; then
+  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq postgresql >/dev/null
+fi
+if ! pg_isready -q -h 127.0.0.1 -p 5432; then
+  cluster=$(pg_lsclusters -h 2>/dev/null | awk 'NR==1 {print $1" "$2}')
+  if [ -z "$cluster" ]; then pg_createcluster 15 main >/dev/null; cluster="15 main"; fi
+  pg_ctlcluster $cluster start
+  for _ in $(seq 1 30); do pg_isready -q -h 127.0.0.1 -p 5432 && break; sleep 1; done
+fi
+runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 -c "DO \$\$ BEGIN
+  IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'services') THEN CREATE ROLE services LOGIN CREATEDB PASSWORD 'services'; END IF;
+END \$\$;" >/dev/null
+
+# One already listening on the port is stopped first (it was started by this script: its pid file).
+if [ -f services.pid ] && kill -0 "$(cat services.pid)" 2>/dev/null; then
+  kill "$(cat services.pid)"; sleep 1
+fi
+dotnet build Services.csproj -v q -nologo -o bin/out >/dev/null
+nohup dotnet bin/out/Services.dll --port "$port" --files "$files" --central "$here/central" >services.log 2>&1 &
+echo $! >services.pid
+for _ in $(seq 1 60); do
+  if curl -s -o /dev/null "http://127.0.0.1:$port/"; then
+    echo "services stand-in on http://127.0.0.1:$port (files: $files, log: $here/services.log)"
+    exit 0
+  fi
+  if ! kill -0 "$(cat services.pid)" 2>/dev/null; then break; fi
+  sleep 1
+done
+echo "services stand-in did not start; its log:" >&2
+cat services.log >&2
+exit 1
