@@ -268,7 +268,7 @@ namespace AdsPanel
 			string Output_HttpData = string.Empty;
 			try
 			{
-				using (var request = new HttpRequestMessage(HttpMethod.Post, "https://data.emd.mn:580/xes/data_balance/submit"))
+				using (var request = new HttpRequestMessage(HttpMethod.Post, FormPlugin.DefaultSettings.EMYaam_SubmitURL))
 				{
 					request.Headers.Add("Authorization", "Basic <credentials>");
 					request.Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(input), Encoding.UTF8, "application/json");

@@ -148,7 +148,7 @@ namespace AdsPanel
         {
             try
             {
-                string url = "http://www.insurance-check.example/data.php?warehouse_id=" + Guid.NewGuid().ToString();
+                string url = FormPlugin.DefaultSettings.InsuranceCheckURL + "?warehouse_id=" + Guid.NewGuid().ToString();
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
                 req.Method = WebRequestMethods.Http.Post;
                 req.ContentType = "application/x-www-form-urlencoded";

@@ -37,6 +37,24 @@ namespace PluginInterface
             public static string FileArchive_Folder = "", FileArchive_DownloadURL = "";
             public static string ExportImport_Upload_UserName = "", ExportImport_Upload_Password = "";
             public static string ExportImport_UploadURL = "", ExportImport_DownloadURL = "";
+
+            // The insurance services' fixed addresses, as settings: unless the host sets them, the services
+            // stand-in's routes at WebApiUrl.
+            private static string emyaamSubmitUrl, insuranceCheckUrl;
+
+            /// <summary>The insurance ministry's data-balance submit (FSendDataToEMYaam).</summary>
+            public static string EMYaam_SubmitURL
+            {
+                get { return emyaamSubmitUrl ?? WebApiUrl.TrimEnd('/') + "/xes/data_balance/submit"; }
+                set { emyaamSubmitUrl = value; }
+            }
+
+            /// <summary>The insurance service's reachability check (FSetNDCred).</summary>
+            public static string InsuranceCheckURL
+            {
+                get { return insuranceCheckUrl ?? WebApiUrl.TrimEnd('/') + "/data.php"; }
+                set { insuranceCheckUrl = value; }
+            }
         }
     }
 }

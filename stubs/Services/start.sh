@@ -32,7 +32,7 @@ dotnet build Services.csproj -v q -nologo -o bin/out >/dev/null
 nohup dotnet bin/out/Services.dll --port "$port" --files "$files" --central "$here/central" >services.log 2>&1 &
 echo $! >services.pid
 for _ in $(seq 1 60); do
-  if curl -s -o /dev/null "http://127.0.0.1:$port/"; then
+  if (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then
     echo "services stand-in on http://127.0.0.1:$port (files: $files, log: $here/services.log)"
     exit 0
   fi
