@@ -124,7 +124,8 @@ namespace AdsPanel.Tests
             finally
             {
                 FormPlugin.DefaultSettings.UpdateURL = saveUpdateUrl;
-                if (File.Exists(adsData)) File.Delete(adsData);
+                foreach (string file in new[] { adsData, Application.StartupPath + "\\tmpAdsData.xml" })
+                    if (File.Exists(file)) File.Delete(file);
             }
         }
 
