@@ -9,7 +9,7 @@
 // - the tax (POSAPI / e-barimt), insurance (EMD) and payment (QPay) services: each answers from the
 //   central database's tables (central/03_services.sql), which a test or try fills through exec_sql.
 //   Sign-in answers a token to any filled user; payment answers unpaid.
-// Usage: Services [--port 5080] [--files DIR] [--central DIR] [--pg CONNECTIONSTRING] [--db NAME]
+// Usage: Services [--port 5080] [--files DIR] [--central DIR] [--data DIR] [--pg CONNECTIONSTRING] [--db NAME]
 using System.Data;
 using System.Text;
 using System.Text.Json;
@@ -31,6 +31,13 @@ string filesDir = Path.GetFullPath(opt["files"]);
 Directory.CreateDirectory(filesDir);
 Central central = new Central(opt["pg"], opt["db"]);
 central.LoadFresh(opt["central"]);
+// Rows a try brings along (--data DIR: *.sql files of T-SQL batches, run after the schema).
+if (opt.TryGetValue("data", out string dataDir) && dataDir.Length > 0)
+    foreach (string file in Directory.GetFiles(dataDir, "*.sql").Order(StringComparer.Ordinal))
+        foreach (string batch in System.Text.RegularExpressions.Regex.Split(File.ReadAllText(file), @"^\s*GO\s*;?\s*$",
+                     System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            if (batch.Trim().Length > 0)
+                central.Batch(batch, new List<SqlParam>());
 
 WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
 builder.WebHost.UseUrls("http://127.0.0.1:" + opt["port"]);
