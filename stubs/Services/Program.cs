@@ -41,7 +41,14 @@ if (opt.TryGetValue("data", out string dataDir) && dataDir.Length > 0)
 
 WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
 builder.WebHost.UseUrls("http://127.0.0.1:" + opt["port"]);
+builder.Logging.SetMinimumLevel(LogLevel.Warning);
 WebApplication app = builder.Build();
+// One log line a call: time, method, route, status.
+app.Use(async (ctx, next) =>
+{
+    await next();
+    Console.WriteLine(DateTime.Now.ToString("HH:mm:ss") + " " + ctx.Request.Method + " " + ctx.Request.Path + " " + ctx.Response.StatusCode);
+});
 
 // The SDK's connectivity check reads the root.
 app.MapGet("/", () => "AdsPanel services stand-in");
@@ -58,7 +65,7 @@ foreach (string method in new[] { "exec_sql", "exec_sql_query", "exec_sql_webtok
         }
         catch (Exception ex)
         {
-            Console.Error.WriteLine(method + ": " + ex.Message + " | " + input.Query);
+            Console.WriteLine(method + ": " + ex.Message + " | " + input.Query);
             return Results.Text(ex.Message, statusCode: 500);
         }
     });
@@ -78,7 +85,7 @@ IResult Tables(Func<List<DataTable>> run)
     }
     catch (Exception ex)
     {
-        Console.Error.WriteLine(ex.Message);
+        Console.WriteLine("  " + ex.Message);
         return Results.Text(Json.Tables(false, ex.Message, new List<DataTable>()), "application/json");
     }
 }
