@@ -5,7 +5,6 @@
 using System.Collections.Concurrent;
 using System.Data;
 using System.Globalization;
-using System.Text;
 using Npgsql;
 using NpgsqlTypes;
 
@@ -26,11 +25,12 @@ public sealed class TSqlException(string message, int number = 50000) : Exceptio
 
 public sealed partial class TSqlEngine
 {
+    /// <summary>The PostgreSQL server and role that start.sh sets up (databases are named by ConnectionString).</summary>
+    public const string DefaultServer = "Host=127.0.0.1;Username=adspanel;Password=adspanel";
     public NpgsqlConnection Connection { get; }
     public bool NoCount;
     NpgsqlTransaction tx;
     int rowCount;
-    public bool InTransaction => tx != null;
     public TSqlEngine(NpgsqlConnection openConnection) { Connection = openConnection; }
 
     sealed class Var { public object Value; public string Type; }
@@ -74,7 +74,6 @@ public sealed partial class TSqlEngine
         public bool Op(string o) => K == K.Op && T == o;
         public bool Ident => K is K.Word or K.Quoted;
         public string Low => K == K.Quoted ? Orig.ToLowerInvariant() : T.ToLowerInvariant();
-        public override string ToString() => T;
     }
 
     public static List<Tok> Lex(string s)
@@ -106,6 +105,11 @@ public sealed partial class TSqlEngine
                 for (i++; i < n && (char.IsLetterOrDigit(s[i]) || s[i] is '_' or '@' or '#' or '$'); i++) { }
                 r.Add(new Tok(c == '@' ? K.Var : K.Word, s[st..i]));
             }
+            else if (c == '0' && At(i + 1) is 'x' or 'X')
+            {
+                for (i += 2; i < n && char.IsAsciiHexDigit(s[i]); i++) { }
+                r.Add(new Tok(K.Num, $"'\\x{s[(st + 2)..i]}'::bytea"));
+            }
             else if (char.IsDigit(c) || (c == '.' && char.IsDigit(At(i + 1))))
             {
                 for (i++; i < n && (char.IsDigit(s[i]) || s[i] == '.' || ((s[i] is 'e' or 'E') && char.IsDigit(At(i + 1)))); i++) { }
@@ -114,7 +118,7 @@ public sealed partial class TSqlEngine
             else
             {
                 string two = i + 1 < n ? s.Substring(i, 2) : "";
-                bool isTwo = two is "<=" or ">=" or "<>" or "!=" or "||" or "::" or "+=" or "-=";
+                bool isTwo = two is "<=" or ">=" or "<>" or "!=" or "||" or "::";
                 i += isTwo ? 2 : 1; r.Add(new Tok(K.Op, isTwo ? two : c.ToString()));
             }
         }
@@ -128,13 +132,13 @@ public sealed partial class TSqlEngine
         return t.Count - 1;
     }
 
-    static List<List<Tok>> Split(List<Tok> t, string sep = ",")
+    static List<List<Tok>> Split(List<Tok> t)
     {
         var r = new List<List<Tok>> { new() };
         for (int d = 0, i = 0; i < t.Count; i++)
         {
             if (t[i].Op("(")) d++; else if (t[i].Op(")")) d--;
-            if (d == 0 && t[i].Op(sep)) r.Add([]); else r[^1].Add(t[i]);
+            if (d == 0 && t[i].Op(",")) r.Add([]); else r[^1].Add(t[i]);
         }
         return r;
     }
@@ -151,7 +155,7 @@ public sealed partial class TSqlEngine
     { "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "BEGIN", "END", "RETURN", "EXEC", "EXECUTE",
       "CREATE", "DROP", "ALTER", "TRUNCATE", "PRINT", "WHILE", "COMMIT", "ROLLBACK", "GRANT", "USE" };
     static readonly HashSet<string> Joiners = new(StringComparer.OrdinalIgnoreCase)
-    { "UNION", "ALL", "EXCEPT", "INTERSECT", "ON", "AS", "DELETE", "UPDATE", "(" };
+    { "UNION", "ALL", "EXCEPT", "INTERSECT", "AS", "(" };
 
     sealed class Parser(List<Tok> t)
     {
@@ -198,7 +202,8 @@ public sealed partial class TSqlEngine
                 if (depth == 0 && cases == 0 && k.K == K.Word && Starters.Contains(k.T))
                 {
                     var prev = r.Count > 0 ? r[^1] : head;
-                    bool joined = prev != null && Joiners.Contains(prev.T);
+                    bool joined = prev != null && (Joiners.Contains(prev.T) || (prev.Is("ON") && (k.Is("DELETE") || k.Is("UPDATE")))
+                        || ((prev.Is("DELETE") || prev.Is("UPDATE")) && k.Is("SET")));
                     if (!joined && !seen && head != null &&
                         ((head.Is("INSERT") && k.Is("SELECT")) || (head.Is("UPDATE") && k.Is("SET")) || head.Is("WITH")))
                         seen = joined = true;
@@ -240,15 +245,12 @@ public sealed partial class TSqlEngine
                 }
                 return;
             case "SET":
-                if (t.Count > 2 && t[1].K == K.Var && (t[2].Op("=") || t[2].Op("+=") || t[2].Op("-=")))
+                if (t.Count > 2 && t[1].K == K.Var && t[2].Op("="))
                 {
                     var v = GetVar(f, t[1].T);
-                    var e = t.GetRange(3, t.Count - 3);
-                    if (!t[2].Op("=")) e = [t[1], new Tok(K.Op, t[2].T[..1]), new Tok(K.Op, "("), .. e, new Tok(K.Op, ")")];
-                    v.Value = Coerce(Scalar(Sel(e), f), v.Type);
+                    v.Value = Coerce(Scalar(Sel(t.GetRange(3, t.Count - 3)), f), v.Type);
                 }
                 else if (t.Count > 2 && t[1].Is("NOCOUNT")) NoCount = t[2].Is("ON");
-                else if (t.Count > 2 && t[1].Is("IDENTITY_INSERT") && t[^1].Is("OFF")) Query(Lex("SELECT tsql.fix_identity()"), f, null);
                 return;   // other SET options are accepted and ignored
             case "RETURN":
                 if (t.Count > 1) f.Status = Convert.ToInt32(Scalar(Sel(t.GetRange(1, t.Count - 1)), f));
@@ -259,6 +261,7 @@ public sealed partial class TSqlEngine
             case "ROLLBACK": Rollback(); return;
             case "EXEC": case "EXECUTE": CallFromBatch(t, f, o); return;
             case "SELECT":
+                t = [.. t];
                 var targets = Assignments(t);
                 if (targets.Count > 0)
                 {
@@ -306,6 +309,7 @@ public sealed partial class TSqlEngine
     DataTable Query(List<Tok> t, Frame f, List<TSqlResult> o)
     {
         var used = new HashSet<string>();
+        var cat = Catalog();
         var sql = Translate(t, f, used);
         bool ddl = t[0].Is("CREATE") || t[0].Is("ALTER") || t[0].Is("DROP");
         for (int attempt = 0; ; attempt++)
@@ -327,7 +331,7 @@ public sealed partial class TSqlEngine
                 DataTable dt = null;
                 using (var r = cmd.ExecuteReader())
                 {
-                    if (r.FieldCount > 0) dt = ReadTable(r, t);
+                    if (r.FieldCount > 0) dt = ReadTable(r, t, cat);
                     else rowCount = Math.Max(0, r.RecordsAffected);
                 }
                 if (tx != null) tx.Release("s");
@@ -371,7 +375,7 @@ public sealed partial class TSqlEngine
     {
         "int" => NpgsqlDbType.Integer, "bigint" => NpgsqlDbType.Bigint, "smallint" or "tinyint" or "bit" => NpgsqlDbType.Smallint,
         "decimal" or "numeric" or "money" or "smallmoney" => NpgsqlDbType.Numeric, "float" => NpgsqlDbType.Double, "real" => NpgsqlDbType.Real,
-        "datetime" or "smalldatetime" or "datetime2" => NpgsqlDbType.Timestamp, "date" => NpgsqlDbType.Date, "time" => NpgsqlDbType.Time,
+        "datetime" or "smalldatetime" or "datetime2" => NpgsqlDbType.Timestamp, "date" => NpgsqlDbType.Date,
         "uniqueidentifier" => NpgsqlDbType.Uuid, "varbinary" or "binary" or "image" => NpgsqlDbType.Bytea, _ => null
     };
 
@@ -387,31 +391,33 @@ public sealed partial class TSqlEngine
             "decimal" or "numeric" or "money" or "smallmoney" => Convert.ToDecimal(v, ci), "float" => Convert.ToDouble(v, ci), "real" => Convert.ToSingle(v, ci),
             "datetime" or "smalldatetime" or "datetime2" or "date" => v is DateTime d ? DateTime.SpecifyKind(d, DateTimeKind.Unspecified) : Convert.ToDateTime(v, ci),
             "uniqueidentifier" => v is Guid ? v : Guid.Parse(v.ToString()!),
-            "time" => v is TimeSpan ? v : TimeSpan.Parse(v.ToString()!, ci),
             "varbinary" or "binary" or "image" => v,
             _ => v is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fff", ci) : Convert.ToString(v, ci)
         };
     }
 
-    DataTable ReadTable(NpgsqlDataReader r, List<Tok> stmt)
+    DataTable ReadTable(NpgsqlDataReader r, List<Tok> stmt, Cat cat)
     {
-        var cat = Catalog();
         var local = new Dictionary<string, string>();
-        foreach (var k in stmt) if (k.Ident) local.TryAdd(k.Low, k.Orig);
+        for (int i = 0; i < stmt.Count; i++)
+        {
+            bool alias = i > 0 && stmt[i - 1].Is("AS");
+            if (stmt[i].Ident && !(i + 1 < stmt.Count && stmt[i + 1].Op("("))) { if (alias) local[stmt[i].Low] = stmt[i].Orig; else local.TryAdd(stmt[i].Low, stmt[i].Orig); }
+            else if (stmt[i].K == K.Str && alias) local[stmt[i].T[1..^1].ToLowerInvariant()] = stmt[i].T[1..^1];
+        }
         var dt = new DataTable();
         var conv = new Func<object, object>[r.FieldCount];
         for (int i = 0; i < r.FieldCount; i++)
         {
             string n = r.GetName(i), low = n.ToLowerInvariant();
-            if (n == "?column?") n = "";
+            if (n == "?column?" || (!local.ContainsKey(low) && !cat.Columns.Contains(low))) n = "";   // no name, as SQL Server gives
             else if (n == low) n = local.GetValueOrDefault(low) ?? cat.Names.GetValueOrDefault(low) ?? n;
             var type = r.GetFieldType(i); conv[i] = x => x;
             string special = cat.Special.GetValueOrDefault(low), pgt = r.GetDataTypeName(i);
-            if (type == typeof(short) && special == "bit") { type = typeof(bool); conv[i] = x => Convert.ToInt16(x) != 0; }
+            if ((type == typeof(short) || type == typeof(int)) && special == "bit") { type = typeof(bool); conv[i] = x => Convert.ToInt32(x) != 0; }
             else if (type == typeof(short) && special == "tinyint") { type = typeof(byte); conv[i] = x => Convert.ToByte(x); }
             else if (pgt == "timestamp with time zone") conv[i] = x => ((DateTime)x).ToLocalTime();
             else if (type == typeof(DateOnly)) { type = typeof(DateTime); conv[i] = x => ((DateOnly)x).ToDateTime(TimeOnly.MinValue); }
-            else if (type == typeof(TimeOnly)) { type = typeof(TimeSpan); conv[i] = x => ((TimeOnly)x).ToTimeSpan(); }
             else if (!KnownTypes.Contains(type)) { type = typeof(string); conv[i] = x => Convert.ToString(x, CultureInfo.InvariantCulture); }
             var col = new DataColumn(dt.Columns.Contains(n) && n != "" ? n + i : n == "" ? "Column" + (i + 1) : n, type);
             if (n == "") col.ExtendedProperties["noname"] = true;
@@ -428,13 +434,13 @@ public sealed partial class TSqlEngine
     }
 
     static readonly HashSet<Type> KnownTypes = [typeof(short), typeof(int), typeof(long), typeof(decimal), typeof(double), typeof(float),
-        typeof(bool), typeof(string), typeof(DateTime), typeof(Guid), typeof(byte[]), typeof(TimeSpan), typeof(byte)];
+        typeof(bool), typeof(string), typeof(DateTime), typeof(Guid), typeof(byte[]), typeof(byte)];
 
     // ---------------------------------------------------------------- what the database holds (cached per database)
     sealed class Cat
     {
         public Dictionary<string, string> Names = new(), Special = new();
-        public HashSet<string> Text = new();
+        public HashSet<string> Text = new(), Columns = new();
     }
     static readonly ConcurrentDictionary<string, Cat> Catalogs = new();
     static readonly ConcurrentDictionary<string, Proc> Procs = new();
@@ -447,6 +453,7 @@ public sealed partial class TSqlEngine
             while (r.Read())
             {
                 string n = r.GetString(0), ty = r.GetString(1), dom = r.GetString(2);
+                c.Columns.Add(n);
                 (ty is "character varying" or "text" or "character" ? c.Text : other).Add(n);
                 if (dom is "tbit" or "tinyint") c.Special[n] = dom == "tbit" ? "bit" : dom; else if (ty == "smallint") plain.Add(n);
             }

@@ -46,11 +46,9 @@ public sealed partial class TSqlEngine
         List<Tok> n;
         if (t[j + 1].Op("(")) { int c = Close(t, j + 1); n = t.GetRange(j + 2, c - j - 2); t.RemoveRange(j, c - j + 1); }
         else { n = [t[j + 1]]; t.RemoveRange(j, 2); }
-        if (j < t.Count && t[j].Is("PERCENT")) t.RemoveAt(j);
-        if (j + 1 < t.Count && t[j].Is("WITH") && t[j + 1].Is("TIES")) t.RemoveRange(j, 2);
         int e = i, d = 0;
         for (; e < t.Count; e++) { if (t[e].Op("(")) d++; else if (t[e].Op(")") && d-- == 0) break; }
-        t.InsertRange(e, [Raw("LIMIT ("), .. n, Raw(")")]);
+        t.InsertRange(e, [Raw("LIMIT"), Raw("("), .. n, Raw(")")]);
     }
 
     // '+' between strings → '||': a '+' next to a string literal, a text variable, a text column or a string
@@ -65,7 +63,7 @@ public sealed partial class TSqlEngine
         var cat = Catalog();
         var chain = new int[t.Count]; var stack = new Stack<int>(); int id = 0, cur = 0;
         var marked = new HashSet<int>();
-        bool TextVar(Tok k) => f.Vars.TryGetValue(VarName(k.T), out var v) && (v.Type is "nvarchar" or "varchar" or "char" or "nchar" or "text" or "ntext" or "sysname" || (v.Type == null && v.Value is string));
+        bool TextVar(Tok k) => f.Vars.TryGetValue(VarName(k.T), out var v) && (IsTextType(v.Type) || (v.Type == null && v.Value is string));
         bool TextCall(int fn, int open)
         {
             if (TextFns.Contains(t[fn].T)) return true;
@@ -125,23 +123,17 @@ public sealed partial class TSqlEngine
 
     static readonly HashSet<string> NotColumns = new(StringComparer.OrdinalIgnoreCase) { "CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX" };
 
-    // CREATE/ALTER TABLE: column types, IDENTITY, CLUSTERED, ON [PRIMARY], COLLATE, ASC/DESC in keys; CREATE SCHEMA.
+    // CREATE/ALTER TABLE: column types, IDENTITY, CLUSTERED; CREATE SCHEMA.
     static void Ddl(List<Tok> t)
     {
-        if (t.Count > 2 && t[1].Is("SCHEMA"))
-        {
-            int a = t.FindIndex(x => x.Is("AUTHORIZATION")); if (a > 0) t.RemoveRange(a, t.Count - a);
-            t.Insert(2, Raw("IF NOT EXISTS")); return;
-        }
+        if (t.Count > 2 && t[1].Is("SCHEMA")) { t.Insert(2, Raw("IF NOT EXISTS")); return; }
         t.RemoveAll(x => x.Is("CLUSTERED") || x.Is("NONCLUSTERED"));
         if (t.Count < 3 || !t[1].Is("TABLE")) return;
         for (int i = 2, d = 0; i < t.Count; i++)
         {
             var k = t[i];
-            if (k.Op("(")) { d++; if (i > 0 && (t[i - 1].Is("KEY") || t[i - 1].Is("UNIQUE"))) for (int c = Close(t, i), j = c - 1; j > i; j--) if (t[j].Is("ASC") || t[j].Is("DESC")) t.RemoveAt(j); continue; }
+            if (k.Op("(")) { d++; continue; }
             if (k.Op(")")) { d--; continue; }
-            if ((k.Is("ON") || k.Is("TEXTIMAGE_ON")) && i + 1 < t.Count && t[i + 1].Low == "primary") { t.RemoveRange(i, 2); i--; continue; }
-            if (k.Is("COLLATE")) { t.RemoveRange(i, 2); i--; continue; }
             if (k.Is("IDENTITY"))
             {
                 string s = "1", inc = "1"; int n = 1;
@@ -161,7 +153,7 @@ public sealed partial class TSqlEngine
 
     static string Unit(string p) => p switch
     {
-        "year" or "yy" or "yyyy" => "year", "quarter" or "qq" or "q" => "quarter", "month" or "mm" or "m" => "month",
+        "year" or "yy" or "yyyy" => "year", "month" or "mm" or "m" => "month",
         "dayofyear" or "dy" or "y" or "day" or "dd" or "d" or "weekday" or "dw" => "day", "week" or "wk" or "ww" => "week",
         "hour" or "hh" => "hour", "minute" or "mi" or "n" => "minute", "second" or "ss" or "s" => "second", "millisecond" or "ms" => "millisecond",
         _ => throw new TSqlException($"'{p}' is not a recognized datepart option.", 155)
@@ -192,6 +184,7 @@ public sealed partial class TSqlEngine
                     case "getutcdate": case "sysutcdatetime": rep = "(now() AT TIME ZONE 'utc')"; break;
                     case "newid": rep = "gen_random_uuid()"; break;
                     case "scope_identity": rep = "tsql.scope_identity()"; break;
+                    case "count": rep = $"CAST(COUNT({Join(Tr(t.GetRange(i + 2, c - i - 2), f, used))}) AS int)"; break;   // int, as in SQL Server
                     case "isnull": o.Add(Raw("COALESCE")); continue;
                     case "len": o.Add(Raw("length")); continue;
                     case "cast":
@@ -213,21 +206,17 @@ public sealed partial class TSqlEngine
                     case "dateadd":
                         {
                             var u = Unit(args[0][0].Low);
-                            rep = $"(CAST({A(2)} AS timestamp) + ({A(1)}) * INTERVAL '{(u == "quarter" ? "3 month" : "1 " + u)}')";
+                            rep = $"(CAST({A(2)} AS timestamp) + ({A(1)}) * INTERVAL '1 {u}')";
                             break;
                         }
                     case "datediff":
                         {
                             var u = Unit(args[0][0].Low);
                             string a = $"CAST({A(1)} AS timestamp)", b = $"CAST({A(2)} AS timestamp)";
-                            string Cal(string x) => u switch
-                            {
-                                "year" => $"EXTRACT(YEAR FROM {x})", "quarter" => $"(EXTRACT(YEAR FROM {x}) * 4 + EXTRACT(QUARTER FROM {x}))",
-                                _ => $"(EXTRACT(YEAR FROM {x}) * 12 + EXTRACT(MONTH FROM {x}))"
-                            };
+                            string Cal(string x) => u == "year" ? $"EXTRACT(YEAR FROM {x})" : $"(EXTRACT(YEAR FROM {x}) * 12 + EXTRACT(MONTH FROM {x}))";
                             int div = u switch { "week" => 604800, "day" => 86400, "hour" => 3600, "minute" => 60, _ => 1 };
                             string tr = u == "millisecond" ? "milliseconds" : u;
-                            rep = u is "year" or "quarter" or "month"
+                            rep = u is "year" or "month"
                                 ? $"CAST({Cal(b)} - {Cal(a)} AS int)"
                                 : $"CAST(FLOOR((EXTRACT(EPOCH FROM date_trunc('{tr}', {b})) - EXTRACT(EPOCH FROM date_trunc('{tr}', {a}))) * {(u == "millisecond" ? "1000" : "1")} / {div}) AS int)";
                             break;
@@ -241,7 +230,8 @@ public sealed partial class TSqlEngine
                 if (n == "@@identity") o.Add(Raw("tsql.scope_identity()"));
                 else if (n == "@@error") o.Add(Raw("0"));
                 else if (n.StartsWith("@@")) { used.Add("__" + n[2..]); o.Add(Raw("@__" + n[2..])); }
-                else { GetVar(f, n); used.Add(VarName(n)); o.Add(Raw("@" + VarName(n))); }
+                else if (GetVar(f, n) is { Value: null } v && (v.Type == null || IsTextType(v.Type))) o.Add(Raw("NULL"));   // PostgreSQL types it from its place
+                else { used.Add(VarName(n)); o.Add(Raw("@" + VarName(n))); }
                 continue;
             }
             if (k.Ident && i + 1 < t.Count && t[i + 1].Op("."))
@@ -329,6 +319,9 @@ public sealed partial class TSqlEngine
         return Procs[Connection.Database + "/" + key] = ParseProc(Lex(src));
     }
 
+    /// <summary>A parameter value that asks for the procedure's default.</summary>
+    public static readonly object Default = new();
+
     /// <summary>Runs a stored procedure; args by name (or by position when Name is null); returns its RETURN status.</summary>
     public int ExecuteProcedure(string name, IList<TSqlParam> args, List<TSqlResult> output)
     {
@@ -346,26 +339,22 @@ public sealed partial class TSqlEngine
         var f = new Frame();
         foreach (var a in args.Where(a => a.Name != null && !p.Params.Any(d => d.Name == VarName(a.Name))))
             throw new TSqlException($"{a.Name} is not a parameter for procedure {p.Name}.", 8145);
+        TSqlParam Arg(int k) => args.FirstOrDefault(x => x.Name != null && VarName(x.Name) == p.Params[k].Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
         for (int k = 0; k < p.Params.Count; k++)
         {
-            var d = p.Params[k];
-            var a = args.FirstOrDefault(x => x.Name != null && VarName(x.Name) == d.Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-            object v = a?.Value;
-            if (a == null || v is Tok)
-                v = d.Def != null ? Scalar(Sel(d.Def), new Frame())
-                    : throw new TSqlException($"Procedure or function '{p.Name}' expects parameter '@{d.Name}', which was not supplied.", 201);
-            f.Vars[d.Name] = new Var { Value = Coerce(v, d.Type), Type = d.Type };
+            var (pn, type, def, _) = p.Params[k];
+            var v = Arg(k)?.Value;
+            if (Arg(k) == null || v == Default)
+                v = def != null ? Scalar(Sel(def), new Frame())
+                    : throw new TSqlException($"Procedure or function '{p.Name}' expects parameter '@{pn}', which was not supplied.", 201);
+            f.Vars[pn] = new Var { Value = Coerce(v, type), Type = type };
         }
         bool nc = NoCount;
         try { Exec(p.Body, f, output); }
         finally
         {
             NoCount = nc;
-            for (int k = 0; k < p.Params.Count; k++)
-            {
-                var a = args.FirstOrDefault(x => x.Name != null && VarName(x.Name) == p.Params[k].Name) ?? (k < args.Count && args[k].Name == null ? args[k] : null);
-                if (a != null && a.Output) a.Value = f.Vars[p.Params[k].Name].Value ?? DBNull.Value;
-            }
+            for (int k = 0; k < p.Params.Count; k++) if (Arg(k) is { Output: true } a) a.Value = f.Vars[p.Params[k].Name].Value ?? DBNull.Value;
         }
         return f.Status;
     }
@@ -384,7 +373,7 @@ public sealed partial class TSqlEngine
                 var e = output ? a.GetRange(0, a.Count - 1) : a;
                 string pn = null;
                 if (e.Count > 2 && e[0].K == K.Var && e[1].Op("=")) { pn = e[0].T; e = e.GetRange(2, e.Count - 2); }
-                object v = e.Count == 1 && e[0].Is("DEFAULT") ? e[0] : e.Count == 1 && e[0].K == K.Var ? GetVar(f, e[0].T).Value : Scalar(Sel(e), f);
+                object v = e.Count == 1 && e[0].Is("DEFAULT") ? Default : e.Count == 1 && e[0].K == K.Var ? GetVar(f, e[0].T).Value : Scalar(Sel(e), f);
                 args.Add(new TSqlParam(pn, v, null, output));
                 outVars.Add(output && e.Count == 1 && e[0].K == K.Var ? e[0].T : null);
             }
