@@ -43,7 +43,7 @@ namespace Services
                 throw new Exception("not a procedure name: '" + name + "'");
             using NpgsqlConnection connection = source.OpenConnection();
             List<TSqlResult> output = new List<TSqlResult>();
-            Engine(connection).ExecuteProcedure(DropDatabasePrefixes(name.Trim()), Args(parameters), output);
+            new TSqlEngine(connection).ExecuteProcedure(DropDatabasePrefixes(name.Trim()), Args(parameters), output);
             return output.Where(r => r.Table != null).Select(r => r.Table).ToList();
         }
 
@@ -67,19 +67,10 @@ namespace Services
         private List<DataTable> Run(string sql, IList<SqlParam> parameters)
         {
             using NpgsqlConnection connection = source.OpenConnection();
-            TSqlEngine engine = Engine(connection);
+            TSqlEngine engine = new TSqlEngine(connection);
             List<TSqlResult> output = new List<TSqlResult>();
             engine.Execute(DropDatabasePrefixes(sql), Args(parameters), output);
             return output.Where(r => r.Table != null).Select(r => r.Table).ToList();
-        }
-
-        /// <summary>An engine on the connection, its catalog of the database's columns read first: the engine
-        /// reads it on first need, which may fall inside an open reader (one command at a time on a connection).</summary>
-        private static TSqlEngine Engine(NpgsqlConnection connection)
-        {
-            TSqlEngine engine = new TSqlEngine(connection);
-            engine.Execute("SELECT 1 + 1", null, null);
-            return engine;
         }
 
         private static List<TSqlParam> Args(IList<SqlParam> parameters) =>
