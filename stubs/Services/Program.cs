@@ -9,7 +9,7 @@
 // - the tax (POSAPI / e-barimt), insurance (EMD) and payment (QPay) services: each answers from the
 //   central database's tables (central/03_services.sql), which a test or try fills through exec_sql.
 //   Sign-in answers a token to any filled user; payment answers unpaid.
-// Usage: Services [--port 5080] [--files DIR] [--central DIR] [--data DIR] [--pg CONNECTIONSTRING] [--db NAME]
+// Usage: Services [--port 5080] [--files DIR] [--central DIR] [--data DIR] [--pg CONNECTIONSTRING] [--db NAME (central_PORT)]
 using System.Data;
 using System.Text;
 using System.Text.Json;
@@ -22,10 +22,24 @@ Dictionary<string, string> opt = new(StringComparer.OrdinalIgnoreCase)
     ["files"] = Path.Combine(AppContext.BaseDirectory, "files"),
     ["central"] = Path.Combine(AppContext.BaseDirectory, "central"),
     ["pg"] = "Host=127.0.0.1;Port=5432;Username=services;Password=services;Database=postgres",
-    ["db"] = "central",
 };
 for (int i = 0; i + 1 < args.Length; i += 2)
     opt[args[i].TrimStart('-')] = args[i + 1];
+// One central database a port, so stand-ins of other work trees on this machine keep theirs.
+opt.TryAdd("db", "central_" + opt["port"]);
+
+// The port is checked before the database is touched: a second stand-in on a taken port stops here.
+try
+{
+    using System.Net.Sockets.TcpClient probe = new System.Net.Sockets.TcpClient();
+    probe.Connect(System.Net.IPAddress.Loopback, int.Parse(opt["port"]));
+    Console.WriteLine("port " + opt["port"] + " is in use: another services stand-in runs there");
+    return 1;
+}
+catch (System.Net.Sockets.SocketException)
+{
+    // Nothing listens there: the port is free.
+}
 
 string filesDir = Path.GetFullPath(opt["files"]);
 Directory.CreateDirectory(filesDir);
@@ -271,6 +285,7 @@ app.MapPost("/Qpaycall.Req_Full", async (HttpContext ctx) =>
 
 Console.WriteLine("services stand-in on http://127.0.0.1:" + opt["port"] + ", files from " + filesDir + ", central database " + opt["db"]);
 app.Run();
+return 0;
 
 static async Task<JsonNode> Body(HttpContext ctx)
 {

@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
 # Builds and starts the services stand-in in the background (log: stubs/Services/services.log) and waits
 # for its port. It needs PostgreSQL (Debian's package): started here when it does not answer, with a role
-# "services" that may create the central database, which the stand-in drops, creates and loads from
-# central/*.sql at each start. Usage: stubs/Services/start.sh [port] [files folder]
+# "services" that may create the central database (central_PORT), which the stand-in drops, creates and
+# loads from central/*.sql at each start. Usage: stubs/Services/start.sh [port] [files folder]
 # (defaults: 5080, stubs/Services/files; host.cfg's webapi_url names the same port). SERVICES_DATA may name
 # a folder of *.sql files (T-SQL rows for a try) that runs on the central database after its schema.
 set -euo pipefail
@@ -27,6 +27,10 @@ END \$\$;" >/dev/null
 # One already listening on the port is stopped first (it was started by this script: its pid file).
 if [ -f services.pid ] && kill -0 "$(cat services.pid)" 2>/dev/null; then
   kill "$(cat services.pid)"; sleep 1
+fi
+if (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then
+  echo "port $port is in use (another services stand-in?): not started" >&2
+  exit 1
 fi
 dotnet build Services.csproj -v q -nologo -o bin/out >/dev/null
 nohup dotnet bin/out/Services.dll --port "$port" --files "$files" --central "$here/central" --data "${SERVICES_DATA:-}" \
