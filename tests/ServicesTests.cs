@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
@@ -27,7 +28,7 @@ namespace AdsPanel.Tests
         {
             FormPlugin.exec_sql_input input = new FormPlugin.exec_sql_input { db_name = "StaffGlobalDB", query = sql };
             for (int i = 0; i + 1 < nameValues.Length; i += 2)
-                input.add_param((string)nameValues[i], "nvarchar", 50, nameValues[i + 1]);
+                input.add_param((string)nameValues[i], "nvarchar", 500, nameValues[i + 1]);
             WebApi.Post("exec_sql", JsonConvert.SerializeObject(input));
         }
 
@@ -126,6 +127,56 @@ namespace AdsPanel.Tests
                 FormPlugin.DefaultSettings.UpdateURL = saveUpdateUrl;
                 foreach (string file in new[] { adsData, Application.StartupPath + "\\tmpAdsData.xml" })
                     if (File.Exists(file)) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void LoadReclamListFillsThePictureListFromTheCentralProcedureAndThePictureComesFromTheServedFile()
+        {
+            string saveUrl = FormPlugin.WebApiUrl;
+            string folder = "test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string reclams = Application.StartupPath + "\\Reclams";
+            bool madeReclams = !Directory.Exists(reclams);
+            int key = new Random().Next(1000000, int.MaxValue);
+            try
+            {
+                FormPlugin.WebApiUrl = Url;
+                byte[] png;
+                using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(3, 2))
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    picture.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                    png = stream.ToArray();
+                }
+                using (WebClient client = new WebClient())
+                    client.UploadData(Url + "/files/" + folder + "/reclam.png", "PUT", png);
+                string pictureUrl = Url + "/files/" + folder + "/reclam.png";
+                Central("INSERT INTO amar_prt_reclam (Column1, INVID, Column2, INVCODE, INVDT1, ImgXoriginName) VALUES (" + key + ", 7, N'reclam', @url, '20250301 10:20:30', N'reclam.png')", "@url", pictureUrl);
+                Directory.CreateDirectory(reclams);
+
+                using (AdsPanel panel = new AdsPanel())
+                {
+                    MethodInfo load = typeof(AdsPanel).GetMethod("LoadReclamList", BindingFlags.Instance | BindingFlags.NonPublic);
+                    load.Invoke(panel, new object[] { panel, new DoWorkEventArgs(null) });
+                    DataTable list = Ui.Field<DataTable>(panel, "adTable");
+                    DataRow row = list.Select("Column1 = " + key).Single();
+                    Assert.Equal(pictureUrl, row["INVCODE"]);
+                    Assert.Equal(new DateTime(2025, 3, 1, 10, 20, 30), row["INVDT1"]);
+
+                    MethodInfo download = typeof(AdsPanel).GetMethod("DownloadReclamPicture", BindingFlags.Instance | BindingFlags.NonPublic);
+                    download.Invoke(panel, new object[] { panel, new DoWorkEventArgs(list.Rows.IndexOf(row)) });
+                    System.Drawing.Image image = Ui.Field<System.Drawing.Image>(panel, "reclamImage");
+                    Assert.Equal(new System.Drawing.Size(3, 2), image.Size);
+                }
+            }
+            finally
+            {
+                FormPlugin.WebApiUrl = saveUrl;
+                if (Directory.Exists(reclams))
+                {
+                    foreach (string file in Directory.GetFiles(reclams, "ads_*.png")) File.Delete(file);
+                    if (madeReclams) Directory.Delete(reclams);
+                }
             }
         }
 

@@ -111,7 +111,7 @@ CREATE TABLE amar_prt_reclam (
     Column1 int NOT NULL PRIMARY KEY,
     INVID int NULL,
     Column2 nvarchar(200) NULL,
-    INVCODE nvarchar(50) NULL,
+    INVCODE nvarchar(500) NULL,
     INVDT1 datetime NULL,
     ImgXoriginName nvarchar(500) NULL
 )
