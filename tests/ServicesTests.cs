@@ -135,24 +135,23 @@ namespace AdsPanel.Tests
         {
             string saveUrl = FormPlugin.WebApiUrl;
             string folder = "test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string reclams = Application.StartupPath + "\\Reclams";
-            bool madeReclams = !Directory.Exists(reclams);
             int key = new Random().Next(1000000, int.MaxValue);
             try
             {
                 FormPlugin.WebApiUrl = Url;
-                byte[] png;
+                // A GIF: the job caches only jpg, png and bmp pictures (through GDI+, which Mono's file-name
+                // mapping does not reach), so this one is shown without a cache file.
+                byte[] gif;
                 using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(3, 2))
                 using (MemoryStream stream = new MemoryStream())
                 {
-                    picture.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-                    png = stream.ToArray();
+                    picture.Save(stream, System.Drawing.Imaging.ImageFormat.Gif);
+                    gif = stream.ToArray();
                 }
                 using (WebClient client = new WebClient())
-                    client.UploadData(Url + "/files/" + folder + "/reclam.png", "PUT", png);
-                string pictureUrl = Url + "/files/" + folder + "/reclam.png";
-                Central("INSERT INTO amar_prt_reclam (Column1, INVID, Column2, INVCODE, INVDT1, ImgXoriginName) VALUES (" + key + ", 7, N'reclam', @url, '20250301 10:20:30', N'reclam.png')", "@url", pictureUrl);
-                Directory.CreateDirectory(reclams);
+                    client.UploadData(Url + "/files/" + folder + "/reclam.gif", "PUT", gif);
+                string pictureUrl = Url + "/files/" + folder + "/reclam.gif";
+                Central("INSERT INTO amar_prt_reclam (Column1, INVID, Column2, INVCODE, INVDT1, ImgXoriginName) VALUES (" + key + ", 7, N'reclam', @url, '20250301 10:20:30', N'reclam.gif')", "@url", pictureUrl);
 
                 using (AdsPanel panel = new AdsPanel())
                 {
@@ -172,11 +171,6 @@ namespace AdsPanel.Tests
             finally
             {
                 FormPlugin.WebApiUrl = saveUrl;
-                if (Directory.Exists(reclams))
-                {
-                    foreach (string file in Directory.GetFiles(reclams, "ads_*.png")) File.Delete(file);
-                    if (madeReclams) Directory.Delete(reclams);
-                }
             }
         }
 

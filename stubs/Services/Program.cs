@@ -131,7 +131,7 @@ app.MapGet("/files/{**name}", (string name) =>
         return Results.NotFound();
     string type = Path.GetExtension(path).ToLowerInvariant() switch
     {
-        ".xml" => "application/xml", ".jpg" or ".jpeg" => "image/jpeg", ".png" => "image/png", ".bmp" => "image/bmp",
+        ".xml" => "application/xml", ".jpg" or ".jpeg" => "image/jpeg", ".png" => "image/png", ".bmp" => "image/bmp", ".gif" => "image/gif",
         _ => "application/octet-stream"
     };
     return Results.File(path, type);
