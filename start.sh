@@ -4,6 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 # The local database: the SQL Server stand-in over PostgreSQL, loaded fresh from db/.
 stubs/SqlServer/start.sh db 14330
+# The services stand-in (web API and central database, update server, tax/insurance/payment services).
+stubs/Services/start.sh
 dotnet build example/ExampleHost.csproj -v q -nologo
 cd example/bin/Debug/net48
 # The plug-in names its files with Windows separators (StartupPath + "\\x.cfg"); Mono maps them.
