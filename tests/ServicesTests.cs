@@ -21,7 +21,7 @@ namespace AdsPanel.Tests
     /// </summary>
     public class ServicesTests
     {
-        private static readonly string Url = (Environment.GetEnvironmentVariable("SERVICES_URL") ?? "http://127.0.0.1:5080").TrimEnd('/');
+        private static readonly string Url = StandIns.Services;
 
         /// <summary>Runs T-SQL on the central database through the web API, as the panel's own calls do.</summary>
         private static void Central(string sql, params object[] nameValues)

@@ -87,3 +87,14 @@ namespace AdsPanel.Tests
         public void Dispose() => timer.Dispose();
     }
 }
+
+namespace AdsPanel.Tests
+{
+    /// <summary>Where the stand-ins the tests use listen: CI's ports, or SQLSERVER_PORT / SERVICES_URL.</summary>
+    public static class StandIns
+    {
+        public static readonly string LocalDb = "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "14330")
+            + ";Initial Catalog=local;User ID=pos;Password=pos;Connect Timeout=3";
+        public static readonly string Services = (Environment.GetEnvironmentVariable("SERVICES_URL") ?? "http://127.0.0.1:5080").TrimEnd('/');
+    }
+}
