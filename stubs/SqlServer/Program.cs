@@ -1,7 +1,8 @@
 // Stand-in for SQL Server: a TDS server on 127.0.0.1 that runs the T-SQL it gets on PostgreSQL.
 // Usage: SqlServer [--port 14330] [--pg "Host=127.0.0.1;Username=..;Password=.."] --database NAME=FOLDER [--database ...]
 // Each database is created afresh and loaded from its folder's *.sql files; a login picks one by its database
-// name (Initial Catalog); an empty or unknown name gets the first.
+// name (Initial Catalog); an empty or unknown name gets the first. On PostgreSQL each is NAME_PORT, so stand-ins on
+// other ports keep their own.
 using System.Net;
 using System.Net.Sockets;
 using Npgsql;
@@ -21,13 +22,13 @@ for (int i = 0; i < args.Length; i++)
 void Log(string m) => Console.WriteLine($"{DateTime.Now:HH:mm:ss} {m}");
 foreach (var (name, folder) in dbs)
 {
-    int n = TSqlEngine.LoadDatabase(pg, name, folder, Log);
+    int n = TSqlEngine.LoadDatabase(pg, name + "_" + port, folder, Log);
     Log($"database {name} loaded from {folder}" + (n > 0 ? $" with {n} failed batches" : ""));
 }
 NpgsqlConnection Open(string db)
 {
     var (name, _) = dbs.FirstOrDefault(d => string.Equals(d.Name, db, StringComparison.OrdinalIgnoreCase));
-    var c = new NpgsqlConnection(TSqlEngine.ConnectionString(pg, name ?? (dbs.Count > 0 ? dbs[0].Name : db)));
+    var c = new NpgsqlConnection(TSqlEngine.ConnectionString(pg, (name ?? (dbs.Count > 0 ? dbs[0].Name : db)) + "_" + port));
     c.Open();
     return c;
 }
