@@ -56,7 +56,7 @@ CREATE TABLE harvalt.employee_atbank (
 )
 GO
 CREATE TABLE cs_user_action (
-    co_regno int NOT NULL,
+    co_regno nvarchar(50) NOT NULL,
     [db_name] nvarchar(50) NOT NULL,
     i_ts nvarchar(50) NOT NULL,
     si_suulgats_id int NOT NULL,

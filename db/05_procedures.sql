@@ -120,3 +120,10 @@ BEGIN
     SELECT TOP 1 ln_proc_phrase_id FROM com_proc_phrase ORDER BY ln_proc_phrase_id DESC
 END
 GO
+CREATE FUNCTION dbo.com_ProcPhrase_Sys (@c_code nvarchar(50))
+RETURNS datetime
+AS
+BEGIN
+    RETURN (SELECT MAX(d_add_ts) FROM com_proc_phrase WHERE c_code = @c_code)
+END
+GO

@@ -1072,7 +1072,8 @@ namespace AdsPanel
             DataSet set = new DataSet();
             // Counts queued rows of type 11 or 101 that are still being sent and not yet done. The
             // message appears only when the count is above zero.
-            if (FillDataSet(set, "SELECT COUNT(*) from sync_total_queue where posid=?pos_sync AND TIME_DONE IS NULL AND sending = 1 AND sync_type IN (11, 101)", "mysale", null, CommandType.Text))
+            FormPlugin.DBRes.AddParam(new SqlParameter("@pos_sync", SqlDbType.Int)).Value = FormPlugin.DefaultSettings.active_warehouse_id;
+            if (FillDataSet(set, "SELECT COUNT(*) from sync_total_queue where posid=@pos_sync AND TIME_DONE IS NULL AND sending = 1 AND sync_type IN (11, 101)", "mysale", null, CommandType.Text))
             {
                 int num = 0;
                 if ((set.Tables["mysale"].Rows.Count > 0) && !FormPlugin.NULL.Contains(set.Tables["mysale"].Rows[0][0]))

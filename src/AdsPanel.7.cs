@@ -359,6 +359,7 @@ namespace AdsPanel
             string q_query = "EXEC dbo.COMSP_CA_New16 @ln_proc_phrase_id = 0, @ln_suulgats_id = @parameter_value, @is_db_online=1;";
 
             comm = new SqlCommand(q_query, conn);
+            comm.Parameters.Add("@parameter_value", SqlDbType.Int).Value = FormPlugin.DefaultSettings.suulgats_id;
             int n_suulgats_id = 0;
             try
             {
@@ -383,6 +384,7 @@ namespace AdsPanel
             q_query = @"UPDATE cs_userprofiles SET current_attrib_suulgats_id = @parameter_value, last_updatedate = GETDATE() WHERE in_id = @in_user_id AND is_enabled = 1";
             comm = new SqlCommand(q_query, conn);
             comm.Parameters.Add("@parameter_value", SqlDbType.Int).Value = n_suulgats_id;
+            comm.Parameters.Add("@in_user_id", SqlDbType.Int).Value = FormPlugin.UserID;
             try
             {
                 comm.ExecuteNonQuery();
@@ -601,7 +603,7 @@ namespace AdsPanel
                 // The same command is reused for every row, so its parameters are rebuilt each
                 // time.
                 comm_insupd.Parameters.Clear();
-                comm_insupd.Parameters.Add("@co_regno", SqlDbType.Int).Value = Row["co_regno"];
+                comm_insupd.Parameters.Add("@co_regno", SqlDbType.NVarChar, 50).Value = Row["co_regno"];
                 comm_insupd.Parameters.Add("@db_name", SqlDbType.NVarChar, 50).Value = Row["db_name"];
                 comm_insupd.Parameters.Add("@ln_user_id", SqlDbType.NVarChar, 200).Value = Row["ln_user_id"];
                 comm_insupd.Parameters.Add("@c_module_id", SqlDbType.NVarChar, 200).Value = Row["c_module_id"];
@@ -620,6 +622,8 @@ namespace AdsPanel
                 comm_insupd.Parameters.Add("@d_action_ts", SqlDbType.NVarChar, 50).Value = Row["d_action_ts"];
                 comm_insupd.Parameters.Add("@c_process_id", SqlDbType.NVarChar, 50).Value = Row["c_process_id"];
                 comm_insupd.Parameters.Add("@i_ts", SqlDbType.NVarChar, 50).Value = Row["i_ts"];
+                comm_insupd.Parameters.Add("@si_suulgats_id", SqlDbType.Int).Value = FormPlugin.DefaultSettings.suulgats_id;
+                comm_insupd.Parameters.Add("@f_duration", SqlDbType.Float).Value = DBNull.Value;
                 comm_insupd.Parameters.Add("@d_i_ts", SqlDbType.DateTime).Value = Row["d_i_ts"];
                 comm_insupd.Parameters.Add("@i_ts1", SqlDbType.NVarChar, 50).Value = Row["i_ts1"];
                 comm_insupd.Parameters.Add("@d_base_add_ts", SqlDbType.DateTime).Value = dt_now;

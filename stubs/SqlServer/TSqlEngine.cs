@@ -45,6 +45,7 @@ public sealed partial class TSqlEngine
         try
         {
             if (IsProcDef(toks)) { DefineProc(toks, sql); return; }
+            if (toks.Count > 3 && toks[0].Is("CREATE") && toks[1].Is("FUNCTION")) { DefineFunction(toks); return; }
             // As in SQL Server, a batch that starts with a procedure's name executes it.
             if (toks.Count > 0 && toks[0].K == K.Word && !Starters.Contains(toks[0].T) && !toks[0].Is("WITH")) toks.Insert(0, new Tok(K.Word, "EXEC"));
             var p = new Parser(toks);

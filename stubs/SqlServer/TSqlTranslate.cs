@@ -310,6 +310,27 @@ public sealed partial class TSqlEngine
         Procs.TryRemove(Connection.Database + "/" + p.Name, out _);
     }
 
+    // CREATE FUNCTION name (@p type, ...) RETURNS type AS BEGIN RETURN (query) END: a PostgreSQL SQL function.
+    void DefineFunction(List<Tok> t)
+    {
+        var (name, i) = NameAt(t, 2);
+        var f = new Frame(); var args = new List<string>();
+        foreach (var d in Split(t.GetRange(i + 1, Close(t, i) - i - 1)).Where(d => d.Count > 1))
+        {
+            var ty = TypeAt(d, d[1].Is("AS") ? 2 : 1).Item1;
+            f.Vars[VarName(d[0].T)] = new Var { Value = 0, Type = ty };
+            args.Add(VarName(d[0].T) + " " + ty);
+        }
+        i = t.FindIndex(x => x.Is("RETURNS"));
+        int r = t.FindIndex(x => x.Is("RETURN")), e = t.FindLastIndex(x => x.Is("END"));
+        string body = Translate(t.GetRange(r + 1, e - r - 1), f, new HashSet<string>());
+        var names = f.Vars.Keys.ToList();   // the parameters by position: a column of the same name would win over a name
+        foreach (var v in names.OrderByDescending(k => k.Length)) body = body.Replace("@" + v, "$" + (names.IndexOf(v) + 1));
+        string pgName = name.Contains('.') ? name : "public." + name;
+        new NpgsqlCommand($"CREATE OR REPLACE FUNCTION {pgName}({string.Join(", ", args)}) RETURNS {TypeAt(t, i + 1).Item1} LANGUAGE sql AS $f$ SELECT {body} $f$", Connection).ExecuteNonQuery();
+        Catalogs.TryRemove(Connection.Database, out _);
+    }
+
     Proc GetProc(string key)
     {
         if (Procs.TryGetValue(Connection.Database + "/" + key, out var p)) return p;
