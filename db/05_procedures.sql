@@ -16,13 +16,18 @@ BEGIN
     WHERE plan_id = ISNULL(@Planid, plan_id)
 END
 GO
-CREATE PROCEDURE usp_s01_load_data_EMYaam @partner_id int = NULL
+CREATE PROCEDURE usp_s01_load_data_EMYaam @partner_id int = NULL, @date datetime = NULL
 AS
 BEGIN
+    -- The day's data: a send-log row for the day (its idempotency key: partner and date), then the day's rows.
+    INSERT INTO EMYaam_send_log (balance_date, balance_or_null, idempotency_key, RowCountSent)
+    SELECT CAST(@date AS date), 1, CAST(ISNULL(@partner_id, 0) AS nvarchar(10)) + N'-' + CONVERT(varchar(8), @date, 112), COUNT(*)
+    FROM EMYaam_balance_rows
+    WHERE partner_id = ISNULL(@partner_id, partner_id) AND CAST(balance_date AS date) = CAST(@date AS date)
     SELECT balance_date, org_reg_no, org_type, origin, special_type, registration_no, barcode, batch_no,
            quantity, unit_price, branch_no, expiry_date, manufacture_date, item_type
     FROM EMYaam_balance_rows
-    WHERE partner_id = ISNULL(@partner_id, partner_id)
+    WHERE partner_id = ISNULL(@partner_id, partner_id) AND CAST(balance_date AS date) = CAST(ISNULL(@date, balance_date) AS date)
 END
 GO
 CREATE PROCEDURE usp_s02_load_send_data_log_list_EMYaam @date1 datetime = NULL, @date2 datetime = NULL
@@ -38,10 +43,12 @@ GO
 CREATE PROCEDURE usp_s07_load_send_data_log_EMYaam @log_id int = NULL, @date datetime = NULL
 AS
 BEGIN
-    SELECT RowID, balance_date AS [date], balance_or_null, idempotency_key AS [key], RowCountSent, SendDate, SuccededRowCount
-    FROM EMYaam_send_log
-    WHERE RowID = ISNULL(@log_id, RowID)
-      AND CAST(balance_date AS date) = CAST(ISNULL(@date, balance_date) AS date)
+    -- The chosen send (by id, else the day's latest) with the rows of its day, one row each.
+    SELECT l.RowID, l.balance_date AS [date], l.idempotency_key AS [key], r.org_reg_no, r.org_type, r.origin, r.special_type,
+           r.registration_no, r.barcode, r.batch_no, r.quantity, r.unit_price, r.branch_no, r.expiry_date, r.manufacture_date, r.item_type
+    FROM EMYaam_send_log l
+    JOIN EMYaam_balance_rows r ON CAST(r.balance_date AS date) = CAST(l.balance_date AS date)
+    WHERE l.RowID = ISNULL(@log_id, (SELECT MAX(RowID) FROM EMYaam_send_log WHERE CAST(balance_date AS date) = CAST(@date AS date)))
 END
 GO
 CREATE PROCEDURE usp_w_update_SalePanelSetups_IsSendData @IsSendData bit

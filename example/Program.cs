@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using PluginInterface;
 
@@ -21,6 +22,8 @@ namespace ExampleHost
             string value;
             if (settings.TryGetValue("webapi_url", out value)) FormPlugin.WebApiUrl = value;
             if (settings.TryGetValue("connection_string", out value)) FormPlugin.ConnectionString = value;
+            if (settings.TryGetValue("user_id", out value)) FormPlugin.UserID = int.Parse(value);
+            if (settings.TryGetValue("user_login_name", out value)) FormPlugin.UserLoginName = value;
 
             // Load the plug-in's assembly so its modules can be found by name.
             System.Reflection.Assembly.Load("AdsPanel");
@@ -68,7 +71,8 @@ namespace ExampleHost
             if (args.Length > 0)
                 main.Shown += (s, e) => main.BeginInvoke((Action)(() =>
                 {
-                    ModuleResult result = FormPlugin.ShowModule(args[0]);
+                    // Further arguments, Name=value, set the module's public members as its opener does.
+                    ModuleResult result = FormPlugin.ShowModule(args[0], args.Length > 1 ? args.Skip(1).ToArray() : null);
                     log.Items.Add("module " + args[0] + ": " + (result.resultList == null ? "not found" : result.dialogResult.ToString()));
                 }));
             Application.Run(main);

@@ -76,12 +76,12 @@ namespace AdsPanel
             this.btnRefuse.Size = new System.Drawing.Size(96, 23);
             this.btnRefuse.TabIndex = 1;
             this.btnRefuse.Text = "Үнэ өгөхгүй";
-            this.btnRefuse.Click += new System.EventHandler(this.btnOk_Click);
+            this.btnRefuse.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             // 
             // btnOk
             // 
             this.btnOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
             this.btnOk.Location = new System.Drawing.Point(815, 11);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(75, 23);
@@ -331,10 +331,10 @@ namespace AdsPanel
             // 
             // FSeePrice
             // 
-            this.AcceptButton = this.btnRefuse;
+            this.AcceptButton = this.btnOk;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.btnOk;
+            this.CancelButton = this.btnRefuse;
             this.ClientSize = new System.Drawing.Size(902, 439);
             this.Controls.Add(this.gcGrid);
             this.Controls.Add(this.panel1);

@@ -125,6 +125,7 @@ namespace AdsPanel
         {
             SqlDataAdapter command;
             command = new SqlDataAdapter("EPPA_Sun_Employee_Tree_SeePrice", Conn);
+            command.SelectCommand.CommandType = CommandType.StoredProcedure;
             command.SelectCommand.Parameters.Add("@Planid", SqlDbType.Int).Value = UserID;
 
             try
@@ -173,7 +174,7 @@ namespace AdsPanel
             // Single quotes are doubled so the typed text stays inside the filter's string
             // literal, e.g. O'Neil becomes 'O''Neil'.
             if (teWord.Text.Trim().Length > 0)
-                gvGrid.ActiveFilterString = "[GoodsName_mof] like '%" + teWord.Text.Trim().Replace("'", "''") + "%'";
+                gvGrid.ActiveFilterString = "[GoodsName] like '%" + teWord.Text.Trim().Replace("'", "''") + "%'";
             else
                 gvGrid.ActiveFilterString = string.Empty;
         }

@@ -196,6 +196,7 @@ namespace AdsPanel
 			DataSet ds = new DataSet();
 			string TableName = "TableName";
 			DBRes.AddParam(new SqlParameter("@partner_id", SqlDbType.Int)).Value = PartnerID;
+			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = _ddd;
 
 			if (!DBRes.Fill(ds, "usp_s01_load_data_EMYaam", TableName, CommandType.Text, false, _conn, null)) return false;
 			
@@ -243,6 +244,18 @@ namespace AdsPanel
 			
 			ShowLoading(delegate
 			{
+				DataRow log = ds.Tables[TableName].Rows[0];
+				c7_input input = new c7_input();
+				input.balance_date = Convert.ToDateTime(log["date"]).ToString("yyyy-MM-dd");
+				input.idempotency_key = log["key"].ToString();
+				input.rows = JsonConvert.DeserializeObject<List<c7_input_rows>>(JsonConvert.SerializeObject(ds.Tables[TableName]));
+				res = SendData_ForEMYaam(input);
+				if (!res.is_succeeded) return;
+
+				// The send is kept in its log row: when, and how many rows the service took.
+				DBRes.AddParam(new SqlParameter("@RowID", SqlDbType.Int)).Value = log["RowID"];
+				DBRes.AddParam(new SqlParameter("@SuccededRowCount", SqlDbType.Int)).Value = ((c7_output)res.data).data.row_total;
+				DBRes.Fill(ds, "UPDATE EMYaam_send_log SET SendDate = GETDATE(), SuccededRowCount = @SuccededRowCount WHERE RowID = @RowID", "Sent", CommandType.Text, true, _conn, null);
 			});
 			return res;
 		}
@@ -362,6 +375,7 @@ namespace AdsPanel
 			if (isLoading) return;
 
 			SqlCommand comm = new SqlCommand("usp_w_update_SalePanelSetups_IsSendData", this.Conn);
+			comm.CommandType = CommandType.StoredProcedure;
 			comm.Parameters.Add("IsSendData", SqlDbType.Bit).Value = checkEdit1.Checked;
 			try
 			{

@@ -4,6 +4,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
@@ -82,6 +83,28 @@ namespace PluginInterface
                         catch (Exception ex) { Application.OnThreadException(ex); }
                     }
                 }));
+            }
+        }
+
+        /// <summary>
+        /// As the host's openers do: a module's own SqlConnection member Conn gets an open connection to the
+        /// local database, and each "Name=value" argument sets the module's public member of that name.
+        /// </summary>
+        internal static void SetModuleMembers(Form form, string moduleName, object[] args)
+        {
+            const BindingFlags Public = BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly;
+            FieldInfo conn = form.GetType().GetField("Conn", Public);
+            if (conn != null && conn.FieldType == typeof(System.Data.SqlClient.SqlConnection))
+                conn.SetValue(form, ConnectToInnerDB(moduleName).object_result);
+            foreach (string arg in (args ?? new object[0]).OfType<string>().Where(a => a.Contains("=")))
+            {
+                string name = arg.Substring(0, arg.IndexOf('=')), value = arg.Substring(arg.IndexOf('=') + 1);
+                FieldInfo field = form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public);
+                PropertyInfo property = form.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+                Type type = field?.FieldType ?? property?.PropertyType;
+                object converted = type == null ? null : Convert.ChangeType(value, type);
+                if (field != null) field.SetValue(form, converted);
+                else property?.SetValue(form, converted);
             }
         }
     }

@@ -52,6 +52,7 @@ namespace PluginInterface
             using (Form form = (Form)Activator.CreateInstance(type))
             {
                 ReportLoadAndShownErrors(form);
+                SetModuleMembers(form, moduleName, args as object[]);
                 FormPlugin plugin = form as FormPlugin;
                 if (plugin != null)
                     result.dialogResult = plugin.ShowDialog(null, args as object[] ?? (args == null ? null : new[] { args }));
