@@ -43,11 +43,12 @@ GO
 CREATE PROCEDURE usp_s07_load_send_data_log_EMYaam @log_id int = NULL, @date datetime = NULL
 AS
 BEGIN
-    -- The chosen send (by id, else the day's latest) with the rows of its day, one row each.
+    -- The chosen send (by id, else the day's latest) with its rows (its partner's rows of its day), one row each.
     SELECT l.RowID, l.balance_date AS [date], l.idempotency_key AS [key], r.org_reg_no, r.org_type, r.origin, r.special_type,
            r.registration_no, r.barcode, r.batch_no, r.quantity, r.unit_price, r.branch_no, r.expiry_date, r.manufacture_date, r.item_type
     FROM EMYaam_send_log l
     JOIN EMYaam_balance_rows r ON CAST(r.balance_date AS date) = CAST(l.balance_date AS date)
+      AND l.idempotency_key = CAST(r.partner_id AS nvarchar(10)) + N'-' + CONVERT(varchar(8), r.balance_date, 112)
     WHERE l.RowID = ISNULL(@log_id, (SELECT MAX(RowID) FROM EMYaam_send_log WHERE CAST(balance_date AS date) = CAST(@date AS date)))
 END
 GO

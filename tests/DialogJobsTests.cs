@@ -1,0 +1,147 @@
+using System;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid.Views.Grid;
+using PluginInterface;
+using Xunit;
+
+namespace AdsPanel.Tests
+{
+    /// <summary>The dialogs' jobs on the local database (the SQL Server stand-in on 127.0.0.1,14330 with db/).</summary>
+    [Collection("local database")]
+    public class DialogJobsTests
+    {
+        public DialogJobsTests()
+        {
+            FormPlugin.ConnectionString = "Data Source=127.0.0.1,14330;Initial Catalog=local;User ID=pos;Password=pos";
+            if (FormPlugin.DBRes.conn?.ConnectionString != FormPlugin.ConnectionString)
+            {
+                FormPlugin.DBRes.conn = new SqlConnection(FormPlugin.ConnectionString);
+                FormPlugin.DBRes.conn.Open();
+            }
+        }
+
+        internal static object Sql(string sql)
+        {
+            using (SqlCommand command = new SqlCommand(sql, FormPlugin.DBRes.conn))
+                return command.ExecuteScalar();
+        }
+
+        internal static void Invoke(object form, string handler, params object[] args) =>
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(form, args);
+
+        [Fact]
+        public void SeePriceListsTheUsersPlanFiltersByShownNameCopiesAndSelects()
+        {
+            Sql("INSERT INTO see_price_goods (plan_id, Barcod, GoodsName, GoodsName_mof, Quantity) VALUES " +
+                "(9101, N'111', N'Парацетамол', N'Aspirin', 10), (9101, N'222', N'Аспирин', N'Other', 0), (9102, N'333', N'Аспирин', N'Aspirin', 5)");
+            FormPlugin.UserID = 9101;
+            try
+            {
+                using (MessageBoxes boxes = new MessageBoxes())
+                using (FSeePrice form = new FSeePrice())
+                {
+                    form.Show();
+                    Ui.Pump();
+                    Assert.Equal(2, form.gvGrid.RowCount);
+
+                    TextEdit word = Ui.Field<TextEdit>(form, "teWord");
+                    word.Text = "Аспирин";
+                    Assert.Equal("Аспирин", form.gvGrid.GetFocusedDataRow()["GoodsName"]);
+                    Assert.Equal(1, form.gvGrid.RowCount);
+
+                    Ui.Field<Control>(form, "gcGrid").Controls.OfType<DataGridView>().Single().SelectAll();
+                    Invoke(form, "View_KeyDown", form.gvGrid, new KeyEventArgs(Keys.Control | Keys.C));
+                    Assert.Contains("Аспирин", Clipboard.GetText());
+
+                    Ui.Field<SimpleButton>(form, "btnOk").PerformClick();
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                    Ui.Field<SimpleButton>(form, "btnRefuse").PerformClick();
+                    Assert.Equal(DialogResult.Cancel, form.DialogResult);
+
+                    word.Text = "none such";
+                    form.DialogResult = DialogResult.None;
+                    Ui.Field<SimpleButton>(form, "btnOk").PerformClick();
+                    Ui.Pump();
+                    Assert.Equal(DialogResult.None, form.DialogResult);
+                    Assert.Contains("Сонгоогүй байна !", boxes.Texts);
+                }
+            }
+            finally
+            {
+                Sql("DELETE FROM see_price_goods WHERE plan_id IN (9101, 9102)");
+            }
+        }
+
+        [Theory]
+        [InlineData(Keys.D1, 'ё', '1')]
+        [InlineData(Keys.D0, 'э', '0')]
+        [InlineData(Keys.A, 'ф', 'ф')]
+        public void SeePriceSearchTypesTopRowDigitsWhateverTheLayout(Keys key, char typed, char expected)
+        {
+            using (FSeePrice form = new FSeePrice())
+            {
+                KeyPressEventArgs press = new KeyPressEventArgs(typed);
+                Invoke(form, "teWord_KeyDown", form, new KeyEventArgs(key));
+                Invoke(form, "teWord_KeyPress", form, press);
+                Assert.Equal(expected, press.KeyChar);
+            }
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void EMYaamReportSendsTheDaysRowsKeepsTheSendAndResendsTheChosenRow(bool serviceTakesIt)
+        {
+            Sql("INSERT INTO EMYaam_balance_rows (partner_id, balance_date, barcode, quantity, unit_price) VALUES " +
+                "(7, '2001-02-03', N'A1', 2, 10), (7, '2001-02-03', N'A2', 3, 20), (8, '2001-02-03', N'B1', 4, 30)");
+            string answer = serviceTakesIt ? "{\"success\":true,\"data\":{\"id\":1,\"row_total\":2}}" : "not json";
+            try
+            {
+                using (RecordingServer server = new RecordingServer((path, body) => answer))
+                using (MessageBoxes boxes = new MessageBoxes())
+                using (FSendDataToEMYaam form = new FSendDataToEMYaam())
+                {
+                    FormPlugin.DefaultSettings.EMYaam_SubmitURL = server.Url + "xes/data_balance/submit";
+                    form.Show();
+                    Ui.Pump();
+                    Ui.Field<DateEdit>(form, "deDate").EditValue = new DateTime(2001, 2, 3);
+                    Ui.Field<DateEdit>(form, "deDate2").EditValue = new DateTime(2001, 2, 1);
+                    Ui.Field<SimpleButton>(form, "simpleButtonReport").PerformClick();
+                    Ui.Field<SimpleButton>(form, "simpleButton3").PerformClick();
+                    Ui.Pump();
+
+                    Assert.Equal(serviceTakesIt ? 2 : 1, server.Requests.Count);
+                    Newtonsoft.Json.Linq.JObject sent = Newtonsoft.Json.Linq.JObject.Parse(server.Requests[0].Value);
+                    Assert.Equal("7-20010203", (string)sent["idempotency_key"]);
+                    Assert.Equal(new[] { "A1", "A2" }, sent["rows"].Select(r => (string)r["barcode"]).OrderBy(b => b));
+                    Assert.Equal(serviceTakesIt ? (object)2 : DBNull.Value, Sql("SELECT SuccededRowCount FROM EMYaam_send_log WHERE idempotency_key = '7-20010203'"));
+                    Assert.Equal(serviceTakesIt, boxes.Texts.Contains("Нэмэлт үйлдлүүд амжилттай дууслаа."));
+                    Assert.Equal(serviceTakesIt ? 1 : 0, Ui.Field<GridView>(form, "gridView").RowCount);
+                }
+            }
+            finally
+            {
+                Sql("DELETE FROM EMYaam_balance_rows WHERE balance_date = '2001-02-03'; DELETE FROM EMYaam_send_log WHERE balance_date = '2001-02-03'");
+            }
+        }
+
+        [Fact]
+        public void EMYaamSendFromSaleTickIsSaved()
+        {
+            using (FSendDataToEMYaam form = new FSendDataToEMYaam())
+            {
+                form.Show();
+                Ui.Pump();
+                CheckEdit tick = Ui.Field<CheckEdit>(form, "checkEdit1");
+                bool before = tick.Checked;
+                tick.Checked = !before;
+                Assert.Equal(!before, Convert.ToBoolean(Sql("SELECT SendDataToEmdFromSale FROM SalePanelSetups")));
+                tick.Checked = before;
+            }
+        }
+    }
+}
