@@ -55,7 +55,7 @@ namespace AdsPanel
         string suulgaltZah_DT = "suulgaltiinZuvshuur_DT";
         string dans_tbl = "dansnii_medeelel_tbl";
         string dansShinev_tbl = "fd_dans_mergejil_sp_dansShine_sel";
-        string url_opn_come_msg = "https://portal.example/_ux_entry_msg.php";
+        string url_opn_come_msg = FormPlugin.PortalEntryMsgURL;
 
         private void FOA_FOA_SetContact_Load(object sender, EventArgs e)
         { 
@@ -284,7 +284,7 @@ namespace AdsPanel
                 {
                     // The warehouse id is part of the command text, and the field values travel as
                     // parameters.
-                    SqlCommand cmd = new SqlCommand("dbo.fd_suulgach_sp_dansInfo_update " + DefaultSettings.active_warehouse_id.ToString(), Conn);
+                    SqlCommand cmd = new SqlCommand("dbo.fd_suulgach_sp_dansInfo_update " + DefaultSettings.active_warehouse_id.ToString() + ", @register, @aimag_id, @duureg_id, @phone, @hayag", Conn);
                     // Text is passed through the character conversion before it is stored, so
                     // values typed with the Latin-1 look-alike characters are saved as Cyrillic.
                     cmd.Parameters.Add("register", System.Data.SqlDbType.NVarChar, 50).Value = ConvertAsciiToUnicode(tb_dans.EditValue.ToString().Trim());
@@ -392,18 +392,25 @@ namespace AdsPanel
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
 
+            // The browser and the form are the UI thread's: the worker only checks the connection.
             if (FormPlugin.CheckForInternetConnection())
             {
+                this.Invoke((MethodInvoker)delegate
+                {
                 webBrowser1.Navigate(url_opn_come_msg);
                 if (!webBrowser1.Visible)
                 {
                     webBrowser1.Visible = true;
                 }
+                });
             }
             else
             {
+                this.Invoke((MethodInvoker)delegate
+                {
                 this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
                 this.Close();
+                });
             }
         }
 

@@ -17,6 +17,7 @@ namespace AdsPanel.Tests
         public DialogJobsTests()
         {
             FormPlugin.ConnectionString = "Data Source=127.0.0.1,14330;Initial Catalog=local;User ID=pos;Password=pos";
+            if (!FormPlugin.NULL.Contains(DBNull.Value)) FormPlugin.NULL.AddRange(new object[] { DBNull.Value, null }); // as the panel's load does
             if (FormPlugin.DBRes.conn?.ConnectionString != FormPlugin.ConnectionString)
             {
                 FormPlugin.DBRes.conn = new SqlConnection(FormPlugin.ConnectionString);
@@ -141,6 +142,57 @@ namespace AdsPanel.Tests
                 tick.Checked = !before;
                 Assert.Equal(!before, Convert.ToBoolean(Sql("SELECT SendDataToEmdFromSale FROM SalePanelSetups")));
                 tick.Checked = before;
+            }
+        }
+
+        [Theory]
+        [InlineData("", "", "Харилцагчийн сум/дүүрэг сонгоогүй")]
+        [InlineData("T201", "1234567", "Дансны дугаар оруулаагүй байна.")]
+        [InlineData("T201", "", null)]
+        public void ContactLoadsChoosesDistrictsChecksAndSavesToTheProcedureAndCentral(string district, string register, string message)
+        {
+            Sql("INSERT INTO fd_aimag (aimag_id, name) VALUES (N'T1', N'A1'), (N'T2', N'A2'); " +
+                "INSERT INTO fd_sum_duureg (duureg_id, aimag_id, name) VALUES (N'T101', N'T1', N'D1'), (N'T201', N'T2', N'D2'), (N'T202', N'T2', N'D3'); " +
+                "INSERT INTO stock_warehouse (_id, wh_register, aimag_id, duureg_id, sale_tel, sale_addr) VALUES (9201, N'50123456', N'T1', N'T101', N'99112233', N'Old street 1')");
+            FormPlugin.DefaultSettings.active_warehouse_id = 9201;
+            FormPlugin.DefaultSettings.suulgats_id = 5;
+            FormPlugin.orion_token = "token";
+            FormPlugin.LastErrorMessage = string.Empty;
+            try
+            {
+                using (RecordingServer server = new RecordingServer((path, body) => "[[1]]"))
+                using (MessageBoxes boxes = new MessageBoxes())
+                using (FOA_SetContact form = new FOA_SetContact { Conn = FormPlugin.DBRes.conn })
+                {
+                    FormPlugin.WebApiUrl = server.Url;
+                    form.Show();
+                    Ui.Pump();
+                    LookUpEdit province = Ui.Field<LookUpEdit>(form, "lu_aimag"), districts = Ui.Field<LookUpEdit>(form, "lu_duureg");
+                    Assert.Equal(new object[] { "50123456", "T1", "T101", "99112233", "Old street 1" },
+                        new[] { Ui.Field<TextEdit>(form, "tb_dans").EditValue, province.EditValue, districts.EditValue, Ui.Field<TextEdit>(form, "tb_salesPhone").EditValue, Ui.Field<MemoEdit>(form, "tb_hayag").EditValue });
+
+                    province.EditValue = "T2";
+                    Assert.Equal(2, ((System.Data.DataTable)districts.Properties.DataSource).Rows.Count);
+                    Assert.Equal(System.Drawing.Color.Yellow, districts.Properties.Appearance.BackColor);
+                    if (district != "") districts.EditValue = district;
+                    if (register != "") Ui.Field<TextEdit>(form, "tb_dans").EditValue = register;
+                    Ui.Field<SimpleButton>(form, "simpleButton2").PerformClick();
+
+                    if (message != null)
+                    {
+                        Assert.Contains(message, FormPlugin.LastErrorMessage);
+                        Assert.Equal("T1", Sql("SELECT aimag_id FROM stock_warehouse WHERE _id = 9201"));
+                        return;
+                    }
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                    Assert.Equal("T2/T201", Sql("SELECT aimag_id + N'/' + duureg_id FROM stock_warehouse WHERE _id = 9201"));
+                    Assert.Contains(server.Requests, r => r.Key == "ws/ws_local_warehouse_id.php" && r.Value.Contains("suulgachMedeelel_update_master") && r.Value.Contains("T201"));
+                }
+            }
+            finally
+            {
+                FormPlugin.orion_token = string.Empty;
+                Sql("DELETE FROM stock_warehouse WHERE _id = 9201; DELETE FROM fd_sum_duureg WHERE aimag_id IN (N'T1', N'T2'); DELETE FROM fd_aimag WHERE aimag_id IN (N'T1', N'T2')");
             }
         }
     }

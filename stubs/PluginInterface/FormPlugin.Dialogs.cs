@@ -15,6 +15,15 @@ namespace PluginInterface
     {
         private const string LoadingMessage = "Түр хүлээнэ үү";
 
+        private static string portalEntryMsgUrl;
+
+        /// <summary>The portal's entry-message page (FOA_SetContact): unless the host sets it, the services stand-in's files.</summary>
+        public static string PortalEntryMsgURL
+        {
+            get { return portalEntryMsgUrl ?? WebApiUrl.TrimEnd('/') + "/files/_ux_entry_msg.php"; }
+            set { portalEntryMsgUrl = value; }
+        }
+
         public static bool ShowLoading(FLoadingForm.TheProcess process) =>
             ShowLoading(process, null, null, LoadingMessage);
 
