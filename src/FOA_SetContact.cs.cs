@@ -392,25 +392,18 @@ namespace AdsPanel
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
 
-            // The browser and the form are the UI thread's: the worker only checks the connection.
             if (FormPlugin.CheckForInternetConnection())
             {
-                this.Invoke((MethodInvoker)delegate
-                {
                 webBrowser1.Navigate(url_opn_come_msg);
                 if (!webBrowser1.Visible)
                 {
                     webBrowser1.Visible = true;
                 }
-                });
             }
             else
             {
-                this.Invoke((MethodInvoker)delegate
-                {
                 this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
                 this.Close();
-                });
             }
         }
 
