@@ -123,6 +123,7 @@ namespace AdsPanel
                 backgroundWorker_Main.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(backgroundWorker_Main_RunWorkerCompleted);
             }
 
+            working_error = false;
             backgroundWorker_Main.RunWorkerAsync();
         }
         /// <summary>
@@ -147,6 +148,7 @@ namespace AdsPanel
             webapi_add_sql_param("choice_3",   "System.Boolean",   0).value = checkEdit_Choice_3.Checked;
             webapi_add_sql_param("choice_4",   "System.Boolean",   0).value = checkEdit_Choice_4.Checked;
             webapi_add_sql_param("choice_5",   "System.Boolean",   0).value = checkEdit_Choice_5.Checked;
+            webapi_add_sql_param("choice_6",   "System.Boolean",   0).value = checkEdit_Choice_6.Checked;
 
             webapi_add_sql_param("suulgats_id",   "System.Int32",   0).value = PluginInterface.FormPlugin.DefaultSettings.suulgats_id;
 
@@ -193,9 +195,8 @@ namespace AdsPanel
                 {
                 }
 
-                // Setting DialogResult on a modal form closes it. Failure gives Cancel and success
-                // below gives OK, which the caller can test after ShowDialog.
-                this.DialogResult = DialogResult.Cancel;
+                // The form stays open so the answers can be sent again; success below gives OK,
+                // which closes it.
                 return;
             }
             else

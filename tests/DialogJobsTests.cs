@@ -195,5 +195,35 @@ namespace AdsPanel.Tests
                 Sql("DELETE FROM stock_warehouse WHERE _id = 9201; DELETE FROM fd_sum_duureg WHERE aimag_id IN (N'T1', N'T2'); DELETE FROM fd_aimag WHERE aimag_id IN (N'T1', N'T2')");
             }
         }
+
+        [Fact]
+        public void SurveyAsksForAnAnswerSendsAllSixStaysOpenWhenRefusedAndClosesWithOkWhenSentAgain()
+        {
+            int calls = 0;
+            using (RecordingServer server = new RecordingServer((path, body) => ++calls == 1 ? "{\"is_succeeded\":false,\"msg\":\"busy\"}" : "{\"is_succeeded\":true}"))
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (SurveyReportForm form = new SurveyReportForm { SurveyId = 3 })
+            {
+                FormPlugin.WebApiUrl = server.Url;
+                form.Show();
+                SimpleButton send = Ui.Field<SimpleButton>(form, "simpleButton_Apply");
+                send.PerformClick();
+                Ui.Pump();
+                Assert.Equal(new[] { "Хариултаа сонгоно уу." }, boxes.Texts);
+
+                Ui.Field<CheckEdit>(form, "checkEdit_Choice_6").Checked = true;
+                send.PerformClick();
+                for (int i = 0; i < 100 && !boxes.Texts.Contains("busy"); i++) Ui.Pump(1);
+                Ui.Pump();
+                Assert.True(send.Enabled);
+                Assert.Equal(DialogResult.None, form.DialogResult);
+
+                send.PerformClick();
+                for (int i = 0; i < 100 && form.DialogResult == DialogResult.None; i++) Ui.Pump(1);
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Contains("{\"name\":\"choice_6\",\"type\":\"System.Boolean\",\"size\":0,\"direction\":\"in\",\"value\":true}", server.Requests[1].Value);
+                Assert.Equal("Exclusive/Ad/PanelAdsFillList", server.Requests[1].Key);
+            }
+        }
     }
 }
