@@ -225,5 +225,38 @@ namespace AdsPanel.Tests
                 Assert.Equal("Exclusive/Ad/PanelAdsFillList", server.Requests[1].Key);
             }
         }
+
+        [Theory]
+        [InlineData("1234", "Yellow", "-1312338485")]
+        [InlineData("12345678", "White", "-1312341545")]
+        public void EmBainuuMarksAndChecksTheTypedTaxNumber(string tin, string colour, string firstMessage)
+        {
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (FOA_SetEmBainuu form = new FOA_SetEmBainuu())
+            {
+                TextEdit box = Ui.Field<TextEdit>(form, "CompanyTIN_TextEdit");
+                box.Text = tin;
+                Assert.Equal(colour, box.Properties.Appearance.BackColor.Name);
+                Ui.Click(Ui.Field<SimpleButton>(form, "SaveButton"));
+                Assert.StartsWith(firstMessage, FormPlugin.LastErrorMessage);
+            }
+        }
+
+        [Theory]
+        [InlineData("yesBtn", true)]
+        [InlineData("noBtn", false)]
+        public void EmBainuuDeleteAsksFirstAndStopsAtItsHiddenStatement(string answer, bool deletes)
+        {
+            using (Timer asker = new Timer { Interval = 50 })
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (FOA_SetEmBainuu form = new FOA_SetEmBainuu { Conn = FormPlugin.DBRes.conn })
+            {
+                asker.Tick += (s, e) => Application.OpenForms.OfType<FOA_SetEmBainuu_Ask>().ToList().ForEach(ask => Ui.Field<SimpleButton>(ask, answer).PerformClick());
+                asker.Start();
+                Ui.Click(Ui.Field<SimpleButton>(form, "DeleteWarehouseButton"));
+                Ui.Pump();
+                Assert.Equal(deletes, boxes.Texts.Any(t => t.StartsWith("-1312337077")));
+            }
+        }
     }
 }
