@@ -305,6 +305,7 @@ CREATE TABLE ads.survey_answer (
     choice_3 bit NULL,
     choice_4 bit NULL,
     choice_5 bit NULL,
+    choice_6 bit NULL,
     suulgats_id int NULL,
     user_login_name nvarchar(50) NULL,
     answered_date datetime NOT NULL DEFAULT (GETDATE())

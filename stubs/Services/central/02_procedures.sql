@@ -183,12 +183,12 @@ END
 GO
 -- REST route Exclusive/Ad/PanelAdsFillList: keeps a survey answer; answers a message and the survey's answers.
 CREATE PROCEDURE ads.PanelAdsFillList @sudalgaa_id int, @register nvarchar(50), @db_name nvarchar(50), @is_db_online bit, @search_warehouse_id int,
-    @choice_1 bit, @choice_2 bit, @choice_3 bit, @choice_4 bit, @choice_5 bit, @suulgats_id int, @user_login_name nvarchar(50)
+    @choice_1 bit, @choice_2 bit, @choice_3 bit, @choice_4 bit, @choice_5 bit, @choice_6 bit, @suulgats_id int, @user_login_name nvarchar(50)
 AS
 BEGIN
-    INSERT INTO ads.survey_answer (sudalgaa_id, register, db_name, warehouse_id, choice_1, choice_2, choice_3, choice_4, choice_5, suulgats_id, user_login_name)
-    VALUES (@sudalgaa_id, @register, @db_name, @search_warehouse_id, @choice_1, @choice_2, @choice_3, @choice_4, @choice_5, @suulgats_id, @user_login_name)
+    INSERT INTO ads.survey_answer (sudalgaa_id, register, db_name, warehouse_id, choice_1, choice_2, choice_3, choice_4, choice_5, choice_6, suulgats_id, user_login_name)
+    VALUES (@sudalgaa_id, @register, @db_name, @search_warehouse_id, @choice_1, @choice_2, @choice_3, @choice_4, @choice_5, @choice_6, @suulgats_id, @user_login_name)
     SELECT N'saved' AS ResultMessage
-    SELECT id, sudalgaa_id, choice_1, choice_2, choice_3, choice_4, choice_5, answered_date FROM ads.survey_answer WHERE sudalgaa_id = @sudalgaa_id ORDER BY id
+    SELECT id, sudalgaa_id, choice_1, choice_2, choice_3, choice_4, choice_5, choice_6, answered_date FROM ads.survey_answer WHERE sudalgaa_id = @sudalgaa_id ORDER BY id
 END
 GO
