@@ -41,8 +41,14 @@ namespace ExampleHost
             Application.ThreadException += (s, e) => write("unhandled: " + e.Exception);
 
             // What the panel logs and posts as home messages goes to the host's list.
+            // A double click on a home message runs its click action, as the host's home screen does.
+            Dictionary<string, TOnCustomMsgClick> clicks = new Dictionary<string, TOnCustomMsgClick>();
+            log.DoubleClick += (s, e) => { TOnCustomMsgClick click; if (log.SelectedItem != null && clicks.TryGetValue((string)log.SelectedItem, out click)) click(null, null); };
             AdsPanel.AdsPanel.onWriteLog += (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) =>
+            {
+                if (onClick != null) main.BeginInvoke((Action)(() => clicks["[" + type + "] " + msg] = onClick));
                 write("[" + type + "] " + msg);
+            };
             AdsPanel.AdsPanel.onNDUserPassShowF10 += () => write("ND credentials set: F10 shown");
 
             // The host's own connection to the local database.

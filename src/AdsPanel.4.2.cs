@@ -335,26 +335,21 @@ namespace AdsPanel
                 System.Collections.Generic.List<System.Collections.Generic.List<object>> outList = JsonConvert.DeserializeObject<System.Collections.Generic.List<System.Collections.Generic.List<object>>>(out_result);
                 if (outList.Count > 0)
                 {
-                    // The reply row is read by fixed cell positions up to index 16, so a row
-                    // shorter than 17 cells throws. A cell holding the text "NULL" leaves its
-                    // field unchanged.
-                    if (outList[0][7].ToString().Trim() != "NULL")
+                    // The reply row is read in the query's column order: URL, id, date. A cell
+                    // holding the text "NULL" leaves its field unchanged.
+                    if (outList[0][1].ToString().Trim() != "NULL")
                     {
-                        try { imageVersion = Convert.ToInt32(outList[0][7]); }
+                        try { imageVersion = Convert.ToInt32(outList[0][1]); }
                         catch { }
+                    }
+                    if (outList[0][0].ToString().Trim() != "NULL")
+                    {
+                        imageUrl = outList[0][0].ToString().Trim();
                     }
                     if (outList[0][2].ToString().Trim() != "NULL")
                     {
-                        imageUrl = outList[0][2].ToString().Trim();
-                    }
-                    if (outList[0][5].ToString().Trim() != "NULL")
-                    {
-                        try { imageDate = Convert.ToDateTime(outList[0][5]); }
+                        try { imageDate = Convert.ToDateTime(outList[0][2]); }
                         catch { imageDate = DateTime.Now; }
-                    }
-                    if (outList[0][16].ToString().Trim() != "NULL")
-                    {
-                        announcementText = outList[0][16].ToString().Trim();
                     }
                 }
             }
@@ -369,12 +364,13 @@ namespace AdsPanel
             else return;
             // The cache file name combines title, version and date, so a new version or date gives
             // a new file instead of reusing the old one.
-            banner_file_name = "dravonix_id_-1514888852" + defaultTitle + " _ " + imageVersion.ToString() + " _ " + String.Format("yyyy-MM-dd", imageDate) + ext_banner;
+            banner_file_name = "dravonix_id_-1514888852" + defaultTitle + " _ " + imageVersion.ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", imageDate) + ext_banner;
             // A cached file is used first. Image.FromFile keeps the file open for as long as the
-            // image lives.
+            // image lives. GDI+ (FromFile, Save) takes the path as it is given, so these name the
+            // folder with '/', which Windows reads as well.
             if (File.Exists(Application.StartupPath + "\\__adsimg\\" + banner_file_name))
             {
-                try { announcementImage = Image.FromFile(Application.StartupPath + "\\__adsimg\\" + banner_file_name); }
+                try { announcementImage = Image.FromFile(Application.StartupPath + "/__adsimg/" + banner_file_name); }
                 catch { announcementImage = null; }
             }
             if (announcementImage == null)
@@ -396,11 +392,11 @@ namespace AdsPanel
                     // Only jpg, jpeg, png and bmp are saved. Other formats are still shown but
                     // downloaded again on every run.
                     if (ext_banner == ".jpg" || ext_banner == ".jpeg")
-                        announcementImage.Save(Application.StartupPath + "\\__adsimg\\" + banner_file_name, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        announcementImage.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Jpeg);
                     if (ext_banner == ".png")
-                        announcementImage.Save(Application.StartupPath + "\\__adsimg\\" + banner_file_name, System.Drawing.Imaging.ImageFormat.Png);
+                        announcementImage.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Png);
                     if (ext_banner == ".bmp")
-                        announcementImage.Save(Application.StartupPath + "\\__adsimg\\" + banner_file_name, System.Drawing.Imaging.ImageFormat.Bmp);
+                        announcementImage.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Bmp);
                 }
                 catch { }
             }
@@ -476,7 +472,7 @@ namespace AdsPanel
                 if (banner_url1.Length > 0 && banner_url1[banner_url1.Length - 1].Trim() != string.Empty)
                 {
                     ext1 = Path.GetExtension(banner_url1[banner_url1.Length - 1].Trim()).ToLower();
-                    file_name1 = "dravonix_id_-1514888852" + row["c"].ToString() + " _ " + row["g"].ToString() + " _ " + row["e"].ToString() + " _ " + String.Format("yyyy-MM-dd", row["a"]) + ext1;
+                    file_name1 = "dravonix_id_-1514888852" + row["c"].ToString() + " _ " + row["g"].ToString() + " _ " + row["e"].ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", row["a"]) + ext1;
 
                     if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name1))
                     {
@@ -500,11 +496,11 @@ namespace AdsPanel
                             try
                             {
                                 if (ext1 == ".jpg" || ext1 == ".jpeg")
-                                    img0.Save(Application.StartupPath + "\\__adsimg\\" + file_name1, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Jpeg);
                                 if (ext1 == ".png")
-                                    img0.Save(Application.StartupPath + "\\__adsimg\\" + file_name1, System.Drawing.Imaging.ImageFormat.Png);
+                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Png);
                                 if (ext1 == ".bmp")
-                                    img0.Save(Application.StartupPath + "\\__adsimg\\" + file_name1, System.Drawing.Imaging.ImageFormat.Bmp);
+                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Bmp);
                             }
                             catch { }
                         }
@@ -544,18 +540,18 @@ namespace AdsPanel
                 System.Collections.Generic.List<System.Collections.Generic.List<object>> outList = JsonConvert.DeserializeObject<System.Collections.Generic.List<System.Collections.Generic.List<object>>>(out_result);
                 if (outList.Count > 0)
                 {
-                    if (outList[0][7].ToString().Trim() != "NULL")
+                    if (outList[0][1].ToString().Trim() != "NULL")
                     {
-                        try { is_ramadan_id = Convert.ToInt32(outList[0][7]); }
+                        try { is_ramadan_id = Convert.ToInt32(outList[0][1]); }
                         catch { }
+                    }
+                    if (outList[0][0].ToString().Trim() != "NULL")
+                    {
+                        app_url = outList[0][0].ToString().Trim();
                     }
                     if (outList[0][2].ToString().Trim() != "NULL")
                     {
-                        app_url = outList[0][2].ToString().Trim();
-                    }
-                    if (outList[0][5].ToString().Trim() != "NULL")
-                    {
-                        try { is_ramadan_bydate = Convert.ToDateTime(outList[0][5]); }
+                        try { is_ramadan_bydate = Convert.ToDateTime(outList[0][2]); }
                         catch { is_ramadan_bydate = DateTime.Now; }
                     }
                 }
@@ -570,11 +566,11 @@ namespace AdsPanel
             
             // The name uses "NO_NAME" in place of a title, which keeps these files apart from
             // announcement files.
-            banner_file_name = "dravonix_id_-1514888852" + file_name + " _ " + is_ramadan_id.ToString() + " _ " + String.Format("yyyy-MM-dd", is_ramadan_bydate) + ext_banner;
+            banner_file_name = "dravonix_id_-1514888852" + file_name + " _ " + is_ramadan_id.ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", is_ramadan_bydate) + ext_banner;
 
             if (File.Exists(Application.StartupPath + "\\__adsimg\\" + banner_file_name))
             {
-                try { img_Main_Back = Image.FromFile(Application.StartupPath + "\\__adsimg\\" + banner_file_name); }
+                try { img_Main_Back = Image.FromFile(Application.StartupPath + "/__adsimg/" + banner_file_name); }
                 catch { img_Main_Back = null; }
             }
             if (img_Main_Back == null)
@@ -594,62 +590,93 @@ namespace AdsPanel
                 try
                 {
                     if (ext_banner == ".jpg" || ext_banner == ".jpeg")
-                        img_Main_Back.Save(Application.StartupPath + "\\__adsimg\\" + banner_file_name, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        img_Main_Back.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Jpeg);
                     if (ext_banner == ".png")
-                        img_Main_Back.Save(Application.StartupPath + "\\__adsimg\\" + banner_file_name, System.Drawing.Imaging.ImageFormat.Png);
+                        img_Main_Back.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Png);
                     if (ext_banner == ".bmp")
-                        img_Main_Back.Save(Application.StartupPath + "\\__adsimg\\" + banner_file_name, System.Drawing.Imaging.ImageFormat.Bmp);
+                        img_Main_Back.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Bmp);
                 }
                 catch { }
             }
         }
 
         /// <summary>
-        /// The login screen's background picture, as LoadMainBackground loads the main one: its URL,
-        /// id and date come from the partner's row on the central database, and the picture is kept in
-        /// __adsimg under a name made of the id and date, so a changed picture is downloaded again.
+        /// Loads the login background in the same way as the main background. It uses the
+        /// partner's login_back columns and keeps the result in img_LoginBack.
         /// </summary>
         private void LoadAdImage(object sender, DoWorkEventArgs e)
         {
+            is_Img_LoginBack_Loaded = true;
+            int login_back_id = -1;
+            string login_back_url = string.Empty;
+            DateTime login_back_date = DateTime.Now;
             if (FormPlugin.orion_token == string.Empty) return;
             FormPlugin.exec_sql_input input = new FormPlugin.exec_sql_input(); input.db_name = "StaffGlobalDB";
-            input.query = "SELECT TOP 1 login_back_url, login_back_id, login_back_date FROM Dravonix_Partner WHERE com_regno=@com_regno AND com_dbname=@com_dbname AND com_server=@com_server";
+            input.query = "SELECT TOP 1 [login_back_url] ,[login_back_id] ,login_back_date FROM [dbo].[Dravonix_Partner] WHERE com_regno=@com_regno and com_dbname=@com_dbname AND com_server=@com_server";
             input.add_param("@com_regno", "nvarchar", 50, FormPlugin.com_regno);
-            input.add_param("@com_dbname", "nvarchar", 50, FormPlugin.DBRes.conn == null ? string.Empty : FormPlugin.DBRes.conn.Database);
+            input.add_param("@com_dbname", "nvarchar", 50, FormPlugin.DBRes.conn.Database);
             input.add_param("@com_server", "nvarchar", 50, FormPlugin.com_server);
             string out_result = FormPlugin.GetResultFromWebapi("exec_sql_query", JsonConvert.SerializeObject(input), "get_login_back", true);
-            if (out_result == string.Empty || out_result == FormPlugin.empty_webtoken_value) return;
-            System.Collections.Generic.List<System.Collections.Generic.List<object>> outList;
-            try { outList = JsonConvert.DeserializeObject<System.Collections.Generic.List<System.Collections.Generic.List<object>>>(out_result); }
-            catch (JsonException ex)
+            if (input.sql_params != null) input.sql_params.Clear(); input.query = string.Empty;
+            if (out_result != "Null" && out_result != string.Empty)
             {
-                writeLog("login_back: " + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black);
-                return;
+                System.Collections.Generic.List<System.Collections.Generic.List<object>> outList = JsonConvert.DeserializeObject<System.Collections.Generic.List<System.Collections.Generic.List<object>>>(out_result);
+                if (outList.Count > 0)
+                {
+                    if (!FormPlugin.NULL.Contains(outList[0][1]))
+                    {
+                        try { login_back_id = Convert.ToInt32(outList[0][1]); }
+                        catch { }
+                    }
+                    if (!FormPlugin.NULL.Contains(outList[0][0]))
+                    {
+                        login_back_url = outList[0][0].ToString().Trim();
+                    }
+                    if (!FormPlugin.NULL.Contains(outList[0][2]))
+                    {
+                        try { login_back_date = Convert.ToDateTime(outList[0][2]); }
+                        catch { login_back_date = DateTime.Now; }
+                    }
+                }
             }
-            if (outList == null || outList.Count == 0 || outList[0].Count < 3 || FormPlugin.NULL.Contains(outList[0][0])) return;
-            string url = outList[0][0].ToString().Trim();
-            DateTime date;
-            if (FormPlugin.NULL.Contains(outList[0][2]) || !DateTime.TryParse(outList[0][2].ToString(), out date)) date = DateTime.Today;
-            string ext = Path.GetExtension(url.Split('/')[url.Split('/').Length - 1]).ToLower();
-            if (ext == string.Empty) return;
-            string folder = Application.StartupPath + "\\__adsimg\\";
-            string file = folder + "login_back_" + Convert.ToString(outList[0][1]) + "_" + date.ToString("yyyyMMddHHmmss") + ext;
-            if (File.Exists(file))
+            else return;
+
+            string banner_file_name = string.Empty, ext_banner = string.Empty;
+            string[] banner_url = login_back_url.Split('/');
+            if (banner_url.Length > 0 && banner_url[banner_url.Length - 1].Trim() != string.Empty)
+                ext_banner = Path.GetExtension(banner_url[banner_url.Length - 1].Trim()).ToLower();
+            else return;
+
+            banner_file_name = "login_back _ " + login_back_id.ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", login_back_date) + ext_banner;
+
+            if (File.Exists(Application.StartupPath + "\\__adsimg\\" + banner_file_name))
             {
-                try { img_LoginBack = Image.FromFile(file); return; }
-                catch (OutOfMemoryException) { }
+                try { img_LoginBack = Image.FromFile(Application.StartupPath + "/__adsimg/" + banner_file_name); }
+                catch { img_LoginBack = null; }
             }
-            try
+            if (img_LoginBack == null)
             {
-                using (WebResponse wr = WebRequest.Create(url).GetResponse())
-                using (Stream stream = wr.GetResponseStream())
-                    img_LoginBack = Image.FromStream(stream);
-                Directory.CreateDirectory(folder);
-                img_LoginBack.Save(file);
-            }
-            catch (Exception ex)
-            {
-                writeLog("login_back: " + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black);
+                WebRequest req = WebRequest.Create(login_back_url);
+                try
+                {
+                    using (WebResponse wr = req.GetResponse())
+                        using (Stream redirectedStream_ = wr.GetResponseStream()) img_LoginBack = System.Drawing.Image.FromStream(redirectedStream_);
+                }
+                catch
+                {
+                    return;
+                }
+                if (img_LoginBack == null) return;
+                try
+                {
+                    if (ext_banner == ".jpg" || ext_banner == ".jpeg")
+                        img_LoginBack.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    if (ext_banner == ".png")
+                        img_LoginBack.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Png);
+                    if (ext_banner == ".bmp")
+                        img_LoginBack.Save(Application.StartupPath + "/__adsimg/" + banner_file_name, System.Drawing.Imaging.ImageFormat.Bmp);
+                }
+                catch { }
             }
         }
 
