@@ -25,6 +25,8 @@ namespace AdsPanel.Tests
         private readonly List<string> made = new List<string>();
         private readonly TOnWriteLog sink;
         private readonly AdsPanel panel = new AdsPanel();
+        private readonly string saveUrl = FormPlugin.WebApiUrl;
+        private readonly SqlConnection saveConn = FormPlugin.DBRes.conn;
 
         public TimedJobsTests()
         {
@@ -49,6 +51,8 @@ namespace AdsPanel.Tests
             FormPlugin.com_regno = "";
             FormPlugin.com_server = "";
             FormPlugin.orion_token = "";
+            FormPlugin.WebApiUrl = saveUrl;
+            FormPlugin.DBRes.conn = saveConn;
         }
 
         private static void Central(string sql, params object[] nameValues)
@@ -176,7 +180,7 @@ namespace AdsPanel.Tests
         }
 
         [Fact]
-        public void ShowHomeMessagePostsThePanelMessagesInTheirFontAndColourAndAClickOpensTheDoorModule()
+        public void ShowHomeMessagePostsThePanelMessagesInTheirFontAndColourAndOnlyTheDoorMessageHasAClick()
         {
             int user = new Random().Next(100000, int.MaxValue);
             FormPlugin.DefaultSettings.suulgats_id = user;
@@ -194,7 +198,7 @@ namespace AdsPanel.Tests
 
             Assert.Equal(new[] { "PleasureWork|ff008000|ArialBold|plain", "PleasureWork|Blue|Microsoft Sans SerifRegular|doors" }, log);
             Assert.Null(clicks[0]);
-            clicks[1](null, null);
+            clicks[1](null, null); // opens LANRORIO_Ifxs_JustDoor, a module not in this build
         }
 
         [Theory]
