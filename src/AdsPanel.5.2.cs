@@ -177,8 +177,7 @@ namespace AdsPanel
             // The transaction covers only the local insert. It is committed before the remote
             // deactivation below, so a failure after the commit does not undo the insert.
             cmd.Transaction = conn.BeginTransaction();
-            // SCOPE_IDENTITY returns the _id of the row inserted by this statement. That _id is
-            // the one row kept active below.
+            // SCOPE_IDENTITY returns the _id of the row inserted by this statement.
             cmd.CommandText = @"
 INSERT INTO harvalt.employee_atbank(created_date
 , created_by
@@ -293,11 +292,11 @@ VALUES(getdate()
             }
             if (account_number_swift553acc != string.Empty)
             {
-                cmd.Parameters.Add("@used_emd_dan_id", SqlDbType.NVarChar, 50).Value = account_number_swift553acc;
+                cmd.Parameters.Add("@account_number_swift553acc", SqlDbType.NVarChar, 50).Value = account_number_swift553acc;
             }
             else
             {
-                cmd.Parameters.Add("@used_emd_dan_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add("@account_number_swift553acc", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
             if (name_swift553acc != string.Empty)
             {
@@ -317,11 +316,11 @@ VALUES(getdate()
             }
             if (regno_swift910acc != string.Empty)
             {
-                cmd.Parameters.Add("@used_swift910_acc_id", SqlDbType.NVarChar, 50).Value = regno_swift910acc;
+                cmd.Parameters.Add("@used_swift910acc_id", SqlDbType.NVarChar, 50).Value = regno_swift910acc;
             }
             else
             {
-                cmd.Parameters.Add("@used_swift910_acc_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add("@used_swift910acc_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
             if (account_number_swift910acc != string.Empty)
             {
@@ -333,11 +332,11 @@ VALUES(getdate()
             }
             if (name_swift910acc != string.Empty)
             {
-                cmd.Parameters.Add("@used_swift910_acc_name", SqlDbType.NVarChar, 50).Value = name_swift910acc;
+                cmd.Parameters.Add("@used_swift910acc_name", SqlDbType.NVarChar, 50).Value = name_swift910acc;
             }
             else
             {
-                cmd.Parameters.Add("@used_swift910_acc_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add("@used_swift910acc_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
             if (_iban_swift910acc != string.Empty)
             {
@@ -365,11 +364,11 @@ VALUES(getdate()
             }
             if (name_emd_dan != string.Empty)
             {
-                cmd.Parameters.Add("@used_emd_dan_name", SqlDbType.NVarChar, 50).Value = name_emd_dan;
+                cmd.Parameters.Add("@used_emd_ebarimt_dan_name", SqlDbType.NVarChar, 50).Value = name_emd_dan;
             }
             else
             {
-                cmd.Parameters.Add("@used_emd_dan_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add("@used_emd_ebarimt_dan_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
             if (_iban_emd_dan != string.Empty)
             {
@@ -381,6 +380,20 @@ VALUES(getdate()
             }
 
             cmd.Parameters.Add("@initiator_user_id", SqlDbType.Int).Value = FormPlugin.UserID;
+            cmd.Parameters.Add("@employee_id", SqlDbType.Int).Value = employee_id;
+            cmd.Parameters.Add("@employee_warehouse_id", SqlDbType.Int).Value = FormPlugin.DefaultSettings.active_warehouse_id;
+            cmd.Parameters.Add("@company_server_db", SqlDbType.NVarChar, 50).Value = FormPlugin.DBRes.conn.Database;
+            cmd.Parameters.Add("@company_server_name", SqlDbType.NVarChar, 50).Value = FormPlugin.com_server;
+            // The central row holds none of these, so they are stored as NULL.
+            cmd.Parameters.Add("@employee_external_phone_number", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@employee_mac_address", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@employee_email_address", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@alter_work_title", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@internal_phone_number", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@company_bank_bank_register", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@used_emd_dan_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@used_emd_dan_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@iban_emd_dan", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             
             try
             {
@@ -411,11 +424,11 @@ VALUES(getdate()
 
             inp = new PluginInterface.FormPlugin.exec_sql_input();
             inp.db_name = "harvalt";
-            // Every other row of this employee is set inactive, which leaves the new row as the
-            // only active one.
+            // Every other central row of this employee is set inactive, which leaves the copied
+            // row (column 24, its central _id) as the only active one.
             inp.query = @"UPDATE harvalt.employee_atbank SET is_active = 0 WHERE employee_id = @employee_id AND _id != @employee_atbank_id";
             inp.add_param("@employee_id", SqlDbType.Int.ToString(), 0, employee_id);
-            inp.add_param("@employee_atbank_id", SqlDbType.Int.ToString(), 0, _employee_atbank_id);
+            inp.add_param("@employee_atbank_id", SqlDbType.Int.ToString(), 0, Convert.ToInt32(_employee_atbank[24].ToString().Trim()));
 
             result = FormPlugin.GetResultFromWebapi("exec_sql_webtoken", JsonConvert.SerializeObject(inp), "гүйлгээний дэлгэрэнгүй мэдээллийг webapi-аас татаж авч байна", true);
 
@@ -839,7 +852,7 @@ VALUES(getdate()
 
                 // There is no _id filter here, so every stock_warehouse row whose JSON differs is
                 // rewritten. Rows already holding the compared text are left as they are.
-                SqlCommand cmd_text_2 = new SqlCommand(@"UPDATE dbo.stock_warehouse SET posapi_url_receipt_api_json = N'{""head"":{""merchantTin"": ""' + @merchantTin + N'"" }}' WHERE ISNULL(posapi_url_receipt_api_json, '') != N'{""head"":{""merchantTin"": ""' + @merchantTin + N'""}}'", conn);
+                SqlCommand cmd_text_2 = new SqlCommand(@"UPDATE dbo.stock_warehouse SET posapi_url_receipt_api_json = N'{""head"":{""merchantTin"": ""' + @merchantTin + N'""}}' WHERE ISNULL(posapi_url_receipt_api_json, '') != N'{""head"":{""merchantTin"": ""' + @merchantTin + N'""}}'", conn);
                 cmd_text_2.Parameters.Add("@merchantTin", SqlDbType.NVarChar).Value = merchantTin_of_active_warehouse_for_json;
                 try
                 {

@@ -340,6 +340,7 @@ namespace AdsPanel
                     com = new SqlCommand("update M_Sale_Ebarimt_Body set Ebarimt_status=32,Ebarimt_err=@Ebarimt_err,Ebarimt_sub_err=@Ebarimt_sub_err,Checked_Date=getdate() where Ebarimt_Body_ID=@Ebarimt_Body_ID", conn);
                     com.Parameters.Add("@Ebarimt_err", SqlDbType.NVarChar, 50).Value = dr["Ebarimt_dealType_ID"].ToString();
                     com.Parameters.Add("@Ebarimt_sub_err", SqlDbType.NVarChar, 50).Value = dr["ReceiptCode"].ToString();
+                    com.Parameters.Add("@Ebarimt_Body_ID", SqlDbType.NVarChar, 50).Value = dr["Ebarimt_Body_ID"].ToString();
                     com.Parameters.Add("@User_ID", SqlDbType.Int).Value = FormPlugin.UserID;
                     try { com.ExecuteNonQuery(); }
                     catch (SqlException err)
@@ -364,7 +365,7 @@ namespace AdsPanel
                 ss = ss.Substring(2);
                 // The total comes from all fetched rows, while iSended counts only those marked
                 // received.
-                writeLog("БАРИМТ ИЛГЭЭХЭД " + dt.Rows.Count.ToString() + " тооны бараанаас " + iSended.ToString() + " санал амжилттай явуулсан. Илгээгдээгүй = " + ss, FormPlugin.HomeMessageType.HomeMessage, Color.Red);
+                writeLog("БАРИМТ ИЛГЭЭХЭД " + dt.Rows.Count.ToString() + " тооны бараанаас " + iSended.ToString() + " санал амжилттай явуулсан. Илгээгдсэн = " + ss, FormPlugin.HomeMessageType.HomeMessage, Color.Red);
             }
             // The working table is cleared and disposed once the loop has finished.
             dt.Rows.Clear();
@@ -395,11 +396,11 @@ namespace AdsPanel
             // month. This works for 28, 29, 30 and 31 day months alike.
             dt2 = dt1.AddMonths(1).AddDays(-1);
 
-            SqlDataAdapter da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,ReceiptCode from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
+            SqlDataAdapter da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,pp.ReceiptCode from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
 left join M_Ebarimt_Offer_Instructions ii on ii.Instruction_ID=o.Instruction_ID
 where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date) 
 or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date))  
-and (ii.Instructed=0 or ii.Instructed is null) and ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
+and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
             da.SelectCommand.Parameters.Add("@Get_Instructed_Date", SqlDbType.DateTime).Value = dt1;
             da.SelectCommand.Parameters.Add("@Date_to", SqlDbType.DateTime).Value = dt2;
             da.SelectCommand.Parameters.Add("@Warehouse_ID", SqlDbType.Int).Value = FormPlugin.DefaultSettings.active_warehouse_id;
@@ -490,11 +491,11 @@ and (ii.Instructed=0 or ii.Instructed is null) and ReceiptCode is not null and p
             }
             // The candidate query runs again after the updates, so rows that were just set are no
             // longer included.
-            da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,ReceiptCode from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
+            da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,pp.ReceiptCode,o.Instruction_ID from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
 left join M_Ebarimt_Offer_Instructions ii on ii.Instruction_ID=o.Instruction_ID
 where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date) 
 or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date))  
-and (ii.Instructed=0 or ii.Instructed is null) and ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
+and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
             da.SelectCommand.Parameters.Add("@Get_Instructed_Date", SqlDbType.DateTime).Value = dt1;
             da.SelectCommand.Parameters.Add("@Date_to", SqlDbType.DateTime).Value = dt2;
             da.SelectCommand.Parameters.Add("@Warehouse_ID", SqlDbType.Int).Value = FormPlugin.DefaultSettings.active_warehouse_id;

@@ -8,7 +8,7 @@ namespace PluginInterface
         public static class DefaultSettings
         {
             // One version is read under several names across the plug-in's pieces: the aliases share a value.
-            public enum POSAPI_VERSION { _1_1 = 1, _1 = 1, V2 = 1, POSAPI2 = 1, _3_0 = 3, Api3 = 3, POSAPI3 = 3 }
+            public enum POSAPI_VERSION { _1_1 = 1, POSAPI2 = 1, _1 = 3, V2 = 3, _3_0 = 3, Api3 = 3, POSAPI3 = 3 }
             public enum EMDJOR_VERSION { _1_1 = 1, EMD_100 = 1, _3_0 = 3, JOR_100 = 3 }
 
             public static POSAPI_VERSION posapi_Version = POSAPI_VERSION._3_0;
