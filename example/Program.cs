@@ -21,6 +21,7 @@ namespace ExampleHost
             string value;
             if (settings.TryGetValue("webapi_url", out value)) FormPlugin.WebApiUrl = value;
             if (settings.TryGetValue("connection_string", out value)) FormPlugin.ConnectionString = value;
+            if (settings.TryGetValue("offline_mode", out value)) AdsPanel.AdsPanel.Is_In_Offline_Mode = Convert.ToBoolean(value);
 
             // Load the plug-in's assembly so its modules can be found by name.
             System.Reflection.Assembly.Load("AdsPanel");
