@@ -11,9 +11,30 @@ using Xunit;
 namespace AdsPanel.Tests
 {
     /// <summary>Issue 9's timed jobs, each run through its own DoWork handler on rows made here (warehouse 909).</summary>
-    public class TimedJobsTests9
+    public class TimedJobsTests9 : IDisposable
     {
         private const int Wh = 909;
+        private readonly object[] saved = { FormPlugin.WebApiUrl, FormPlugin.DefaultSettings.active_warehouse_id, FormPlugin.DefaultSettings.nd_username, FormPlugin.DefaultSettings.nd_password, FormPlugin.DefaultSettings.posapi_Version };
+
+        public TimedJobsTests9()
+        {
+            FormPlugin.WebApiUrl = StandIns.Services;
+            FormPlugin.ConnectionString = StandIns.LocalDb;
+            FormPlugin.DBRes.conn = new SqlConnection(StandIns.LocalDb);
+            FormPlugin.DefaultSettings.active_warehouse_id = Wh;
+            FormPlugin.DefaultSettings.nd_username = "nd9";
+            FormPlugin.DefaultSettings.nd_password = "pw9";
+            EMD_Staffs.Actions.emd_token = null;
+        }
+
+        public void Dispose()
+        {
+            FormPlugin.WebApiUrl = (string)saved[0];
+            FormPlugin.DefaultSettings.active_warehouse_id = (int)saved[1];
+            FormPlugin.DefaultSettings.nd_username = (string)saved[2];
+            FormPlugin.DefaultSettings.nd_password = (string)saved[3];
+            FormPlugin.DefaultSettings.posapi_Version = (FormPlugin.DefaultSettings.POSAPI_VERSION)saved[4];
+        }
 
         private static object Local(string sql, params object[] nameValues)
         {
@@ -70,6 +91,20 @@ namespace AdsPanel.Tests
                 Central("DELETE FROM tax_taxpayer WHERE regno = N'T9TIN'");
                 Local("DELETE FROM stock_warehouse WHERE _id IN (909, 910)");
             }
+        }
+
+        [Theory]
+        [InlineData(2, true)]
+        [InlineData(31, false)]
+        public void IsSyncStillFreshHoldsOnlyWhileTheWarehousesNdSignInIsAtMost30DaysOld(int daysAgo, bool fresh)
+        {
+            Local("INSERT INTO stock_warehouse (_id, nd_user_time) VALUES (909, @t)", "@t", DateTime.Now.AddDays(-daysAgo));
+            try
+            {
+                using (AdsPanel panel = new AdsPanel())
+                    Assert.Equal(fresh, panel.GetType().GetMethod("IsSyncStillFresh", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null));
+            }
+            finally { Local("DELETE FROM stock_warehouse WHERE _id = 909"); }
         }
 
         [Theory]
@@ -175,13 +210,6 @@ namespace AdsPanel.Tests
 
         private static List<string> Run(string handler, Action<AdsPanel> prepare = null)
         {
-            FormPlugin.WebApiUrl = StandIns.Services;
-            FormPlugin.ConnectionString = StandIns.LocalDb;
-            FormPlugin.DBRes.conn = new SqlConnection(StandIns.LocalDb);
-            FormPlugin.DefaultSettings.active_warehouse_id = Wh;
-            FormPlugin.DefaultSettings.nd_username = "nd9";
-            FormPlugin.DefaultSettings.nd_password = "pw9";
-            EMD_Staffs.Actions.emd_token = null;
             List<string> log = new List<string>();
             TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => { lock (log) log.Add(msg); };
             AdsPanel.onWriteLog += sink;
