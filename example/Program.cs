@@ -24,6 +24,7 @@ namespace ExampleHost
             if (settings.TryGetValue("connection_string", out value)) FormPlugin.ConnectionString = value;
             if (settings.TryGetValue("user_id", out value)) FormPlugin.UserID = int.Parse(value);
             if (settings.TryGetValue("user_login_name", out value)) FormPlugin.UserLoginName = value;
+            if (settings.TryGetValue("offline_mode", out value)) AdsPanel.AdsPanel.Is_In_Offline_Mode = Convert.ToBoolean(value);
 
             // Load the plug-in's assembly so its modules can be found by name.
             System.Reflection.Assembly.Load("AdsPanel");
