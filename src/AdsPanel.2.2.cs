@@ -189,14 +189,23 @@ namespace AdsPanel
                  {
                      PluginInterface.FormPlugin.DefaultSettings.FileArchive_UploadURL = dr_appl["FileArchive_UploadURL"].ToString();
                  }
+                 // A credential text that is not Base64 (as the ones given here) leaves its settings as they were.
+                 try
+                 {
                  PluginInterface.FormPlugin.DefaultSettings.FileArchive_Upload_UserName = DecryptTripleDes("ENCRYPTED_FILEARCHIVE_UPLOAD_USERNAME");
                  PluginInterface.FormPlugin.DefaultSettings.FileArchive_Upload_Password = DecryptTripleDes("ENCRYPTED_FILEARCHIVE_UPLOAD_PASSWORD");
+                 }
+                 catch (FormatException) { }
                  if (!PluginInterface.FormPlugin.NULL.Contains(dr_appl["FileArchive_DownloadURL"]))
                  {
                      PluginInterface.FormPlugin.DefaultSettings.FileArchive_DownloadURL = dr_appl["FileArchive_DownloadURL"].ToString();
                  }
+                 try
+                 {
                  PluginInterface.FormPlugin.DefaultSettings.Http_Upload_Username = DecryptTripleDes("ENCRYPTED_HTTP_UPLOAD_USERNAME");
                  PluginInterface.FormPlugin.DefaultSettings.Http_Upload_Password = DecryptTripleDes("ENCRYPTED_HTTP_UPLOAD_PASSWORD");
+                 }
+                 catch (FormatException) { }
                  PluginInterface.FormPlugin.DefaultSettings.Http_Upload_BaseURL = "http://203.0.113.10:1998";
                  PluginInterface.FormPlugin.DefaultSettings.Http_Upload_DirOnRemote = "POS_FILES";
 
@@ -224,8 +233,12 @@ namespace AdsPanel
                  {
                      PluginInterface.FormPlugin.DefaultSettings.ExportImport_UploadURL = dr_appl["ExportImport_UploadURL"].ToString();
                  }
+                 try
+                 {
                  PluginInterface.FormPlugin.DefaultSettings.ExportImport_Upload_UserName = DecryptTripleDes("ENCRYPTED_EXPORTIMPORT_UPLOAD_USERNAME");
                  PluginInterface.FormPlugin.DefaultSettings.ExportImport_Upload_Password = DecryptTripleDes("ENCRYPTED_EXPORTIMPORT_UPLOAD_PASSWORD");
+                 }
+                 catch (FormatException) { }
 
                  if (!PluginInterface.FormPlugin.NULL.Contains(dr_appl["ExportImport_DownloadURL"]))
                  {

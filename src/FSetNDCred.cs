@@ -37,7 +37,7 @@ namespace AdsPanel
         {
             DBRes.Fill(ds, "select id, name, nd_staff_reg_no, warehouse_id, nd_username, nd_password from t_warehouse_point_cred where warehouse_id = " + DefaultSettings.active_warehouse_id.ToString() + " order by name", table_name);
             warehousesBtn.Properties.DataSource = ds.Tables[table_name];
-            warehousesBtn.EditValue = DefaultSettings.active_warehouse_id;
+            warehousesBtn.EditValue = ds.Tables[table_name].Rows.Count > 0 ? ds.Tables[table_name].Rows[0]["id"] : null;
             if (ds.Tables[table_name].Rows.Count == 1)
             {
                 warehouseNameLbl.Visible = warehousesBtn.Visible = false;
@@ -46,18 +46,18 @@ namespace AdsPanel
 
         void warehouses_btnEditValueChanged(object sender, EventArgs e)
         {
-            usernameBox.EditValue = warehousesBtn.GetColumnValue("nd_staff_reg_no");
-            passwBox.EditValue = warehousesBtn.GetColumnValue("warehouse_id");
+            usernameBox.EditValue = warehousesBtn.GetColumnValue("nd_username");
+            passwBox.EditValue = warehousesBtn.GetColumnValue("nd_password");
         }
 
         private void username_box_EditValueChanged(object sender, EventArgs e)
         {
-            ds.Tables[table_name].Select("warehouse_id=" + warehousesBtn.EditValue.ToString())[0]["nd_username"] = usernameBox.EditValue.ToString().Trim();
+            ds.Tables[table_name].Select("id=" + warehousesBtn.EditValue.ToString())[0]["nd_username"] = usernameBox.EditValue.ToString().Trim();
         }
 
         private void password_box_EditValueChanged(object sender, EventArgs e)
         {
-            ds.Tables[table_name].Select("warehouse_id=" + warehousesBtn.EditValue.ToString())[0]["nd_password"] = passwBox.EditValue.ToString().Trim();
+            ds.Tables[table_name].Select("id=" + warehousesBtn.EditValue.ToString())[0]["nd_password"] = passwBox.EditValue.ToString().Trim();
         }
 
         private void ok_btn_Click(object sender, EventArgs e)

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using PluginInterface;
+using Xunit;
+
+namespace AdsPanel.Tests
+{
+    /// <summary>The panel's own jobs; those on the local database need the SQL Server stand-in on 127.0.0.1,14330 with db/ loaded.</summary>
+    public class PanelJobsTests
+    {
+        private const string Local = "Data Source=127.0.0.1,14330;Initial Catalog=local;User ID=pos;Password=pos;Connect Timeout=3";
+
+        private static object Sql(string text)
+        {
+            using (SqlConnection conn = new SqlConnection(Local))
+            {
+                conn.Open();
+                return new SqlCommand(text, conn).ExecuteScalar();
+            }
+        }
+
+        private static AdsPanel NewPanel()
+        {
+            AdsPanel panel = new AdsPanel();
+            panel.LoadStaffs();
+            Ui.Field<Timer>(panel, "reconnectTimer").Stop();
+            Ui.Field<Timer>(panel, "hideTimer").Stop();
+            return panel;
+        }
+
+        [Fact]
+        public void LoadTohirgooReadsTheFileOptionsAndVatThenStopsAtTheActivationCheck()
+        {
+            FormPlugin.ConnectionString = Local;
+            string cfg = Application.StartupPath + "\\ApplicationSettings.cfg";
+            File.WriteAllText(cfg, "active_warehouse_id|3;district_code|0101;is_enable_VAT|false");
+            Sql("insert into appl_options (is_OF_DB, UpdateURL, is_VAT_tulugch, IsCalcCost) values (0, N'http://127.0.0.1/upd/', 1, 1); insert into appl_vat values (12.5)");
+            List<string> log = new List<string>();
+            TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => log.Add(msg);
+            AdsPanel.onWriteLog += sink;
+            try
+            {
+                Assert.Equal("", AdsPanel.LoadTohirgoo());
+                Assert.Equal(new object[] { 3, "0101", "http://127.0.0.1/upd/", true, true, 12.5m },
+                    new object[] { FormPlugin.DefaultSettings.active_warehouse_id, FormPlugin.DefaultSettings.district_code, FormPlugin.DefaultSettings.UpdateURL,
+                        FormPlugin.DefaultSettings.is_VAT_tulugch, FormPlugin.DefaultSettings.IsCalcCost, FormPlugin.DefaultSettings.vat_percent });
+                Assert.Equal(new[] { "This computer does not activated. Please contact with your software seller!" }, log);
+            }
+            finally
+            {
+                AdsPanel.onWriteLog -= sink;
+                File.Delete(cfg);
+                Sql("delete from appl_options; delete from appl_vat");
+            }
+        }
+
+        [Fact]
+        public void StartupFileKeepsTheLastAnnouncementNumber()
+        {
+            AdsPanel.last_startup_announcement_num = 7;
+            Assert.True(AdsPanel.SaveParamsStartupFile());
+            AdsPanel.last_startup_announcement_num = -1;
+            Assert.True(AdsPanel.ReadParamsStartupFile());
+            Assert.Equal(7, AdsPanel.last_startup_announcement_num);
+            File.Delete(Application.StartupPath + "\\co.startup.cfg");
+        }
+
+        [Fact]
+        public void CredentialsShowTheChosenRowSignEachRowInAndSaveThemAllThenTheButtonsSwap()
+        {
+            FormPlugin.ConnectionString = Local;
+            FormPlugin.DBRes.conn = new SqlConnection(Local);
+            FormPlugin.DefaultSettings.active_warehouse_id = 41;
+            FormPlugin.DefaultSettings.nd_username = "";
+            Sql("delete from t_warehouse_point_cred; insert into t_warehouse_point_cred (name, nd_staff_reg_no, warehouse_id, nd_username, nd_password) values (N'A', N'AA01', 41, N'ua', N'pa'), (N'B', N'BB02', 41, N'ub', N'pb'), (N'C', N'CC03', 42, N'uc', N'pc')");
+            List<string> shown = new List<string>(), logins = new List<string>();
+            bool f10 = false;
+            TOnNDUserPassShowF10 raised = () => f10 = true;
+            AdsPanel.onNDUserPassShowF10 += raised;
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (Timer driver = new Timer { Interval = 50 })
+            using (Form host = new Form())
+            try
+            {
+                AdsPanel panel = NewPanel();
+                host.Controls.Add(panel);
+                host.Show();
+                driver.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                        if (form is EMD_Staffs.FEMD_loading signIn && signIn.DialogResult == DialogResult.None)
+                        {
+                            logins.Add(signIn.nd_uname + "/" + signIn.nd_upass);
+                            signIn.AcceptButton.PerformClick();
+                        }
+                        else if (form is FSetNDCred cred && cred.Tag == null)
+                        {
+                            cred.Tag = cred;
+                            cred.BeginInvoke((Action)(() =>
+                            {
+                                try
+                                {
+                                LookUpEdit rows = Ui.Field<LookUpEdit>(cred, "warehousesBtn");
+                                TextEdit user = Ui.Field<TextEdit>(cred, "usernameBox"), pass = Ui.Field<TextEdit>(cred, "passwBox");
+                                shown.Add(string.Join(",", rows.Items.Cast<string>()) + ":" + user.Text + "/" + pass.Text);
+                                rows.SelectedIndex = 1;
+                                shown.Add(user.Text + "/" + pass.Text);
+                                pass.Text = "";
+                                Ui.Field<SimpleButton>(cred, "okBtn").PerformClick();
+                                user.Text = "ub2";
+                                pass.Text = "pb2";
+                                Ui.Field<SimpleButton>(cred, "okBtn").PerformClick();
+                                }
+                                catch (Exception ex) { shown.Add(ex.Message); }
+                                if (cred.DialogResult == DialogResult.None) cred.Close();
+                            }));
+                        }
+                };
+                driver.Start();
+                Ui.Click(panel.btSetNDCred);
+
+                Assert.Equal(new[] { "A,B:ua/pa", "ub/pb" }, shown);
+                Assert.Equal(new[] { "ua/pa", "ub2/pb2" }, logins);
+                Assert.Equal(new[] { "Мэдээллээ бүрэн оруулна уу.", "Холболт хийгдлээ.", "Программ олдсонгай" }, boxes.Texts);
+                Assert.Equal(3, Sql("select count(*) from t_warehouse_point_cred where name + ':' + nd_username + '/' + nd_password in (N'A:ua/pa', N'B:ub2/pb2', N'C:uc/pc')"));
+                Assert.Equal("ua/pa", FormPlugin.DefaultSettings.nd_username + "/" + FormPlugin.DefaultSettings.nd_password);
+                Assert.True(f10 && !panel.btSetNDCred.Visible && panel.btOpenNDZaavar.Visible);
+            }
+            finally
+            {
+                AdsPanel.onNDUserPassShowF10 -= raised;
+                Sql("delete from t_warehouse_point_cred");
+            }
+        }
+
+        [Theory]
+        [InlineData("btOpenNDZaavar", "NDajiltan.exe")]
+        [InlineData("btOpenZahialgaZaavar", "AMAR.exe")]
+        public void GuideButtonStartsItsProgramFromTheProgramFolderOrSaysItIsMissing(string button, string program)
+        {
+            string path = Application.StartupPath + "\\" + program, started = Path.GetTempPath() + program;
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (AdsPanel panel = NewPanel())
+            try
+            {
+                Ui.Click(Ui.Field<SimpleButton>(panel, button));
+                Assert.Equal(new[] { "Программ олдсонгай" }, boxes.Texts);
+
+                File.WriteAllText(path, "#!/bin/sh\ntouch '" + started + "'\n");
+                Process.Start("chmod", "+x '" + Path.Combine(Application.StartupPath, program) + "'").WaitForExit();
+                Ui.Click(Ui.Field<SimpleButton>(panel, button));
+                for (int i = 0; i < 50 && !File.Exists(started); i++) Ui.Pump(5);
+                Assert.True(File.Exists(started));
+                Assert.Single(boxes.Texts);
+            }
+            finally
+            {
+                File.Delete(path);
+                File.Delete(started);
+            }
+        }
+
+        [Theory]
+        [InlineData(true, true, 1)]
+        [InlineData(false, true, 0)]
+        [InlineData(true, false, 0)]
+        public void ClosingStampsTheSessionRowOnlyWhenUserActionsAreLoggedAndTheConnectionIsOpen(bool logged, bool open, int stamped)
+        {
+            FormPlugin.ConnectionString = Local;
+            FormPlugin.DefaultSettings.is_log_user_action = logged;
+            FormPlugin.DefaultSettings.active_warehouse_id = 43;
+            using (AdsPanel panel = new AdsPanel())
+            using (SqlConnection conn = new SqlConnection(Local))
+            try
+            {
+                // The session row the panel makes once the host has started.
+                typeof(AdsPanel).GetMethod("LoadSessionId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(panel, new object[] { panel, null });
+                if (open) conn.Open();
+                AdsPanel.OnProgramClosedActions(conn);
+                Assert.Equal(stamped, Sql("select count(*) from harvalt.user_session where warehouse_id = 43 and modified_date is not null"));
+            }
+            finally
+            {
+                FormPlugin.DefaultSettings.is_log_user_action = false;
+                Sql("delete from harvalt.user_session where warehouse_id = 43");
+            }
+        }
+    }
+}
