@@ -155,10 +155,10 @@ namespace AdsPanel
                         foreach (AdsRecord ads in ls_Ads)
                         {
                             ss.Append("<Ads>");
-                            ss.Append("  <img_id>" + ads.Id.ToString() + "</img_id>");
-                            ss.Append("  <link_url_main>" + SecurityElement.Escape(ads.Code) + "</link_url_main>");
-                            ss.Append("  <link_url_back>" + SecurityElement.Escape(ads.Title) + "</link_url_back>");
-                            ss.Append("  <set_id_>" + SecurityElement.Escape(ads.Description) + "</set_id_>");
+                            ss.Append("  <ads_id>" + ads.Id.ToString() + "</ads_id>");
+                            ss.Append("  <set_id_>" + SecurityElement.Escape(ads.Code) + "</set_id_>");
+                            ss.Append("  <img_id>" + SecurityElement.Escape(ads.Title) + "</img_id>");
+                            ss.Append("  <link_url_main>" + SecurityElement.Escape(ads.Description) + "</link_url_main>");
                             ss.Append("  <orion_id>" + ads.Priority.ToString() + "</orion_id>");
                             ss.Append("</Ads>");
                         }

@@ -191,5 +191,76 @@ namespace AdsPanel.Tests
                 Sql("delete from harvalt.user_session where warehouse_id = 43");
             }
         }
+
+        [Fact]
+        public void TheTimerShowsThePartnerPicturesInTurnOnThePictureArea()
+        {
+            string[] pictures = { Path.GetTempPath() + "reclam1.gif", Path.GetTempPath() + "reclam2.gif" };
+            for (int i = 0; i < 2; i++)
+                using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(3 + i, 2)) picture.Save(pictures[i], System.Drawing.Imaging.ImageFormat.Gif);
+            string list = "{\"is_succeeded\":true,\"msg\":\"\",\"tables\":[[" + string.Join(",", pictures.Select((path, i) =>
+                "{\"Column1\":" + i + ",\"INVID\":7,\"Column2\":\"ad\",\"INVCODE\":\"file://" + path + "\",\"INVDT1\":\"2025-03-01T10:20:30\",\"ImgXoriginName\":\"ad.gif\"}")) + "]]}";
+            string saveUrl = FormPlugin.WebApiUrl;
+            using (RecordingServer server = new RecordingServer((path, body) => list))
+            using (AdsPanel panel = NewPanel())
+            try
+            {
+                FormPlugin.WebApiUrl = server.Url;
+                FormPlugin.orion_token = "token";
+                Panel area = Ui.Field<Panel>(panel, "adPanel");
+                List<System.Drawing.Size> shown = new List<System.Drawing.Size>();
+                for (int turn = 0; turn < 3; turn++)
+                {
+                    System.Drawing.Image before = area.BackgroundImage;
+                    for (int i = 0; i < 14; i++)
+                        typeof(AdsPanel).GetMethod("OnTick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(panel, new object[] { panel, EventArgs.Empty });
+                    for (int i = 0; i < 100 && area.BackgroundImage == before; i++) Ui.Pump(1);
+                    shown.Add(area.BackgroundImage.Size);
+                }
+                Assert.Single(server.Requests, request => request.Value.Contains("GET_AMAR_PRT_DATA_RECLAM_CALL_LIST"));
+                Assert.True(shown[0] != shown[1] && shown[0] == shown[2]);
+            }
+            finally
+            {
+                FormPlugin.WebApiUrl = saveUrl;
+                FormPlugin.orion_token = "";
+            }
+        }
+
+        [Theory]
+        [InlineData(-1, "Зарлал харахын тулд борлуулалтын цэгтэй холбогдсон байх шаардлагатай.")]
+        [InlineData(5, "Одоогоор нээхээр сонгосон (ажиллаж байгаа) зарлал байхгүй байна.")]
+        public void AClickOnThePictureAreaOpensNoAdWithoutASalePointOrAChosenAd(int salePoint, string message)
+        {
+            FormPlugin.DefaultSettings.suulgats_id = salePoint;
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (AdsPanel panel = NewPanel())
+            {
+                Ui.Click(Ui.Field<Panel>(panel, "adPanel"));
+                Assert.Equal(new[] { message }, boxes.Texts);
+            }
+            FormPlugin.DefaultSettings.suulgats_id = -1;
+        }
+
+        [Fact]
+        public void AReadableAdsFileIsKeptWithoutADownload()
+        {
+            string adsData = Application.StartupPath + "\\AdsData.xml", kept = "<ds><Ads><ads_id>1</ads_id></Ads></ds>";
+            File.WriteAllText(adsData, kept);
+            using (RecordingServer server = new RecordingServer((path, body) => kept))
+            try
+            {
+                FormPlugin.DefaultSettings.UpdateURL = server.Url;
+                Assert.Equal("Оруулсан өгөгдөлд шинэчлэл хийх шаардлагагүй байна",
+                    typeof(AdsPanel).GetMethod("RefreshAdsCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null));
+                Assert.Empty(server.Requests);
+                Assert.Equal(kept, File.ReadAllText(adsData));
+            }
+            finally
+            {
+                FormPlugin.DefaultSettings.UpdateURL = "";
+                File.Delete(adsData);
+            }
+        }
     }
 }

@@ -116,11 +116,11 @@ namespace AdsPanel.Tests
                 written.ReadXml(adsData);
                 DataTable ads = written.Tables["Ads"];
                 Assert.Equal(2, ads.Rows.Count);
-                Assert.Equal("11", ads.Rows[0]["img_id"].ToString());
-                Assert.Equal("2020-01-01", ads.Rows[0]["link_url_main"].ToString());
-                Assert.Equal("pic11.jpg", ads.Rows[0]["link_url_back"].ToString());
-                Assert.Equal("12", ads.Rows[1]["img_id"].ToString());
-                Assert.Equal("http://127.0.0.1/a12", ads.Rows[1]["set_id_"].ToString());
+                Assert.Equal("11", ads.Rows[0]["ads_id"].ToString());
+                Assert.Equal("2020-01-01", ads.Rows[0]["set_id_"].ToString());
+                Assert.Equal("pic11.jpg", ads.Rows[0]["img_id"].ToString());
+                Assert.Equal("12", ads.Rows[1]["ads_id"].ToString());
+                Assert.Equal("http://127.0.0.1/a12", ads.Rows[1]["link_url_main"].ToString());
             }
             finally
             {
