@@ -21,6 +21,9 @@ namespace ExampleHost
             string value;
             if (settings.TryGetValue("webapi_url", out value)) FormPlugin.WebApiUrl = value;
             if (settings.TryGetValue("connection_string", out value)) FormPlugin.ConnectionString = value;
+            // The host's offline mode (no local database) and its update server, which online comes from appl_options.
+            if (settings.TryGetValue("offline_mode", out value)) AdsPanel.AdsPanel.Is_In_Offline_Mode = value == "true";
+            if (settings.TryGetValue("update_url", out value)) FormPlugin.DefaultSettings.UpdateURL = value;
 
             // Load the plug-in's assembly so its modules can be found by name.
             System.Reflection.Assembly.Load("AdsPanel");
@@ -57,6 +60,9 @@ namespace ExampleHost
             }
 
             write("settings: " + AdsPanel.AdsPanel.LoadTohirgoo());
+            // The host's start-up file (co.startup.cfg): the last start-up announcement shown, kept over runs.
+            AdsPanel.AdsPanel.ReadParamsStartupFile();
+            write("last startup announcement: " + AdsPanel.AdsPanel.last_startup_announcement_num);
 
             AdsPanel.AdsPanel panel = new AdsPanel.AdsPanel();
             panel.LoadStaffs();
@@ -64,6 +70,7 @@ namespace ExampleHost
             main.Controls.Add(panel);
             main.Shown += (s, e) => AdsPanel.AdsPanel.is_start_finished = true;
             main.FormClosed += (s, e) => AdsPanel.AdsPanel.OnProgramClosedActions(FormPlugin.DBRes.conn);
+            main.FormClosed += (s, e) => AdsPanel.AdsPanel.SaveParamsStartupFile();
 
             if (args.Length > 0)
                 main.Shown += (s, e) => main.BeginInvoke((Action)(() =>

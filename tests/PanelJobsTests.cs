@@ -40,7 +40,7 @@ namespace AdsPanel.Tests
             FormPlugin.ConnectionString = Local;
             string cfg = Application.StartupPath + "\\ApplicationSettings.cfg";
             File.WriteAllText(cfg, "active_warehouse_id|3;district_code|0101;is_enable_VAT|false");
-            Sql("insert into appl_options (is_OF_DB, UpdateURL, is_VAT_tulugch, IsCalcCost) values (0, N'http://127.0.0.1/upd/', 1, 1); insert into appl_vat values (12.5)");
+            Sql("delete from appl_options; delete from appl_vat; insert into appl_options (is_OF_DB, UpdateURL, is_VAT_tulugch, IsCalcCost) values (0, N'http://127.0.0.1/upd/', 1, 1); insert into appl_vat values (12.5)");
             List<string> log = new List<string>();
             TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => log.Add(msg);
             AdsPanel.onWriteLog += sink;
