@@ -88,7 +88,7 @@ namespace AdsPanel
                     if(!CheckForInternetConnection()) 
                         MessageBox.Show("Байршил харгалзаж холболт тогтоож чадсангүй. Интернэт холболтныгоо шалгана уу.");
                     else if (IsServiceReachable())
-                        MessageBox.Show("Таны '" + warehousesBtn.Text + "' байршилд оруулсан '" +
+                        MessageBox.Show("Таны '" + drow["name"].ToString() + "' байршилд оруулсан '" +
                             drow["nd_username"].ToString() +
                             "' нэвтрэх нэр болон нууц үг хүчинтэй эсэхийг баталгаажуулна уу.\n\nАсуудал гарвал нийлүүлэгчтэй харилцаарай.");
                     else

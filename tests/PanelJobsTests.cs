@@ -83,11 +83,14 @@ namespace AdsPanel.Tests
             bool f10 = false;
             TOnNDUserPassShowF10 raised = () => f10 = true;
             AdsPanel.onNDUserPassShowF10 += raised;
+            string saveUrl = FormPlugin.WebApiUrl;
             using (MessageBoxes boxes = new MessageBoxes())
             using (Timer driver = new Timer { Interval = 50 })
             using (Form host = new Form())
             try
             {
+                // The insurance service (the services stand-in) answers: a refused sign-in names its row.
+                FormPlugin.WebApiUrl = Environment.GetEnvironmentVariable("SERVICES_URL") ?? "http://127.0.0.1:5080";
                 AdsPanel panel = NewPanel();
                 host.Controls.Add(panel);
                 host.Show();
@@ -97,7 +100,7 @@ namespace AdsPanel.Tests
                         if (form is EMD_Staffs.FEMD_loading signIn && signIn.DialogResult == DialogResult.None)
                         {
                             logins.Add(signIn.nd_uname + "/" + signIn.nd_upass);
-                            signIn.AcceptButton.PerformClick();
+                            (logins.Count == 1 ? signIn.CancelButton : signIn.AcceptButton).PerformClick();
                         }
                         else if (form is FSetNDCred cred && cred.Tag == null)
                         {
@@ -116,6 +119,7 @@ namespace AdsPanel.Tests
                                 user.Text = "ub2";
                                 pass.Text = "pb2";
                                 Ui.Field<SimpleButton>(cred, "okBtn").PerformClick();
+                                Ui.Field<SimpleButton>(cred, "okBtn").PerformClick();
                                 }
                                 catch (Exception ex) { shown.Add(ex.Message); }
                                 if (cred.DialogResult == DialogResult.None) cred.Close();
@@ -126,8 +130,9 @@ namespace AdsPanel.Tests
                 Ui.Click(panel.btSetNDCred);
 
                 Assert.Equal(new[] { "A,B:ua/pa", "ub/pb" }, shown);
-                Assert.Equal(new[] { "ua/pa", "ub2/pb2" }, logins);
-                Assert.Equal(new[] { "Мэдээллээ бүрэн оруулна уу.", "Холболт хийгдлээ.", "Программ олдсонгай" }, boxes.Texts);
+                Assert.Equal(new[] { "ua/pa", "ub2/pb2", "ua/pa", "ub2/pb2" }, logins);
+                Assert.Equal(new[] { "Мэдээллээ бүрэн оруулна уу.", "Таны 'A' байршилд оруулсан 'ua' нэвтрэх нэр болон нууц үг хүчинтэй эсэхийг баталгаажуулна уу.\n\nАсуудал гарвал нийлүүлэгчтэй харилцаарай.",
+                    "Холболт хийгдлээ.", "Программ олдсонгай" }, boxes.Texts);
                 Assert.Equal(3, Sql("select count(*) from t_warehouse_point_cred where name + ':' + nd_username + '/' + nd_password in (N'A:ua/pa', N'B:ub2/pb2', N'C:uc/pc')"));
                 Assert.Equal("ua/pa", FormPlugin.DefaultSettings.nd_username + "/" + FormPlugin.DefaultSettings.nd_password);
                 Assert.True(f10 && !panel.btSetNDCred.Visible && panel.btOpenNDZaavar.Visible);
@@ -135,6 +140,7 @@ namespace AdsPanel.Tests
             finally
             {
                 AdsPanel.onNDUserPassShowF10 -= raised;
+                FormPlugin.WebApiUrl = saveUrl;
                 Sql("delete from t_warehouse_point_cred");
             }
         }
