@@ -11,14 +11,12 @@ using Xunit;
 
 namespace AdsPanel.Tests
 {
-    /// <summary>The panel's own jobs; those on the local database need the SQL Server stand-in on 127.0.0.1,14330 with db/ loaded.</summary>
+    /// <summary>The panel's own jobs; those on the local database need the SQL Server stand-in (StandIns) with db/ loaded.</summary>
     public class PanelJobsTests
     {
-        private const string Local = "Data Source=127.0.0.1,14330;Initial Catalog=local;User ID=pos;Password=pos;Connect Timeout=3";
-
         private static object Sql(string text)
         {
-            using (SqlConnection conn = new SqlConnection(Local))
+            using (SqlConnection conn = new SqlConnection(StandIns.LocalDb))
             {
                 conn.Open();
                 return new SqlCommand(text, conn).ExecuteScalar();
@@ -37,7 +35,7 @@ namespace AdsPanel.Tests
         [Fact]
         public void LoadTohirgooReadsTheFileOptionsAndVatThenStopsAtTheActivationCheck()
         {
-            FormPlugin.ConnectionString = Local;
+            FormPlugin.ConnectionString = StandIns.LocalDb;
             string cfg = Application.StartupPath + "\\ApplicationSettings.cfg";
             File.WriteAllText(cfg, "active_warehouse_id|3;district_code|0101;is_enable_VAT|false");
             Sql("delete from appl_options; delete from appl_vat; insert into appl_options (is_OF_DB, UpdateURL, is_VAT_tulugch, IsCalcCost) values (0, N'http://127.0.0.1/upd/', 1, 1); insert into appl_vat values (12.5)");
@@ -74,8 +72,8 @@ namespace AdsPanel.Tests
         [Fact]
         public void CredentialsShowTheChosenRowSignEachRowInAndSaveThemAllThenTheButtonsSwap()
         {
-            FormPlugin.ConnectionString = Local;
-            FormPlugin.DBRes.conn = new SqlConnection(Local);
+            FormPlugin.ConnectionString = StandIns.LocalDb;
+            FormPlugin.DBRes.conn = new SqlConnection(StandIns.LocalDb);
             FormPlugin.DefaultSettings.active_warehouse_id = 41;
             FormPlugin.DefaultSettings.nd_username = "";
             Sql("delete from t_warehouse_point_cred; insert into t_warehouse_point_cred (name, nd_staff_reg_no, warehouse_id, nd_username, nd_password) values (N'A', N'AA01', 41, N'ua', N'pa'), (N'B', N'BB02', 41, N'ub', N'pb'), (N'C', N'CC03', 42, N'uc', N'pc')");
@@ -90,7 +88,7 @@ namespace AdsPanel.Tests
             try
             {
                 // The insurance service (the services stand-in) answers: a refused sign-in names its row.
-                FormPlugin.WebApiUrl = Environment.GetEnvironmentVariable("SERVICES_URL") ?? "http://127.0.0.1:5080";
+                FormPlugin.WebApiUrl = StandIns.Services;
                 AdsPanel panel = NewPanel();
                 host.Controls.Add(panel);
                 host.Show();
@@ -178,11 +176,11 @@ namespace AdsPanel.Tests
         [InlineData(true, false, 0)]
         public void ClosingStampsTheSessionRowOnlyWhenUserActionsAreLoggedAndTheConnectionIsOpen(bool logged, bool open, int stamped)
         {
-            FormPlugin.ConnectionString = Local;
+            FormPlugin.ConnectionString = StandIns.LocalDb;
             FormPlugin.DefaultSettings.is_log_user_action = logged;
             FormPlugin.DefaultSettings.active_warehouse_id = 43;
             using (AdsPanel panel = new AdsPanel())
-            using (SqlConnection conn = new SqlConnection(Local))
+            using (SqlConnection conn = new SqlConnection(StandIns.LocalDb))
             try
             {
                 // The session row the panel makes once the host has started.
