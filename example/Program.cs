@@ -24,7 +24,9 @@ namespace ExampleHost
             if (settings.TryGetValue("connection_string", out value)) FormPlugin.ConnectionString = value;
             if (settings.TryGetValue("user_id", out value)) FormPlugin.UserID = int.Parse(value);
             if (settings.TryGetValue("user_login_name", out value)) FormPlugin.UserLoginName = value;
-            if (settings.TryGetValue("offline_mode", out value)) AdsPanel.AdsPanel.Is_In_Offline_Mode = Convert.ToBoolean(value);
+            // The host's offline mode (no local database) and its update server, which online comes from appl_options.
+            if (settings.TryGetValue("offline_mode", out value)) AdsPanel.AdsPanel.Is_In_Offline_Mode = value == "true";
+            if (settings.TryGetValue("update_url", out value)) FormPlugin.DefaultSettings.UpdateURL = value;
 
             // Load the plug-in's assembly so its modules can be found by name.
             System.Reflection.Assembly.Load("AdsPanel");
@@ -67,6 +69,9 @@ namespace ExampleHost
             }
 
             write("settings: " + AdsPanel.AdsPanel.LoadTohirgoo());
+            // The host's start-up file (co.startup.cfg): the last start-up announcement shown, kept over runs.
+            AdsPanel.AdsPanel.ReadParamsStartupFile();
+            write("last startup announcement: " + AdsPanel.AdsPanel.last_startup_announcement_num);
 
             AdsPanel.AdsPanel panel = new AdsPanel.AdsPanel();
             panel.LoadStaffs();
@@ -74,6 +79,7 @@ namespace ExampleHost
             main.Controls.Add(panel);
             main.Shown += (s, e) => AdsPanel.AdsPanel.is_start_finished = true;
             main.FormClosed += (s, e) => AdsPanel.AdsPanel.OnProgramClosedActions(FormPlugin.DBRes.conn);
+            main.FormClosed += (s, e) => AdsPanel.AdsPanel.SaveParamsStartupFile();
 
             if (args.Length > 0)
                 main.Shown += (s, e) => main.BeginInvoke((Action)(() =>
