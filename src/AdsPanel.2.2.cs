@@ -602,7 +602,7 @@ namespace AdsPanel
                 // sets isInitialized.
                 if (com_districtCode.Length == 4)
                 {
-                    if (EBarimt_Staffs.Actions.GetKhorooSoum().Copy().Select("aimag_code='" + com_districtCode.Substring(0, 2) + "' and soum_code='" + com_districtCode.Substring(2, 2) + "' and cast(isnull(is_inactive,0) as int)=0").Length == 0)
+                    if (EBarimt_Staffs.Actions.GetKhorooSoum().Copy().Select("aimag_code='" + com_districtCode.Substring(0, 2) + "' and soum_code='" + com_districtCode.Substring(2, 2) + "' and convert(isnull(is_inactive,0), 'System.Int32')=0").Length == 0)
                     {
                         com_districtCode = "0000"; isInitialized = true;
                     }

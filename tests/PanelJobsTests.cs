@@ -58,6 +58,34 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Theory]
+        [InlineData("0101", "0101")]
+        [InlineData("0102", "0000")]
+        [InlineData("01", "0000")]
+        public void WithVatOnPosapi3TheDistrictStaysOnlyWhenTheTaxOfficeListsItActive(string district, string kept)
+        {
+            FormPlugin.WebApiUrl = StandIns.Services;
+            string central = "{\"db_name\":\"StaffGlobalDB\",\"query\":\"DELETE FROM posapi_district; INSERT INTO posapi_district (aimag_code, soum_code, is_inactive) VALUES (N'01', N'01', 0), (N'01', N'02', 1)\"}";
+            WebApi.Post("exec_sql", central);
+            string cfg = Application.StartupPath + "\\ApplicationSettings.cfg";
+            File.WriteAllText(cfg, "is_enable_VAT|true;posapi_Version|3.0;district_code|" + district);
+            AdsPanel.Is_In_Offline_Mode = true;
+            TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => { };
+            AdsPanel.onWriteLog += sink;
+            try
+            {
+                AdsPanel.LoadTohirgoo();
+                Assert.Equal(kept, FormPlugin.DefaultSettings.district_code);
+            }
+            finally
+            {
+                AdsPanel.Is_In_Offline_Mode = false;
+                AdsPanel.onWriteLog -= sink;
+                File.Delete(cfg);
+                WebApi.Post("exec_sql", central.Replace("; INSERT INTO posapi_district (aimag_code, soum_code, is_inactive) VALUES (N'01', N'01', 0), (N'01', N'02', 1)", ""));
+            }
+        }
+
         [Fact]
         public void StartupFileKeepsTheLastAnnouncementNumber()
         {
