@@ -32,7 +32,7 @@ namespace AdsPanel.Tests
             WebApi.Post("exec_sql", JsonConvert.SerializeObject(input));
         }
 
-        private static List<string> Run(string handler, Action<AdsPanel> prepare = null)
+        internal static List<string> Run(string handler, Action<AdsPanel> prepare = null)
         {
             List<string> log = new List<string>();
             TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => { lock (log) log.Add(type + "|" + color.Name + "|" + msg); };

@@ -62,7 +62,7 @@ namespace AdsPanel.Tests
             Local("INSERT INTO emd_jor_vat_bills (vat_bill_id, record_no, emd_jor_no, emd_jor_office_orgn_no, warehouse_id) VALUES ('VB909', 'REC909', 'J909', 'O909', 909)");
             try
             {
-                TargetInvocationException stop = Assert.Throws<TargetInvocationException>(() => Run("ProcessVatRecords"));
+                TargetInvocationException stop = Assert.Throws<TargetInvocationException>(() => ServicesTests.Run("ProcessVatRecords"));
                 Assert.Contains("-1312302949", stop.InnerException.Message);
                 Assert.Equal(DBNull.Value, Local("SELECT sent_date FROM emd_jor_vat_bills WHERE vat_bill_id = 'VB909'"));
             }
@@ -81,7 +81,7 @@ namespace AdsPanel.Tests
             {
                 FormPlugin.com_regno = "T9TIN";
                 FormPlugin.DefaultSettings.active_warehouse_merchantTin = "OLD";
-                Run("SyncMerchantTin");
+                ServicesTests.Run("SyncMerchantTin");
                 Assert.Equal("MT909", Local("SELECT active_warehouse_merchantTin FROM stock_warehouse WHERE _id = 909"));
                 Assert.Equal(0, Convert.ToInt32(Local("SELECT COUNT(*) FROM stock_warehouse WHERE ISNULL(posapi_url_receipt_api_json, '') != @j", "@j", json)));
             }
@@ -125,7 +125,7 @@ namespace AdsPanel.Tests
                 FormPlugin.DefaultSettings.suulgats_id = 9;
                 FormPlugin.DefaultSettings.is_enable_VAT = true;
                 FormPlugin.DefaultSettings.posapi_Version = FormPlugin.DefaultSettings.POSAPI_VERSION._3_0;
-                Run(job);
+                ServicesTests.Run(job);
                 Assert.Equal("[[" + after + "]]", Central("SELECT COUNT(*) FROM posapi3_exchange_url WHERE base_url = @b", "@b", box));
             }
             finally
@@ -146,7 +146,7 @@ namespace AdsPanel.Tests
             Central("INSERT INTO emd_jor_sent (jor_no, office_org_no) VALUES (N'1', N'RC9A')");
             try
             {
-                List<string> log = Run("SyncJorSentStatuses");
+                List<string> log = ServicesTests.Run("SyncJorSentStatuses");
                 Assert.Equal(true, Local("SELECT Ebarimt_Data_Incomed FROM M_Sale_Ebarimt_Body WHERE Ebarimt_Body_ID = 'B9A'"));
                 Assert.Equal(32, Local("SELECT Ebarimt_status FROM M_Sale_Ebarimt_Body WHERE Ebarimt_Body_ID = 'B9B'"));
                 Assert.Contains(log, line => line.Contains(" 2 ") && line.Contains(" 1 ") && line.EndsWith("Илгээгдсэн = B9A"));
@@ -168,7 +168,7 @@ namespace AdsPanel.Tests
             Central("INSERT INTO emd_receipt_check (receipt_code, check_status, ins_amt) VALUES (N'RC9C', N'3', 1500)");
             try
             {
-                Assert.Empty(Run("SyncInsuranceStatuses"));
+                Assert.Empty(ServicesTests.Run("SyncInsuranceStatuses"));
                 Assert.Equal(1500m, Local("SELECT Instructed FROM M_Ebarimt_Offer_Instructions WHERE Instruction_ID = 9093"));
                 Assert.Equal(DBNull.Value, Local("SELECT Instructed FROM M_Ebarimt_Offer_Instructions WHERE Instruction_ID = 9094"));
             }
@@ -194,7 +194,7 @@ namespace AdsPanel.Tests
             {
                 FormPlugin.com_regno = "T9REG";
                 FormPlugin.com_server = "T9SRV";
-                Assert.Empty(Run("ImportStaffBankAccounts"));
+                Assert.Empty(ServicesTests.Run("ImportStaffBankAccounts"));
                 Assert.Equal("IBAN553|Holder 553|IBANEMD|Holder EMD|9909", Local("SELECT iban_swift553acc + '|' + used_swift553acc_name + '|' + iban_emd_ebarimt_dan + '|' + used_emd_ebarimt_dan_name + '|' + CAST(employee_id AS nvarchar(10)) FROM harvalt.employee_atbank WHERE company_regno = 'T9REG'"));
                 Assert.Equal("[[\"OTHER\",false],[\"T9SRV\",true]]", Central("SELECT company_server_name, is_active FROM harvalt.employee_atbank WHERE employee_id = 9909 ORDER BY company_server_name"));
             }
@@ -206,27 +206,6 @@ namespace AdsPanel.Tests
                 Central("DELETE FROM qpay_bank_account WHERE account_number IN (N'A553', N'AEMD')");
                 Local("DELETE FROM harvalt.employee_atbank WHERE company_regno = 'T9REG'");
             }
-        }
-
-        private static List<string> Run(string handler, Action<AdsPanel> prepare = null)
-        {
-            List<string> log = new List<string>();
-            TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => { lock (log) log.Add(msg); };
-            AdsPanel.onWriteLog += sink;
-            try
-            {
-                using (AdsPanel panel = new AdsPanel())
-                {
-                    prepare?.Invoke(panel);
-                    panel.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(panel, new object[] { panel, new DoWorkEventArgs(null) });
-                }
-            }
-            finally
-            {
-                AdsPanel.onWriteLog -= sink;
-            }
-            return log;
         }
     }
 }
