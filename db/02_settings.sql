@@ -40,7 +40,11 @@ CREATE TABLE activations (
     sub_station3_name nvarchar(200) NULL,
     hdd_id nvarchar(500) NULL,
     activation_end_date nvarchar(500) NULL,
-    report_send_date nvarchar(500) NULL
+    report_send_date nvarchar(500) NULL,
+    posapi_id int NULL,
+    merchant_in nvarchar(50) NULL,
+    active_warehouse_id_warehouse int NULL,
+    suulgats_heseg_id nvarchar(50) NULL
 )
 GO
 CREATE TABLE appl_options_v2 (

@@ -28,6 +28,10 @@ namespace ExampleHost
             if (settings.TryGetValue("offline_mode", out value)) AdsPanel.AdsPanel.Is_In_Offline_Mode = value == "true";
             if (settings.TryGetValue("update_url", out value)) FormPlugin.DefaultSettings.UpdateURL = value;
 
+            // The host's install has the folders the panel caches its pictures in.
+            Directory.CreateDirectory(Path.Combine(Application.StartupPath, "__adsimg"));
+            Directory.CreateDirectory(Path.Combine(Application.StartupPath, "Reclams"));
+
             // Load the plug-in's assembly so its modules can be found by name.
             System.Reflection.Assembly.Load("AdsPanel");
 

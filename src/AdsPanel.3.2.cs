@@ -819,7 +819,7 @@ namespace AdsPanel
         /// <summary>
         /// e.Argument is the row index in adTable, and INVCODE holds the picture URL. The picture
         /// is cached under Reclams, named from the index and creation time, so a changed timestamp
-        /// produces a new cache file. Row 3 with a .jpg URL gives "\ads_3_d_" + "yy_MM_dd_HH_mm_ss"
+        /// produces a new cache file. Row 3 with a .jpg URL gives "/ads_3_d_" + "yy_MM_dd_HH_mm_ss"
         /// of that time + ".jpg".
         /// </summary>
         void DownloadReclamPicture(object sender, DoWorkEventArgs e)
@@ -859,13 +859,13 @@ namespace AdsPanel
                 return;
             }
 
-            martPicName = "\\ads_" + ads_id.ToString() + "_d_" + string.Format("{0:yy_MM_dd_HH_mm_ss}", ads_time) + ext_;
+            martPicName = "/ads_" + ads_id.ToString() + "_d_" + string.Format("{0:yy_MM_dd_HH_mm_ss}", ads_time) + ext_;
 
             if (File.Exists(Application.StartupPath + @"\Reclams" + martPicName))
             {
                 try
                 {
-                    reclamImage = Image.FromFile(Application.StartupPath + @"\Reclams" + martPicName);
+                    reclamImage = Image.FromFile(Application.StartupPath + "/Reclams" + martPicName);
                 }
                 catch (IOException ex)
                 {
@@ -899,15 +899,15 @@ namespace AdsPanel
                     // displayed but downloaded again each time.
                     if (ext_ == ".jpg" || ext_ == ".jpeg")
                     {
-                        reclamImage.Save(Application.StartupPath + @"\Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Jpeg); //save the img to your local 
+                        reclamImage.Save(Application.StartupPath + "/Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Jpeg); //save the img to your local 
                     }
                     if (ext_ == ".png")
                     {
-                        reclamImage.Save(Application.StartupPath + @"\Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Png); //save the img to your local 
+                        reclamImage.Save(Application.StartupPath + "/Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Png); //save the img to your local 
                     }
                     if (ext_ == ".bmp")
                     {
-                        reclamImage.Save(Application.StartupPath + @"\Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Bmp); //save the img to your local 
+                        reclamImage.Save(Application.StartupPath + "/Reclams" + martPicName, System.Drawing.Imaging.ImageFormat.Bmp); //save the img to your local 
                     }
                 }
                 catch (IOException ex)

@@ -1141,7 +1141,7 @@ VALUES(getdate()
                                                                                                                                        // The link is quoted so that spaces and '&' reach
                                                                                                                                        // the program as one argument. Nothing starts when
                                                                                                                                        // ctaa.exe is not found.
-                                                                                                                                       System.Diagnostics.Process.Start(@"plugin/ctaa_driver/" + fileinf.Name, "\"" + hyperlink + "\"");
+                                                                                                                                       System.Diagnostics.Process.Start(fileinf.FullName, "\"" + hyperlink + "\"");
                                                                                                                                    }
                                                                                                                                }, 
                                                                                                                                msg_id.ToString(), 

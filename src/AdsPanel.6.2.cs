@@ -624,8 +624,8 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
         }
 
         /// <summary>
-        /// Loads the AMAR offer reports (direct orders, all offers) for the host. With check_last_call
-        /// the tables already loaded are kept and no call is made.
+        /// Loads the AMAR offer reports (direct orders, all offers) for the host through LoadOfferTables.
+        /// With check_last_call the tables already loaded are kept and no call is made.
         /// </summary>
         private static FormPlugin.Common_Output LoadOffers(bool check_last_call)
         {
@@ -635,27 +635,13 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
                 result.is_succeeded = true;
                 return result;
             }
-            using (FormPlugin wsp = new FormPlugin())
+            DataTable last_all = dt_AMAR_Offer_All;
+            using (AdsPanel panel = new AdsPanel())
             {
-                foreach (string report in new[] { "REPORT_AMAR_OFFER_DIRECTORDER", "REPORT_AMAR_OFFER_ALL" })
-                {
-                    DataSet ds = new DataSet();
-                    wsp.webapi_add_sql_param("@com_regno", SqlDbType.NVarChar, 50).value = FormPlugin.com_regno;
-                    wsp.webapi_add_sql_param("@suulgats_db", SqlDbType.NVarChar, 50).value = FormPlugin.DBRes.conn == null ? (object)DBNull.Value : FormPlugin.DBRes.conn.Database;
-                    wsp.webapi_add_sql_param("@is_db_online", SqlDbType.Bit, 0).value = FormPlugin.is_db_online;
-                    wsp.webapi_add_sql_param("@warehouse_id", SqlDbType.Int, 0).value = FormPlugin.DefaultSettings.active_warehouse_id;
-                    result = wsp.webapi_dbres_fill_full(ds, report, true, "ReturnValue", "dt0", "retrieve_report_is_failed");
-                    if (!result.is_succeeded || !ds.Tables.Contains("dt0"))
-                    {
-                        result.is_succeeded = false;
-                        return result;
-                    }
-                    if (report == "REPORT_AMAR_OFFER_ALL")
-                        dt_AMAR_Offer_All = ds.Tables["dt0"].Copy();
-                    else
-                        dt_AMAR_Offer_DirectOrder = ds.Tables["dt0"].Copy();
-                }
+                panel.LoadOfferTables(panel, null);
             }
+            // LoadOfferTables replaces dt_AMAR_Offer_All only when both reports came back; a failure is logged.
+            result.is_succeeded = dt_AMAR_Offer_All != null && dt_AMAR_Offer_All != last_all;
             return result;
         }
 
@@ -831,8 +817,8 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
                 return;
             }
 
-            // A value of todayAdIndex below 1 is treated as no announcement being open.
-            if (todayAdIndex < 1)
+            // A negative todayAdIndex (no row chosen) is treated as no announcement being open.
+            if (todayAdIndex < 0)
             {
                 MessageBox.Show(this.ParentForm, "Одоогоор нээхээр сонгосон (ажиллаж байгаа) зарлал байхгүй байна.");
                 return;

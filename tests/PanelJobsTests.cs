@@ -227,11 +227,13 @@ namespace AdsPanel.Tests
         [Fact]
         public void TheTimerShowsThePartnerPicturesInTurnOnThePictureArea()
         {
-            string[] pictures = { Path.GetTempPath() + "reclam1.gif", Path.GetTempPath() + "reclam2.gif" };
+            string[] pictures = { Path.GetTempPath() + "reclam1.png", Path.GetTempPath() + "reclam2.png" };
             for (int i = 0; i < 2; i++)
-                using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(3 + i, 2)) picture.Save(pictures[i], System.Drawing.Imaging.ImageFormat.Gif);
+                using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(3 + i, 2)) picture.Save(pictures[i], System.Drawing.Imaging.ImageFormat.Png);
             string list = "{\"is_succeeded\":true,\"msg\":\"\",\"tables\":[[" + string.Join(",", pictures.Select((path, i) =>
-                "{\"Column1\":" + i + ",\"INVID\":7,\"Column2\":\"ad\",\"INVCODE\":\"file://" + path + "\",\"INVDT1\":\"2025-03-01T10:20:30\",\"ImgXoriginName\":\"ad.gif\"}")) + "]]}";
+                "{\"Column1\":" + i + ",\"INVID\":7,\"Column2\":\"ad\",\"INVCODE\":\"file://" + path + "\",\"INVDT1\":\"2025-03-01T10:20:30\",\"ImgXoriginName\":\"ad.png\"}")) + "]]}";
+            string cache = Application.StartupPath + "/Reclams";
+            Directory.CreateDirectory(cache);
             string saveUrl = FormPlugin.WebApiUrl;
             using (RecordingServer server = new RecordingServer((path, body) => list))
             using (AdsPanel panel = NewPanel())
@@ -248,14 +250,18 @@ namespace AdsPanel.Tests
                         typeof(AdsPanel).GetMethod("OnTick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(panel, new object[] { panel, EventArgs.Empty });
                     for (int i = 0; i < 100 && area.BackgroundImage == before; i++) Ui.Pump(1);
                     shown.Add(area.BackgroundImage.Size);
+                    // Both pictures are cached in Reclams: the next round downloads nothing.
+                    if (turn == 1) Array.ForEach(pictures, File.Delete);
                 }
                 Assert.Single(server.Requests, request => request.Value.Contains("GET_AMAR_PRT_DATA_RECLAM_CALL_LIST"));
                 Assert.True(shown[0] != shown[1] && shown[0] == shown[2]);
+                Assert.Equal(new[] { "ads_0_d_25_03_01_10_20_30.png", "ads_1_d_25_03_01_10_20_30.png" }, Directory.GetFiles(cache).Select(Path.GetFileName).OrderBy(f => f));
             }
             finally
             {
                 FormPlugin.WebApiUrl = saveUrl;
                 FormPlugin.orion_token = "";
+                Array.ForEach(Directory.GetFiles(cache), File.Delete);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Data.SqlClient;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -82,23 +83,39 @@ namespace AdsPanel.Tests
         }
 
         [Fact]
-        public void TriggerUpdateLogSetsThePartnerIdAndStopsWithoutTheActivationRow()
+        public void TriggerUpdateLogSendsTheSettingsOfTheActivationRowAndTheOldestUnsyncedSheet()
         {
             Central("INSERT INTO Dravonix_Partner (com_regno, org_name) VALUES (@r, N'jobs8')", "@r", regno);
+            Local("INSERT INTO ads.suulgaltin_huudas (id, poscompid, suulgaltin_dugaar, khuulga_dugaar, suulgaltin_turul, sent_to_ebarimt, ebarimt_sent_date) VALUES (8801, 8801, 17, N'K-17', 4, 1, GETDATE())");
+            DataRow saveRow = Static<DataRow>("currentRow");
             try
             {
                 FormPlugin.com_regno = regno;
                 FormPlugin.orion_token = "orion-test";
                 AdsPanel.orion_partner_id = -1;
-                // The settings that follow read the activation row (currentRow), which the licence check never gives.
-                Exception stop = Assert.Throws<TargetInvocationException>(() => Run("TriggerUpdateLog"));
-                Assert.IsType<NullReferenceException>(stop.InnerException);
-                Assert.Contains("[[" + AdsPanel.orion_partner_id + "]]", Central("SELECT ID FROM Dravonix_Partner WHERE com_regno = @r", "@r", regno));
+                // What a passing activation check leaves: the activation row, here made in memory with db/'s columns.
+                DataTable activations = new DataTable();
+                new SqlDataAdapter("SELECT TOP 0 * FROM activations", FormPlugin.DBRes.conn).Fill(activations);
+                DataRow row = activations.NewRow();
+                row["posapi_id"] = 5;
+                row["suulgats_heseg_id"] = "2026-01-02";
+                typeof(AdsPanel).GetField("currentRow", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, row);
+                int partner = Convert.ToInt32(Central("SELECT ID FROM Dravonix_Partner WHERE com_regno = @r", "@r", regno).Trim('[', ']'));
+                Central("INSERT INTO ads.suulgats_heseg (suulgats_heseg_id, orion_partner_id, pos_database) VALUES (8801, @p, N'local')", "@p", partner);
+
+                Run("TriggerUpdateLog").Dispose();
+
+                Assert.Equal(partner, AdsPanel.orion_partner_id);
+                Assert.Equal(8801, FormPlugin.DefaultSettings.suulgats_id);
+                Assert.Contains("[[" + partner + "]]", Central("SELECT orion_partner_id FROM ads.of_sync_pos_settings WHERE orion_partner_id = @p", "@p", partner));
+                Assert.Equal("[[\"K-17\",\"17\"]]", Central("SELECT khuulga_dugaar, suulgaltin_dugaar FROM ads.of_sync_detail WHERE poscompid = 8801"));
             }
             finally
             {
+                typeof(AdsPanel).GetField("currentRow", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, saveRow);
                 AdsPanel.orion_partner_id = -1;
-                Central("DELETE FROM Dravonix_Partner WHERE com_regno = @r", "@r", regno);
+                Local("DELETE FROM ads.suulgaltin_huudas WHERE id = 8801");
+                Central("DELETE FROM ads.suulgats_heseg WHERE suulgats_heseg_id = 8801; DELETE FROM ads.of_sync_detail WHERE poscompid = 8801; DELETE FROM ads.of_sync_pos_settings WHERE orion_partner_id IN (SELECT ID FROM Dravonix_Partner WHERE com_regno = @r); DELETE FROM Dravonix_Partner WHERE com_regno = @r", "@r", regno);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -199,6 +200,82 @@ namespace AdsPanel.Tests
             Assert.Equal(new[] { "PleasureWork|ff008000|ArialBold|plain", "PleasureWork|Blue|Microsoft Sans SerifRegular|doors" }, log);
             Assert.Null(clicks[0]);
             clicks[1](null, null); // opens LANRORIO_Ifxs_JustDoor, a module not in this build
+        }
+
+        [Fact]
+        public void ALinkMessagesClickStartsTheCtaaProgramWithTheLink()
+        {
+            FormPlugin.DefaultSettings.suulgats_id = 8802;
+            string driver = Path.GetFullPath("../plugin/ctaa_driver"), started = Path.GetTempPath() + "ctaa-" + files;
+            Directory.CreateDirectory(driver);
+            // The ctaa program's stand-in: keeps the argument it was started with.
+            File.WriteAllText(driver + "/ctaa.exe", "#!/bin/sh\necho \"$1\" > " + started + "\n");
+            Process.Start("chmod", "+x " + driver + "/ctaa.exe").WaitForExit();
+            try
+            {
+                Central("INSERT INTO conn.client_panel_message (suulgats_id, text, hyperlink) VALUES (8802, N'link', N'http://127.0.0.1/page?id=1')");
+                Run("ShowHomeMessage", new DoWorkEventArgs(null));
+                clicks[0](null, null);
+                for (int i = 0; i < 100 && !File.Exists(started); i++) System.Threading.Thread.Sleep(50);
+                System.Threading.Thread.Sleep(100);
+                Assert.Equal("http://127.0.0.1/page?id=1", File.ReadAllText(started).Trim());
+            }
+            finally
+            {
+                FormPlugin.DefaultSettings.suulgats_id = -1;
+                Central("DELETE FROM conn.client_panel_message WHERE suulgats_id = 8802");
+                Directory.Delete(Path.GetFullPath("../plugin"), true);
+                File.Delete(started);
+            }
+        }
+
+        [Fact]
+        public void AClickOnTheFirstOrAnotherOfTodaysAdsOpensThatAdsPage()
+        {
+            Central("INSERT INTO ads.today_ads (regno, PromotionID, title, start_date, detail_url) VALUES (@r, 11, N'first', '2020-01-01', N'about:blank'), (@r, 12, N'second', '2020-01-01', N'about:blank')", "@r", regno);
+            FormPlugin.DefaultSettings.suulgats_id = 8802;
+            List<object> opened = new List<object>();
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (Timer closer = new Timer { Interval = 50 })
+            try
+            {
+                closer.Tick += (s, e) => Application.OpenForms.OfType<AdsOneForm>().Where(f => f.resultList != null).ToList().ForEach(f => { opened.Add(f.resultList); f.Close(); });
+                closer.Start();
+                Run("LoadAdItems", new DoWorkEventArgs(null));
+                // Posted last row first: the second ad's message, then the first's.
+                clicks.ForEach(click => click(null, null));
+            }
+            finally
+            {
+                FormPlugin.DefaultSettings.suulgats_id = -1;
+            }
+            Assert.Equal(new object[] { 12, 11 }, opened);
+        }
+
+        [Fact]
+        public void APartnerRowWithoutPictureIdOrDateStillLoadsItsPicture()
+        {
+            Central("INSERT INTO Dravonix_Partner (com_regno, com_dbname, com_server, lang, app_url) VALUES (@r, N'local', N'srv', 1, @m)", "@r", regno, "@m", Serve("m.png", Color.Blue));
+            made.Add("NO_NAME _ -1 _ " + DateTime.Now.ToString("yyyy-MM-dd") + ".png");
+            AdsPanel.img_Main_Back = null;
+            Run("LoadMainBackground", new DoWorkEventArgs(null));
+            Assert.Equal(new Size(6, 4), AdsPanel.img_Main_Back.Size);
+        }
+
+        [Fact]
+        public void AmarOfferCreateReturnsTheSalePointsDirectOrdersAndAllOffers()
+        {
+            Central("INSERT INTO amar_offer (co_buyer_id, com_regno, suulgats_db, warehouse_id, com_server, is_direct_order, offer_text) VALUES (5, @r, N'local', 1, N'srv', 1, N'direct'), (7, @r, N'local', 1, N'srv', 0, N'other')", "@r", regno);
+            try
+            {
+                Assert.True(AdsPanel.AMAR_Offer_Create(false).is_succeeded);
+                Assert.Equal(new object[] { "direct" }, AdsPanel.dt_AMAR_Offer_DirectOrder.Rows.Cast<DataRow>().Select(row => row["offer_text"]));
+                Assert.Equal(new object[] { "direct", "other" }, AdsPanel.dt_AMAR_Offer_All.Rows.Cast<DataRow>().Select(row => row["offer_text"]));
+            }
+            finally
+            {
+                Central("DELETE FROM amar_offer WHERE com_regno = @r", "@r", regno);
+            }
         }
 
         [Theory]

@@ -90,7 +90,7 @@ namespace Services
 
     public static class Json
     {
-        /// <summary>exec_sql*'s answer: the result set's rows, each as an array of its values ([] for none).</summary>
+        /// <summary>exec_sql*'s answer: the result set's rows, each as an array of its values ([] for none; NULL as "NULL").</summary>
         public static string Rows(DataTable table)
         {
             using MemoryStream ms = new MemoryStream();
@@ -101,7 +101,8 @@ namespace Services
                     foreach (DataRow row in table.Rows)
                     {
                         w.WriteStartArray();
-                        foreach (object v in row.ItemArray) Value(w, v);
+                        // A NULL cell is the text "NULL", as the web API's callers test it.
+                        foreach (object v in row.ItemArray) Value(w, v is DBNull ? "NULL" : v);
                         w.WriteEndArray();
                     }
                 w.WriteEndArray();
