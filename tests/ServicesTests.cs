@@ -174,6 +174,18 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Fact]
+        public void SqlServerStandInKeepsColumnNamesThatDifferOnlyInCaseAsTheProcedureWritesThem()
+        {
+            using (SqlConnection conn = new SqlConnection(StandIns.LocalDb))
+            using (SqlCommand command = new SqlCommand("EPPA_Sun_Employee_Tree_SeePrice", conn) { CommandType = CommandType.StoredProcedure })
+            {
+                conn.Open();
+                using (SqlDataReader reader = command.ExecuteReader())
+                    Assert.Equal(new[] { "BarCod", "Barcod" }, new[] { reader.GetName(0), reader.GetName(1) });
+            }
+        }
+
         private static string Ad(int id, string setId, string img, string link) =>
             "<Ads><ads_id>" + id + "</ads_id><set_id_>" + setId + "</set_id_><img_id>" + img + "</img_id><link_url_main>" + link + "</link_url_main></Ads>";
     }

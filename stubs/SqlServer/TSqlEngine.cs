@@ -410,6 +410,7 @@ public sealed partial class TSqlEngine
         }
         var dt = new DataTable();
         var conv = new Func<object, object>[r.FieldCount];
+        bool Has(string name) => dt.Columns.Cast<DataColumn>().Any(c => c.ColumnName == name);   // as SQL Server: names differing in case are two
         for (int i = 0; i < r.FieldCount; i++)
         {
             string n = r.GetName(i), low = n.ToLowerInvariant();
@@ -422,7 +423,7 @@ public sealed partial class TSqlEngine
             else if (pgt == "timestamp with time zone") conv[i] = x => ((DateTime)x).ToLocalTime();
             else if (type == typeof(DateOnly)) { type = typeof(DateTime); conv[i] = x => ((DateOnly)x).ToDateTime(TimeOnly.MinValue); }
             else if (!KnownTypes.Contains(type)) { type = typeof(string); conv[i] = x => Convert.ToString(x, CultureInfo.InvariantCulture); }
-            var col = new DataColumn(dt.Columns.Contains(n) && n != "" ? n + i : n == "" ? "Column" + (i + 1) : n, type);
+            var col = new DataColumn(Has(n) && n != "" ? stmt.Where(t => t.Ident && t.Low == low).Select(t => t.Orig).FirstOrDefault(o => !Has(o)) ?? n + i : n == "" ? "Column" + (i + 1) : n, type);
             if (n == "") col.ExtendedProperties["noname"] = true;
             if (pgt == "date") col.ExtendedProperties["date"] = true;
             dt.Columns.Add(col);
