@@ -10,13 +10,13 @@ using Xunit;
 
 namespace AdsPanel.Tests
 {
-    /// <summary>The dialogs' jobs on the local database (the SQL Server stand-in on 127.0.0.1,14330 with db/).</summary>
+    /// <summary>The dialogs' jobs on the local database (the SQL Server stand-in with db/, at StandIns.LocalDb).</summary>
     [Collection("local database")]
     public class DialogJobsTests
     {
         public DialogJobsTests()
         {
-            FormPlugin.ConnectionString = "Data Source=127.0.0.1,14330;Initial Catalog=local;User ID=pos;Password=pos";
+            FormPlugin.ConnectionString = StandIns.LocalDb;
             if (!FormPlugin.NULL.Contains(DBNull.Value)) FormPlugin.NULL.AddRange(new object[] { DBNull.Value, null }); // as the panel's load does
             if (FormPlugin.DBRes.conn?.ConnectionString != FormPlugin.ConnectionString)
             {
@@ -127,6 +127,31 @@ namespace AdsPanel.Tests
             finally
             {
                 Sql("DELETE FROM EMYaam_balance_rows WHERE balance_date = '2001-02-03'; DELETE FROM EMYaam_send_log WHERE balance_date = '2001-02-03'");
+            }
+        }
+
+        [Fact]
+        public void EMYaamListReloadsOnTheGridsThreadAndShowsTheNewRow()
+        {
+            using (FSendDataToEMYaam form = new FSendDataToEMYaam())
+            {
+                form.Show();
+                Ui.Pump();
+                System.Data.DataTable list = (System.Data.DataTable)Ui.Field<DevExpress.XtraGrid.GridControl>(form, "gridControl").DataSource;
+                int thread = -1;
+                list.RowChanged += (s, e) => thread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+                Sql("INSERT INTO EMYaam_send_log (balance_date, idempotency_key) VALUES (GETDATE(), N'reload-1')");
+                try
+                {
+                    Ui.Field<SimpleButton>(form, "simpleButton2").PerformClick();
+                    Assert.Equal(System.Threading.Thread.CurrentThread.ManagedThreadId, thread);
+                    Assert.Contains(list.Rows.Cast<System.Data.DataRow>(), r => "reload-1".Equals(r["key"]));
+                    Assert.Equal(list.Rows.Count, Ui.Field<GridView>(form, "gridView").RowCount);
+                }
+                finally
+                {
+                    Sql("DELETE FROM EMYaam_send_log WHERE idempotency_key = N'reload-1'");
+                }
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the host SDK's loading form: shows a message while a process runs on another thread.
+// Stand-in for the host SDK's loading form: shows a message while a process runs.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -27,10 +27,11 @@ namespace PluginInterface
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            BackgroundWorker worker = new BackgroundWorker();
-            worker.DoWork += (s, a) => process();
-            worker.RunWorkerCompleted += (s, a) => { Error = a.Error; Close(); };
-            worker.RunWorkerAsync();
+            // The process runs on the caller's (UI) thread while the form shows, so a grid bound to the data
+            // it refills is never painted from a table being changed on another thread.
+            Refresh();
+            try { process(); } catch (Exception ex) { Error = ex; }
+            Close();
         }
 
         /// <summary>Runs the process while the form is shown; true when it ended without an exception.</summary>
