@@ -18,7 +18,7 @@ namespace AdsPanel.Tests
         {
             FormPlugin.ConnectionString = StandIns.LocalDb;
             if (!FormPlugin.NULL.Contains(DBNull.Value)) FormPlugin.NULL.AddRange(new object[] { DBNull.Value, null }); // as the panel's load does
-            if (FormPlugin.DBRes.conn?.ConnectionString != FormPlugin.ConnectionString)
+            if (FormPlugin.DBRes.conn?.ConnectionString != FormPlugin.ConnectionString || FormPlugin.DBRes.conn.State != System.Data.ConnectionState.Open)
             {
                 FormPlugin.DBRes.conn = new SqlConnection(FormPlugin.ConnectionString);
                 FormPlugin.DBRes.conn.Open();
