@@ -194,10 +194,10 @@ namespace AdsPanel
             this.Barcod.AppearanceHeader.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
             this.Barcod.AppearanceHeader.TextOptions.WordWrap = DevExpress.Utils.WordWrap.Wrap;
             this.Barcod.Caption = "Бараа код";
-            this.Barcod.FieldName = "Barcod";
+            this.Barcod.FieldName = "Barcod1";
             this.Barcod.Name = "Barcod";
             this.Barcod.Summary.AddRange(new DevExpress.XtraGrid.GridSummaryItem[] {
-            new DevExpress.XtraGrid.GridColumnSummaryItem(DevExpress.Data.SummaryItemType.Count, "Barcod", "Нийт : {0}")});
+            new DevExpress.XtraGrid.GridColumnSummaryItem(DevExpress.Data.SummaryItemType.Count, "Barcod1", "Нийт : {0}")});
             this.Barcod.Visible = true;
             this.Barcod.Width = 100;
             // 

@@ -37,8 +37,8 @@ namespace AdsPanel.Tests
         [Fact]
         public void SeePriceListsTheUsersPlanFiltersByShownNameCopiesAndSelects()
         {
-            Sql("INSERT INTO see_price_goods (plan_id, Barcod, GoodsName, GoodsName_mof, Quantity) VALUES " +
-                "(9101, N'111', N'Парацетамол', N'Aspirin', 10), (9101, N'222', N'Аспирин', N'Other', 0), (9102, N'333', N'Аспирин', N'Aspirin', 5)");
+            Sql("INSERT INTO see_price_goods (plan_id, reported_code, Barcod, GoodsName, GoodsName_mof, Quantity) VALUES " +
+                "(9101, N'R-1', N'111', N'Парацетамол', N'Aspirin', 10), (9101, N'R-2', N'222', N'Аспирин', N'Other', 0), (9102, N'R-3', N'333', N'Аспирин', N'Aspirin', 5)");
             FormPlugin.UserID = 9101;
             try
             {
@@ -48,6 +48,9 @@ namespace AdsPanel.Tests
                     form.Show();
                     Ui.Pump();
                     Assert.Equal(2, form.gvGrid.RowCount);
+                    // The reported code under "Мэдээлснээр" (BarCod), the barcode under "Бараа код" (Barcod).
+                    DataGridView cells = Ui.Field<Control>(form, "gcGrid").Controls.OfType<DataGridView>().Single();
+                    Assert.Equal(new object[] { "R-1", "111" }, new[] { "Мэдээлснээр", "Бараа код" }.Select(caption => cells.Rows[0].Cells[cells.Columns.Cast<DataGridViewColumn>().Single(column => column.HeaderText == caption).Index].Value));
 
                     TextEdit word = Ui.Field<TextEdit>(form, "teWord");
                     word.Text = "Аспирин";
