@@ -139,8 +139,7 @@ namespace AdsPanel.Tests
             try
             {
                 FormPlugin.WebApiUrl = Url;
-                // A GIF: the job caches only jpg, png and bmp pictures (through GDI+, which Mono's file-name
-                // mapping does not reach), so this one is shown without a cache file.
+                // A GIF: the job caches only jpg, png and bmp pictures, so this one is shown without a cache file.
                 byte[] gif;
                 using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(3, 2))
                 using (MemoryStream stream = new MemoryStream())
