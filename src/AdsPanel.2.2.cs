@@ -386,7 +386,9 @@ namespace AdsPanel
             }
 
              // active_warehouse_id is an int, so it is concatenated as digits into the SQL text.
-             // This depends on the settings file having been read first.
+             // This depends on the settings file having been read first. The appl_options row
+             // is cleared first, so that Rows[0] below is the warehouse's row.
+             dt_appl.Tables["ao"].Clear();
              if (!FillDataSet(dt_appl, "select top 1 * from appl_options_v2 where warehouse_id=" + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString(), "ao", sqlconn, CommandType.Text))
              {
                  return String.Empty;

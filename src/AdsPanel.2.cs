@@ -747,7 +747,7 @@ ORDER BY NEWID()
                     {
                         DataSet dcds = new DataSet();
                         if (!FillDataSet(dcds, @"
-SELECT code,name
+SELECT code,code_duureg,name
 FROM frmn_ebarimt3_district_codes;
 ", "district_code", conn, CommandType.Text))
                         {

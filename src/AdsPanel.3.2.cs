@@ -274,6 +274,7 @@ namespace AdsPanel
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && EBarimt_Staffs.Actions.posapi2_regno != string.Empty)
             {
 
+                imageLoader.DoWork -= new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
                 imageLoader.DoWork += new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
                 if (!IsWorkerTracked(imageLoader))
                 {
@@ -327,7 +328,7 @@ namespace AdsPanel
                     {
                         File.Delete(file);
                     }
-                    catch (IOException ex)
+                    catch (Exception ex)
                     {
                         writeLog(StringLookup.bp(-1312294451) + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black, false, false, true, null, string.Empty, null);
                         break;
@@ -364,7 +365,7 @@ namespace AdsPanel
                         reclamSmallWorker.DoWork += new DoWorkEventHandler(LoadAmarTables);
                         reclamSmallWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLoadTablesCompleted);
                     }
-                    reclamSmallWorker.RunWorkerAsync();
+                    if (!reclamSmallWorker.IsBusy) reclamSmallWorker.RunWorkerAsync();
                 }
             }
 
@@ -710,8 +711,8 @@ namespace AdsPanel
 
         void FetchReclams(object sender, DoWorkEventArgs e)
         {
-            // The list is fetched only while adTable is null, and new rows are appended to
-            // whatever the table already holds.
+            // The list is fetched only while adTable is null. The rows are built in a table of
+            // their own, which becomes adTable only when it is complete.
             if (adTable == null)
             {
                 FormPlugin.exec_sql_input inp = new FormPlugin.exec_sql_input();
@@ -729,32 +730,32 @@ namespace AdsPanel
 
                     List<List<object>> json_out_info = Newtonsoft.Json.JsonConvert.DeserializeObject<List<List<object>>>(json_out);
 
-                    if (adTable == null)
+                    DataTable result = adTable;
+                    if (result == null)
                     {
-                        adTable = new DataTable("result");
-                        adTable.Columns.Add("ins_id_warehouse", typeof(int));
-                        adTable.Columns.Add("warehouse_id", typeof(int));
-                        adTable.Columns.Add("gun", typeof(string));
-                        adTable.Columns.Add("bilL_no", typeof(string));
-                        adTable.Columns.Add("uusegsen_ognoo", typeof(DateTime));
-                        adTable.Columns.Add("status", typeof(string));
+                        result = new DataTable("result");
+                        result.Columns.Add("ins_id_warehouse", typeof(int));
+                        result.Columns.Add("warehouse_id", typeof(int));
+                        result.Columns.Add("gun", typeof(string));
+                        result.Columns.Add("bilL_no", typeof(string));
+                        result.Columns.Add("uusegsen_ognoo", typeof(DateTime));
+                        result.Columns.Add("status", typeof(string));
                     }
                     for (int i = 0; i < json_out_info.Count; i++)
                     {
                         List<object> lst = json_out_info[i];
-                        DataRow dre = adTable.NewRow();
+                        DataRow dre = result.NewRow();
 
-                        // Each result row is a positional array of six values in column order: id,
-                        // warehouse, gun, bill URL, creation time, status. Reordering the columns
-                        // shifts every field.
+                        // Each result row is a positional array of the query's four values in
+                        // column order: id, warehouse, gun, creation time. The query gives no bill
+                        // URL or status, so those columns stay empty.
                         dre["ins_id_warehouse"] = Convert.ToInt32(lst[0]);
                         dre["warehouse_id"] = Convert.ToInt32(lst[1]);
                         dre["gun"] = lst[2].ToString().Trim();
-                        dre["bilL_no"] = lst[3].ToString().Trim();
-                        dre["uusegsen_ognoo"] = Convert.ToDateTime(lst[4].ToString().Trim());
-                        dre["status"] = lst[5].ToString().Trim();
-                        adTable.Rows.Add(dre);
+                        dre["uusegsen_ognoo"] = Convert.ToDateTime(lst[3].ToString().Trim());
+                        result.Rows.Add(dre);
                     }
+                    adTable = result;
                 }
             }
         }
@@ -779,17 +780,19 @@ namespace AdsPanel
                     return;
                 }
 
-                adTable = new DataTable(@"dtImageQty");
-                adTable.Columns.Add(@"Column1", typeof(System.Int32));
-                adTable.Columns.Add(@"INVID", typeof(System.Int32));
-                adTable.Columns.Add(@"Column2", typeof(System.String));
-                adTable.Columns.Add(@"INVCODE", typeof(System.String));
-                adTable.Columns.Add(@"INVDT1", typeof(System.DateTime));
-                adTable.Columns.Add(@"ImgXoriginName", typeof(System.String));
+                // The list is built in a table of its own and becomes adTable only when complete,
+                // so the timer never sees a part of it.
+                DataTable dtImageQty = new DataTable(@"dtImageQty");
+                dtImageQty.Columns.Add(@"Column1", typeof(System.Int32));
+                dtImageQty.Columns.Add(@"INVID", typeof(System.Int32));
+                dtImageQty.Columns.Add(@"Column2", typeof(System.String));
+                dtImageQty.Columns.Add(@"INVCODE", typeof(System.String));
+                dtImageQty.Columns.Add(@"INVDT1", typeof(System.DateTime));
+                dtImageQty.Columns.Add(@"ImgXoriginName", typeof(System.String));
 
                 foreach (DataRow dr in ds.Tables[@"get_ImageList_from_partner"].Rows)
                 {
-                    DataRow drr = adTable.NewRow();
+                    DataRow drr = dtImageQty.NewRow();
 
                     drr["Column1"] = dr["Column1"];
                     drr["INVID"] = dr["INVID"];
@@ -798,8 +801,9 @@ namespace AdsPanel
                     drr["INVDT1"] = dr["INVDT1"];
                     drr["ImgXoriginName"] = dr["ImgXoriginName"];
 
-                    adTable.Rows.Add(drr);
+                    dtImageQty.Rows.Add(drr);
                 }
+                adTable = dtImageQty;
             }
         }
 
@@ -880,7 +884,11 @@ namespace AdsPanel
                     using (WebResponse webResponse = req.GetResponse())
                     using (Stream stream = webResponse.GetResponseStream())
                     {
-                        reclamImage = System.Drawing.Image.FromStream(stream);  //set the img to the image located at your server
+                        // The image needs its stream for as long as it lives, so it is read from a
+                        // copy in memory that outlives the response.
+                        MemoryStream memoryStream = new MemoryStream();
+                        stream.CopyTo(memoryStream);
+                        reclamImage = System.Drawing.Image.FromStream(memoryStream);  //set the img to the image located at your server
                     }
                 }
                 catch (WebException ex)
@@ -928,7 +936,9 @@ namespace AdsPanel
             {
                 try
                 {
+                    Image previousImage = adPanel.BackgroundImage;
                     adPanel.BackgroundImage = (Image)reclamImage.Clone();
+                    if (previousImage != null) previousImage.Dispose();
                     reclamImage.Dispose();
                     reclamImage = null;
                 }
@@ -965,6 +975,7 @@ namespace AdsPanel
                 // for the active warehouse.
                 if (!FillDataSet(ds, "exec webapi_nd_Zaavar_Huuli_get_where_id " + FormPlugin.DefaultSettings.active_warehouse_id.ToString(), "webapi_nd_Zaavar_Huuli_get_where_id", null, CommandType.Text))
                 {
+                    fsnc.Dispose();
                     return;
                 }
                 if (ds.Tables["webapi_nd_Zaavar_Huuli_get_where_id"].Rows.Count == 0)

@@ -283,6 +283,7 @@ namespace AdsPanel
             // The token worker needs both VAT enabled and a posapi2 register number.
             if (!Is_In_Offline_Mode && (PluginInterface.FormPlugin.DefaultSettings.is_enable_VAT) && (EBarimt_Staffs.Actions.posapi2_regno != string.Empty))
             {
+                bw_ngat_token_suulgah.DoWork -= new DoWorkEventHandler(bw_ngat_token_suulgah_DoWork);
                 bw_ngat_token_suulgah.DoWork += new DoWorkEventHandler(bw_ngat_token_suulgah_DoWork);
                 if (!is_in_bg_processes(bw_ngat_token_suulgah))
                 {
@@ -319,8 +320,9 @@ namespace AdsPanel
         private void FormHome_TimerClicked(object sender, EventArgs e)
         {
             // is_in_delete_pics is set and not cleared here, so the Amar_Delete sweep runs once.
-            // The first IOException stops the sweep and leaves the remaining files in place.
-            if (!is_in_delete_pics)
+            // The first file that cannot be deleted stops the sweep and leaves the remaining files
+            // in place. A missing folder has nothing to delete.
+            if (!is_in_delete_pics && Directory.Exists(Application.StartupPath + @"\Amar_Delete\"))
             {
                 is_in_delete_pics = true;
                 foreach (string del_files in Directory.GetFiles(Application.StartupPath + @"\Amar_Delete\", "*.*", SearchOption.TopDirectoryOnly))
@@ -329,7 +331,7 @@ namespace AdsPanel
                     {
                         File.Delete(del_files);
                     }
-                    catch (IOException ex)
+                    catch (Exception ex)
                     {
                         h_indicators.Invoke(@"Амар системийн түр файлыг устгах явцад алдаа гарлаа: \r\n" + ex.Message, PluginInterface.FormPlugin.HomeMessageType.Normal, Color.Black, false, false, true, null, string.Empty, null);
                         break;
@@ -370,7 +372,7 @@ namespace AdsPanel
                         bw_ReclamAmarDiscard.DoWork += new DoWorkEventHandler(bw_ReclamAmarDiscard_DoWork);
                         bw_ReclamAmarDiscard.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bw_ReclamAmarDiscard_RunWorkerCompleted);
                     }
-                    bw_ReclamAmarDiscard.RunWorkerAsync();
+                    if (!bw_ReclamAmarDiscard.IsBusy) bw_ReclamAmarDiscard.RunWorkerAsync();
                 }
             }
             
@@ -888,7 +890,13 @@ namespace AdsPanel
                 {
                     using (WebResponse response = request.GetResponse())
                     using (Stream data = response.GetResponseStream())
-                        imgReclamPic = Image.FromStream(data);
+                    {
+                        // The image needs its stream for as long as it lives, so it is read from a
+                        // copy in memory that outlives the response.
+                        MemoryStream memoryStream = new MemoryStream();
+                        data.CopyTo(memoryStream);
+                        imgReclamPic = Image.FromStream(memoryStream);
+                    }
                 }
                 catch (WebException ex)
                 {
@@ -966,15 +974,16 @@ namespace AdsPanel
                 DataSet ds = new DataSet();
                 if (!(FillDataSetWithTimeout(
                     ds,
-                    @"SELECT nd_username, nd_pass FROM suuh_duu_setting WHERE (company_id = " + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString(),
+                    @"SELECT nd_username, nd_pass FROM suuh_duu_setting WHERE (company_id = " + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString() + ")",
         @"stdn",
         null
         , CommandType.Text)))
                 {
+                    frm.Dispose();
                     return;
                 }
 
-                if (ds.Tables["stdn"].Rows.Count == 0)
+                if (ds.Tables["stdn"].Rows.Count > 0)
                 {
                     btSetNDCred.Visible = false;
                     btOpenNDZaavar.Visible = true;

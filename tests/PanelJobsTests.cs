@@ -265,6 +265,41 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Fact]
+        public void TheTimerDoesNotStartTheOfferTablesJobAgainWhileItStillRuns()
+        {
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+            int warehouse = FormPlugin.DefaultSettings.active_warehouse_id;
+            TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => { };
+            AdsPanel.onWriteLog += sink;
+            using (System.Threading.ManualResetEvent release = new System.Threading.ManualResetEvent(false))
+            using (AdsPanel panel = NewPanel())
+            try
+            {
+                System.ComponentModel.BackgroundWorker running = new System.ComponentModel.BackgroundWorker();
+                running.DoWork += (sender, e) => release.WaitOne();
+                running.RunWorkerAsync();
+                typeof(AdsPanel).GetField("reclamSmallWorker", flags).SetValue(panel, running);
+                typeof(AdsPanel).GetField("isBannerShown", flags).SetValue(panel, true);
+                typeof(AdsPanel).GetField("emiinsanBoxState", flags).SetValue(null, StringLookup.bp(-1312299327));
+                AdsPanel.is_start_finished = true;
+                FormPlugin.DefaultSettings.active_warehouse_id = 3;
+                FormPlugin.orion_token = "token";
+                // The counter starts at -1, so this tick is the one that starts the job.
+                typeof(AdsPanel).GetMethod("OnTick", flags).Invoke(panel, new object[] { panel, EventArgs.Empty });
+                Assert.True(running.IsBusy);
+            }
+            finally
+            {
+                release.Set();
+                AdsPanel.onWriteLog -= sink;
+                typeof(AdsPanel).GetField("emiinsanBoxState", flags).SetValue(null, "false");
+                AdsPanel.is_start_finished = false;
+                FormPlugin.DefaultSettings.active_warehouse_id = warehouse;
+                FormPlugin.orion_token = "";
+            }
+        }
+
         [Theory]
         [InlineData(-1, "Зарлал харахын тулд борлуулалтын цэгтэй холбогдсон байх шаардлагатай.")]
         [InlineData(5, "Одоогоор нээхээр сонгосон (ажиллаж байгаа) зарлал байхгүй байна.")]
