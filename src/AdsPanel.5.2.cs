@@ -348,11 +348,11 @@ VALUES(getdate()
             }
             if (regno_emd_dan != string.Empty)
             {
-                cmd.Parameters.Add("@used_emd_ebarimt_dan_id", SqlDbType.NVarChar, 50).Value = regno_emd_dan;
+                cmd.Parameters.Add("@used_emd_dan_id", SqlDbType.NVarChar, 50).Value = regno_emd_dan;
             }
             else
             {
-                cmd.Parameters.Add("@used_emd_ebarimt_dan_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add("@used_emd_dan_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
             if (account_number_emd_dan != string.Empty)
             {
@@ -364,19 +364,19 @@ VALUES(getdate()
             }
             if (name_emd_dan != string.Empty)
             {
-                cmd.Parameters.Add("@used_emd_ebarimt_dan_name", SqlDbType.NVarChar, 50).Value = name_emd_dan;
+                cmd.Parameters.Add("@used_emd_dan_name", SqlDbType.NVarChar, 50).Value = name_emd_dan;
             }
             else
             {
-                cmd.Parameters.Add("@used_emd_ebarimt_dan_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add("@used_emd_dan_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
             if (_iban_emd_dan != string.Empty)
             {
-                cmd.Parameters.Add("@iban_emd_ebarimt_dan", SqlDbType.NVarChar, 50).Value = _iban_emd_dan;
+                cmd.Parameters.Add("@iban_emd_dan", SqlDbType.NVarChar, 50).Value = _iban_emd_dan;
             }
             else
             {
-                cmd.Parameters.Add("@iban_emd_ebarimt_dan", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add("@iban_emd_dan", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
 
             cmd.Parameters.Add("@initiator_user_id", SqlDbType.Int).Value = FormPlugin.UserID;
@@ -391,9 +391,9 @@ VALUES(getdate()
             cmd.Parameters.Add("@alter_work_title", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             cmd.Parameters.Add("@internal_phone_number", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             cmd.Parameters.Add("@company_bank_bank_register", SqlDbType.NVarChar, 50).Value = DBNull.Value;
-            cmd.Parameters.Add("@used_emd_dan_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
-            cmd.Parameters.Add("@used_emd_dan_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
-            cmd.Parameters.Add("@iban_emd_dan", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@used_emd_ebarimt_dan_id", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@used_emd_ebarimt_dan_name", SqlDbType.NVarChar, 50).Value = DBNull.Value;
+            cmd.Parameters.Add("@iban_emd_ebarimt_dan", SqlDbType.NVarChar, 50).Value = DBNull.Value;
             
             try
             {

@@ -195,7 +195,8 @@ namespace AdsPanel.Tests
                 FormPlugin.com_regno = "T9REG";
                 FormPlugin.com_server = "T9SRV";
                 Assert.Empty(ServicesTests.Run("ImportStaffBankAccounts"));
-                Assert.Equal("IBAN553|Holder 553|IBANEMD|Holder EMD|9909", Local("SELECT iban_swift553acc + '|' + used_swift553acc_name + '|' + iban_emd_ebarimt_dan + '|' + used_emd_ebarimt_dan_name + '|' + CAST(employee_id AS nvarchar(10)) FROM harvalt.employee_atbank WHERE company_regno = 'T9REG'"));
+                Assert.Equal("IBAN553|Holder 553|REMD|IBANEMD|Holder EMD|9909", Local("SELECT iban_swift553acc + '|' + used_swift553acc_name + '|' + used_emd_dan_id + '|' + iban_emd_dan + '|' + used_emd_dan_name + '|' + CAST(employee_id AS nvarchar(10)) FROM harvalt.employee_atbank WHERE company_regno = 'T9REG'"));
+                Assert.Equal(DBNull.Value, Local("SELECT COALESCE(used_emd_ebarimt_dan_id, used_emd_ebarimt_dan_name, iban_emd_ebarimt_dan) FROM harvalt.employee_atbank WHERE company_regno = 'T9REG'"));
                 Assert.Equal("[[\"OTHER\",false],[\"T9SRV\",true]]", Central("SELECT company_server_name, is_active FROM harvalt.employee_atbank WHERE employee_id = 9909 ORDER BY company_server_name"));
             }
             finally
