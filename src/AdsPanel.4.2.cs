@@ -94,17 +94,18 @@ namespace AdsPanel
                 // The service reports the receipt as not sent, so it is sent now.
                 if (!out_result.bool_result)
                 {
-                    if (!EBarimt_Staffs.Actions.PUT_VAT(vat_bill_id, conn, null, record_no).is_succeeded)
+                    EBarimt_Staffs.VAT_Common_Output put_result = EBarimt_Staffs.Actions.PUT_VAT(vat_bill_id, conn, null, record_no);
+                    if (!put_result.is_succeeded)
                     {
-                        // When the send fails, the text of out_result.msg decides whether the row
+                        // When the send fails, the text of its message decides whether the row
                         // is still stamped as sent or resent. A row left with neither stamp counts
                         // as an error.
-                        if (out_result.msg.Contains("ебаримт"))
+                        if (put_result.msg.Contains("ебаримт"))
                         {
                             sent_date = DateTime.Now;
                             ++succ_count;
                         }
-                        if (out_result.msg.Contains("2 дахин"))
+                        if (put_result.msg.Contains("2 дахин"))
                         {
                             resent_date = DateTime.Now;
                         }
