@@ -91,6 +91,7 @@ namespace AdsPanel
                     {
                         this.fa = false;
                         cs(output.msg, FormPlugin.HomeMessageType.error, Color.Black, false, false, true, null, string.Empty, null);
+                        plugin.Dispose();
                         return;
                     }
                     if ((set.Tables["tmpReturn"].Rows.Count > 0) && !FormPlugin.NULL.Contains(set.Tables["tmpReturn"].Rows[0]["active_warehouse_id"]))
@@ -112,7 +113,7 @@ namespace AdsPanel
                     int num = 0;
                     plugin.webapi_add_sql_param("@marketingregno", "in", 50).value = FormPlugin.com_regno;
                     plugin.webapi_add_sql_param("@PayType", "in", 50).value = "НӨАТ ирэх тооцоо";
-                    FormPlugin.Common_Output output2 = plugin.webapi_dbres_fill_full(set, "Select COUNT(Id) FROM dbo.TulbuurBodolt WHERE  Active=1 and PaymentId is null and Turul=@PayType  and Marketing=@marketingregno ", false, "@RESULT_TABLE_NAME", "tmpReturn", "RECEIVE_NEW_REPORT");
+                    FormPlugin.Common_Output output2 = plugin.webapi_dbres_fill_full(set, "Select COUNT(Id) AS cnt FROM dbo.TulbuurBodolt WHERE  Active=1 and PaymentId is null and Turul=@PayType  and Marketing=@marketingregno ", false, "@RESULT_TABLE_NAME", "tmpReturn", "RECEIVE_NEW_REPORT");
                     if (!output2.is_succeeded)
                     {
                         cs(output2.msg, FormPlugin.HomeMessageType.error, Color.Black, false, false, true, null, string.Empty, null);
@@ -136,6 +137,7 @@ namespace AdsPanel
                         }
                     }
                 }
+                plugin.Dispose();
             }
         }
     }
