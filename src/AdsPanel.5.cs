@@ -524,9 +524,9 @@ namespace AdsPanel
                 }
                 ads_img = null;
                 DirectoryInfo dirInfo = new DirectoryInfo(Application.StartupPath + @"\AdsLocal\Cache");
-                // The mask has no wildcard, so at most one file, fronttemp_client_<location>.jpg,
-                // is listed.
-                foreach (FileInfo fileinf in dirInfo.GetFiles("fronttemp_" + db_type + "_" + this_ADS_LOCATION.ToString() + ".jpg"))
+                // The mask lists every cached file of this location, fronttemp_client_*_<location>.*,
+                // whatever its id, delay, dates or extension.
+                foreach (FileInfo fileinf in dirInfo.GetFiles("fronttemp_" + db_type + "_*_" + this_ADS_LOCATION.ToString() + ".*"))
                 {
                     // A listed file whose name equals the current name is loaded and kept. Any
                     // other listed file is deleted as stale.
