@@ -499,9 +499,9 @@ namespace AdsPanel
                 {
                     if (this_data_path[this_data_path.Length - 1].Trim() != string.Empty)
                         img_ext = Path.GetExtension(this_data_path[this_data_path.Length - 1].Trim()).ToLower();
-                    else return;
+                    else continue;
                 }
-                else return;
+                else continue;
 
                 // Every field that can change for a row is part of the name. Any change to id,
                 // delay, either date or location gives a new name, and the old file is never
@@ -596,6 +596,7 @@ namespace AdsPanel
                         }
                     }
                 }
+                if (ads_img != null) ads_img.Dispose();
             }
         }
       
