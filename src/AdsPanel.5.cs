@@ -463,7 +463,7 @@ namespace AdsPanel
             fp.webapi_add_sql_param("@is_db_online", "int", 0, FormPlugin.is_db_online);
 
             ds = new System.Data.DataSet();
-            resp = fp.webapi_dbres_fill_full(ds, @"conn.GetSta_FrontImgVar " + db_type + @",", false, "client", "query", "bw_rec_ch");
+            resp = fp.webapi_dbres_fill_full(ds, @"conn.GetSta_FrontImgVar " + db_type + @"", false, "client", "query", "bw_rec_ch");
             if (!resp.is_succeeded)
             {
                 fp.Dispose();
