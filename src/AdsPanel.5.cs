@@ -463,7 +463,7 @@ namespace AdsPanel
             fp.webapi_add_sql_param("@is_db_online", "int", 0, FormPlugin.is_db_online);
 
             ds = new System.Data.DataSet();
-            resp = fp.webapi_dbres_fill_full(ds, @"conn.GetSta_FrontImgVar " + db_type + @",", false, "client", "query", "bw_rec_ch");
+            resp = fp.webapi_dbres_fill_full(ds, @"conn.GetSta_FrontImgVar " + db_type + @"", false, "client", "query", "bw_rec_ch");
             if (!resp.is_succeeded)
             {
                 fp.Dispose();
@@ -499,9 +499,9 @@ namespace AdsPanel
                 {
                     if (this_data_path[this_data_path.Length - 1].Trim() != string.Empty)
                         img_ext = Path.GetExtension(this_data_path[this_data_path.Length - 1].Trim()).ToLower();
-                    else return;
+                    else continue;
                 }
-                else return;
+                else continue;
 
                 // Every field that can change for a row is part of the name. Any change to id,
                 // delay, either date or location gives a new name, and the old file is never
@@ -524,9 +524,9 @@ namespace AdsPanel
                 }
                 ads_img = null;
                 DirectoryInfo dirInfo = new DirectoryInfo(Application.StartupPath + @"\AdsLocal\Cache");
-                // The mask has no wildcard, so at most one file, fronttemp_client_<location>.jpg,
-                // is listed.
-                foreach (FileInfo fileinf in dirInfo.GetFiles("fronttemp_" + db_type + "_" + this_ADS_LOCATION.ToString() + ".jpg"))
+                // The mask lists every cached file of this location, fronttemp_client_*_<location>.*,
+                // whatever its id, delay, dates or extension.
+                foreach (FileInfo fileinf in dirInfo.GetFiles("fronttemp_" + db_type + "_*_" + this_ADS_LOCATION.ToString() + ".*"))
                 {
                     // A listed file whose name equals the current name is loaded and kept. Any
                     // other listed file is deleted as stale.
@@ -596,6 +596,7 @@ namespace AdsPanel
                         }
                     }
                 }
+                if (ads_img != null) ads_img.Dispose();
             }
         }
       
