@@ -507,9 +507,9 @@ VALUES(getdate()
             string startupfile = Application.StartupPath + @"\" + "co.startup.cfg";
 
             string[] startup_params = new string[] { "last_startup_announcement_num" + "|" + last_startup_announcement_num.ToString() + ";" };
-            // Only IOException is caught here. Other exceptions reach the caller.
+            // An IOException or a denied access (a write-protected folder) is reported and gives false.
             try { System.IO.File.WriteAllLines(startupfile, startup_params, Encoding.UTF8); }
-            catch (System.IO.IOException ex)
+            catch (Exception ex) when (ex is System.IO.IOException || ex is UnauthorizedAccessException)
             {
                 writeLog("Параметрийг startup файлд хадгалж чадсангүй. Алдаа:" + ex.Message, FormPlugin.HomeMessageType.Info, Color.Black, false, true, false, null, string.Empty, null);
                 return false;

@@ -296,7 +296,7 @@ namespace AdsPanel
             {
                 File.WriteAllLines(prop_path, vals, Encoding.UTF8);
             }
-            catch (IOException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 cs("Параметрыг файлд хадгалахад алдаа гарлаа. " + ex.Message, PluginInterface.FormPlugin.HomeMessageType.MessageBox, Color.Black, false, true);
                 return false;

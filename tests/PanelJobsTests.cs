@@ -98,6 +98,28 @@ namespace AdsPanel.Tests
         }
 
         [Fact]
+        public void AStartupFileThatMayNotBeWrittenIsReportedAndGivesFalse()
+        {
+            string path = Path.Combine(Application.StartupPath, "co.startup.cfg");
+            File.WriteAllText(path, "last_startup_announcement_num|3;");
+            Process.Start("chattr", "+i " + path).WaitForExit(); // write-protected: access denied even to root
+            List<string> log = new List<string>();
+            TOnWriteLog sink = (msg, type, color, isBold, isOnce, isOnIcon, onClick, key, font) => log.Add(msg);
+            AdsPanel.onWriteLog += sink;
+            try
+            {
+                Assert.False(AdsPanel.SaveParamsStartupFile());
+                Assert.Contains(log, line => line.Contains("denied"));
+            }
+            finally
+            {
+                AdsPanel.onWriteLog -= sink;
+                Process.Start("chattr", "-i " + path).WaitForExit();
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void CredentialsShowTheChosenRowSignEachRowInAndSaveThemAllThenTheButtonsSwap()
         {
             FormPlugin.ConnectionString = StandIns.LocalDb;
