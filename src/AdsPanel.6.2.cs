@@ -237,9 +237,9 @@ namespace AdsPanel
 
             SqlCommand com;
             // Only the 20 newest paid POS receipts with an unconfirmed body are taken per run. The
-            // filter covers deal types 1 and 3. Rows marked as received drop out of this query, so
-            // later runs move on to older ones.
-            SqlDataAdapter da = new SqlDataAdapter("select top 20 B.Ebarimt_dealType_ID,A.ReceiptCode,A.PaymentType,B.Ebarimt_Body_ID from M_Sale_Payments A join M_Sale_Ebarimt_Body B on A.Ebarimt_ID=B.Ebarimt_ID where B.Ebarimt_dealType_ID in (1,3) and B.Ebarimt_Data_Incomed<>1 and A.ReceiptCode is not null and A.Pay_Status=1 and B.Warehouse_ID=@Warehouse_ID and A.Source_Info='POS' and A.ReceiptCode is not null order by A.Add_date desc", conn);
+            // filter covers deal types 1 and 3. Rows marked as received or as checked (status 32)
+            // drop out of this query, so later runs move on to older ones.
+            SqlDataAdapter da = new SqlDataAdapter("select top 20 B.Ebarimt_dealType_ID,A.ReceiptCode,A.PaymentType,B.Ebarimt_Body_ID from M_Sale_Payments A join M_Sale_Ebarimt_Body B on A.Ebarimt_ID=B.Ebarimt_ID where B.Ebarimt_dealType_ID in (1,3) and B.Ebarimt_Data_Incomed<>1 and isnull(B.Ebarimt_status,0)<>32 and A.ReceiptCode is not null and A.Pay_Status=1 and B.Warehouse_ID=@Warehouse_ID and A.Source_Info='POS' and A.ReceiptCode is not null order by A.Add_date desc", conn);
             da.SelectCommand.Parameters.Add("@WareHouse_ID", SqlDbType.Int).Value = FormPlugin.DefaultSettings.active_warehouse_id;
             DataTable dt = new DataTable();
             try
@@ -466,7 +466,7 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
                             }
                             com.Parameters.Clear();
                             com.Parameters.Add("@ReceiptCode", SqlDbType.NVarChar, 50).Value = dr["ReceiptCode"].ToString();
-                            com.Parameters.Add("@Ebarimt_dealType_ID", SqlDbType.NVarChar, 50).Value = sStatusx;
+                            com.Parameters.Add("@Ebarimt_dealType_ID", SqlDbType.NVarChar, 50).Value = dr["Ebarimt_dealType_ID"].ToString();
                             com.Parameters.Add("@Instructed", SqlDbType.Decimal).Value = Ebarimt_Miss_Price;
                             com.Parameters.Add("@User_ID", SqlDbType.Int).Value = FormPlugin.UserID;
                             try

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using PluginInterface;
@@ -177,6 +178,49 @@ namespace AdsPanel.Tests
                 Central("DELETE FROM emd_receipt_check WHERE receipt_code = N'RC9C'");
                 Local("DELETE FROM M_Ebarimt_Offer_Instructions WHERE Instruction_ID IN (9093, 9094)");
                 Local("DELETE FROM M_Sale_Offers WHERE Offer_ID IN (9093, 9094)");
+                Local("DELETE FROM M_Sale_Payments WHERE Warehouse_ID = 909");
+            }
+        }
+
+        [Fact]
+        public void SyncJorSentStatusesMovesOnToAnOlderReceiptWhenTheNewest20WereCheckedBefore()
+        {
+            string checkedRows = string.Join(", ", Enumerable.Range(0, 20).Select(i => "('B9N" + i + "', " + (9100 + i) + ", 909, 1, 32)"));
+            Local("INSERT INTO M_Sale_Payments (Ebarimt_ID, Warehouse_ID, ReceiptCode, Pay_Status, Source_Info) VALUES " + string.Join(", ", Enumerable.Range(9100, 20).Select(i => "(" + i + ", 909, 'RC9N', 1, 'POS')")));
+            Local("INSERT INTO M_Sale_Ebarimt_Body (Ebarimt_Body_ID, Ebarimt_ID, Warehouse_ID, Ebarimt_dealType_ID, Ebarimt_status) VALUES " + checkedRows);
+            Local("INSERT INTO M_Sale_Payments (Ebarimt_ID, Warehouse_ID, ReceiptCode, Pay_Status, Source_Info, Add_Date) VALUES (9120, 909, 'RC9OLD', 1, 'POS', @d)", "@d", DateTime.Now.AddDays(-1));
+            Local("INSERT INTO M_Sale_Ebarimt_Body (Ebarimt_Body_ID, Ebarimt_ID, Warehouse_ID, Ebarimt_dealType_ID) VALUES ('B9OLD', 9120, 909, 1)");
+            Central("INSERT INTO emd_jor_sent (jor_no, office_org_no) VALUES (N'1', N'RC9OLD')");
+            try
+            {
+                ServicesTests.Run("SyncJorSentStatuses");
+                Assert.Equal(true, Local("SELECT Ebarimt_Data_Incomed FROM M_Sale_Ebarimt_Body WHERE Ebarimt_Body_ID = 'B9OLD'"));
+            }
+            finally
+            {
+                Central("DELETE FROM emd_jor_sent WHERE office_org_no = N'RC9OLD'");
+                Local("DELETE FROM M_Sale_Ebarimt_Body WHERE Warehouse_ID = 909");
+                Local("DELETE FROM M_Sale_Payments WHERE Warehouse_ID = 909");
+            }
+        }
+
+        [Fact]
+        public void SyncInsuranceStatusesSetsTheInstructionOfTheReceiptsDealTypeWhateverItsCheckStatus()
+        {
+            Local("INSERT INTO M_Sale_Payments (Ebarimt_ID, Warehouse_ID, ReceiptCode, Pay_Type, Pay_Status, Source_Info, MasterialPresent) VALUES (9095, 909, 'RC9E', 2, 1, 'POS', 9095)");
+            Local("INSERT INTO M_Sale_Offers (Offer_ID, Instruction_ID) VALUES (9095, 9095)");
+            Local("INSERT INTO M_Ebarimt_Offer_Instructions (Instruction_ID, ReceiptCode, Ebarimt_dealType_ID) VALUES (9095, 'RC9E', '1')");
+            Central("INSERT INTO emd_receipt_check (receipt_code, check_status, ins_amt) VALUES (N'RC9E', N'2', 700)");
+            try
+            {
+                ServicesTests.Run("SyncInsuranceStatuses");
+                Assert.Equal(700m, Local("SELECT Instructed FROM M_Ebarimt_Offer_Instructions WHERE Instruction_ID = 9095"));
+            }
+            finally
+            {
+                Central("DELETE FROM emd_receipt_check WHERE receipt_code = N'RC9E'");
+                Local("DELETE FROM M_Ebarimt_Offer_Instructions WHERE Instruction_ID = 9095");
+                Local("DELETE FROM M_Sale_Offers WHERE Offer_ID = 9095");
                 Local("DELETE FROM M_Sale_Payments WHERE Warehouse_ID = 909");
             }
         }
