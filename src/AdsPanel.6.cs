@@ -138,8 +138,8 @@ namespace AdsPanel
             mysqlcmd.Transaction = conn.BeginTransaction();
             // SCOPE_IDENTITY returns the new tb_AdsLog id. It is reported to the web service below
             // as new_tb_AdsLog_id.
-            mysqlcmd.CommandText = "INSERT INTO tb_AdsLog (PromotionID,PA_TagID,regno,PromotionTypeID,StartDate,EndDate,Days,Cost,CardNumber,Token,TokenValidTo,PAmount,TransactionNum,TotalSeen,CreatedDate) " +
-                "VALUES (@PromotionID,@PA_TagID,@regno,@PromotionTypeID,@StartDate,@EndDate,@Days,@Cost,@CardNumber,@Token,@TokenValidTo,@PAmount,@TransactionNum,@TotalSeen,getdate());SELECT SCOPE_IDENTITY();";
+            mysqlcmd.CommandText = "INSERT INTO tb_AdsLog (PromotionID,PA_TagID,regno,PromotionTypeID,StartDate,EndDate,Days,Cost,CardNumber,Token,TokenValidTo,PAmount,TransactionNum,TotalSeen,Bank1Acc,Bank2Acc,Bank3Acc,Bank1AccOrg,Bank1AccName,Bank1AccNameOrg,Bank2AccOrg,Bank2AccName,Bank2AccNameOrg,Bank3AccOrg,Bank3AccName,Bank3AccNameOrg,user_id,CreatedDate) " +
+                "VALUES (@PromotionID,@PA_TagID,@regno,@PromotionTypeID,@StartDate,@EndDate,@Days,@Cost,@CardNumber,@Token,@TokenValidTo,@PAmount,@TransactionNum,@TotalSeen,@Bank1Acc,@Bank2Acc,@Bank3Acc,@Bank1AccOrg,@Bank1AccName,@Bank1AccNameOrg,@Bank2AccOrg,@Bank2AccName,@Bank2AccNameOrg,@Bank3AccOrg,@Bank3AccName,@Bank3AccNameOrg,@user_id,getdate());SELECT SCOPE_IDENTITY();";
             mysqlcmd.Parameters.Add("@PromotionID", SqlDbType.NVarChar, 50).Value = dr["PromotionID"].ToString().Trim();
             mysqlcmd.Parameters.Add("@PA_TagID", SqlDbType.NVarChar, 50).Value = dr["PA_TagID"].ToString().Trim();
             mysqlcmd.Parameters.Add("@regno", SqlDbType.NVarChar, 50).Value = PluginInterface.FormPlugin.com_regno;
