@@ -398,8 +398,8 @@ namespace AdsPanel
 
             SqlDataAdapter da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,pp.ReceiptCode from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
 left join M_Ebarimt_Offer_Instructions ii on ii.Instruction_ID=o.Instruction_ID
-where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date) 
-or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date))  
+where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date and pp.Add_Date<dateadd(day,1,@Date_to)) 
+or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date and o.Add_Date<dateadd(day,1,@Date_to)))  
 and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
             da.SelectCommand.Parameters.Add("@Get_Instructed_Date", SqlDbType.DateTime).Value = dt1;
             da.SelectCommand.Parameters.Add("@Date_to", SqlDbType.DateTime).Value = dt2;
@@ -493,8 +493,8 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
             // longer included.
             da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,pp.ReceiptCode,o.Instruction_ID from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
 left join M_Ebarimt_Offer_Instructions ii on ii.Instruction_ID=o.Instruction_ID
-where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date) 
-or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date))  
+where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date and pp.Add_Date<dateadd(day,1,@Date_to)) 
+or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date and o.Add_Date<dateadd(day,1,@Date_to)))  
 and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
             da.SelectCommand.Parameters.Add("@Get_Instructed_Date", SqlDbType.DateTime).Value = dt1;
             da.SelectCommand.Parameters.Add("@Date_to", SqlDbType.DateTime).Value = dt2;
