@@ -169,7 +169,7 @@ namespace AdsPanel
                 // reminder timers.
                 if (refreshTimer == null)
                 {
-                    refreshTimer = new Timer();
+                    refreshTimer = new Timer(components);
                     refreshTimer.Interval = 30 * 1000;
                     refreshTimer.Tick += offerReminderTimer_Tick;
                     refreshTimer.Start();
@@ -188,7 +188,7 @@ namespace AdsPanel
             // tick starts it again unless it is already running.
             if (blinkTimer == null)
             {
-                blinkTimer = new Timer();
+                blinkTimer = new Timer(components);
                 blinkTimer.Interval = 700;
                 blinkTimer.Tick += offerBlinkTimer_Tick;
             }
@@ -482,7 +482,7 @@ namespace AdsPanel
             bool b_is_vista_or_server2008 = false;
             try
             {
-                if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 1)
+                if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 0)
                 {
                     b_is_vista_or_server2008 = true;
                 }
@@ -777,6 +777,7 @@ namespace AdsPanel
             {
                 sqldataadapter1.Dispose();
                 DS_temp.Dispose();
+                try { conn.Close(); } catch { }
 
                 writeLog.Invoke("[20.42.FSTEY] " + sqlEX.Message, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
                 return;
@@ -789,6 +790,7 @@ namespace AdsPanel
             {
                 if ((DateTime.Now - Convert.ToDateTime(DS_temp.Tables["dt0"].Rows[0][0])).TotalDays < 7)
                 {
+                    try { conn.Close(); } catch { }
                     return;
                 }
             }
@@ -798,10 +800,12 @@ namespace AdsPanel
             // 1.  илгээгдээгүй хариултан хуудасны log үүсгэх
             if (!FSendDataToEMYaam.LoadDataAndCreateLog(dt_todaydate, conn))
             {
+                try { conn.Close(); } catch { }
                 return;
             }
 
             FormPlugin.Common_Output webapi_result = FSendDataToEMYaam.SendChosenLogData(-1, dt_todaydate, conn);
+            try { conn.Close(); } catch { }
             if (webapi_result.msg != string.Empty)
             {
                 writeLog.Invoke(webapi_result.msg, FormPlugin.HomeMessageType.BalloonTipOnIcon, Color.Red, false, false, true, null, string.Empty, null);
