@@ -237,9 +237,9 @@ namespace AdsPanel
 
             SqlCommand com;
             // Only the 20 newest paid POS receipts with an unconfirmed body are taken per run. The
-            // filter covers deal types 1 and 3. Rows marked as received drop out of this query, so
-            // later runs move on to older ones.
-            SqlDataAdapter da = new SqlDataAdapter("select top 20 B.Ebarimt_dealType_ID,A.ReceiptCode,A.PaymentType,B.Ebarimt_Body_ID from M_Sale_Payments A join M_Sale_Ebarimt_Body B on A.Ebarimt_ID=B.Ebarimt_ID where B.Ebarimt_dealType_ID in (1,3) and B.Ebarimt_Data_Incomed<>1 and A.ReceiptCode is not null and A.Pay_Status=1 and B.Warehouse_ID=@Warehouse_ID and A.Source_Info='POS' and A.ReceiptCode is not null order by A.Add_date desc", conn);
+            // filter covers deal types 1 and 3. Rows marked as received or as checked (status 32)
+            // drop out of this query, so later runs move on to older ones.
+            SqlDataAdapter da = new SqlDataAdapter("select top 20 B.Ebarimt_dealType_ID,A.ReceiptCode,A.PaymentType,B.Ebarimt_Body_ID from M_Sale_Payments A join M_Sale_Ebarimt_Body B on A.Ebarimt_ID=B.Ebarimt_ID where B.Ebarimt_dealType_ID in (1,3) and B.Ebarimt_Data_Incomed<>1 and isnull(B.Ebarimt_status,0)<>32 and A.ReceiptCode is not null and A.Pay_Status=1 and B.Warehouse_ID=@Warehouse_ID and A.Source_Info='POS' and A.ReceiptCode is not null order by A.Add_date desc", conn);
             da.SelectCommand.Parameters.Add("@WareHouse_ID", SqlDbType.Int).Value = FormPlugin.DefaultSettings.active_warehouse_id;
             DataTable dt = new DataTable();
             try
@@ -398,8 +398,8 @@ namespace AdsPanel
 
             SqlDataAdapter da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,pp.ReceiptCode from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
 left join M_Ebarimt_Offer_Instructions ii on ii.Instruction_ID=o.Instruction_ID
-where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date) 
-or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date))  
+where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date and pp.Add_Date<dateadd(day,1,@Date_to)) 
+or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date and o.Add_Date<dateadd(day,1,@Date_to)))  
 and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
             da.SelectCommand.Parameters.Add("@Get_Instructed_Date", SqlDbType.DateTime).Value = dt1;
             da.SelectCommand.Parameters.Add("@Date_to", SqlDbType.DateTime).Value = dt2;
@@ -466,7 +466,7 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
                             }
                             com.Parameters.Clear();
                             com.Parameters.Add("@ReceiptCode", SqlDbType.NVarChar, 50).Value = dr["ReceiptCode"].ToString();
-                            com.Parameters.Add("@Ebarimt_dealType_ID", SqlDbType.NVarChar, 50).Value = sStatusx;
+                            com.Parameters.Add("@Ebarimt_dealType_ID", SqlDbType.NVarChar, 50).Value = dr["Ebarimt_dealType_ID"].ToString();
                             com.Parameters.Add("@Instructed", SqlDbType.Decimal).Value = Ebarimt_Miss_Price;
                             com.Parameters.Add("@User_ID", SqlDbType.Int).Value = FormPlugin.UserID;
                             try
@@ -493,8 +493,8 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
             // longer included.
             da = new SqlDataAdapter(@"select distinct Ebarimt_dealType_ID,pp.ReceiptCode,o.Instruction_ID from M_Sale_Payments pp join M_Sale_Offers o on pp.MasterialPresent=o.Offer_ID 
 left join M_Ebarimt_Offer_Instructions ii on ii.Instruction_ID=o.Instruction_ID
-where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date) 
-or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date))  
+where ((pp.Pay_Type=2 and pp.Pay_Status=1 and pp.Source_Info='POS' and pp.Add_Date>=@Get_Instructed_Date and pp.Add_Date<dateadd(day,1,@Date_to)) 
+or (pp.Pay_Type=32 and pp.Pay_Status=1 and pp.Source_Info='POS' and o.Kind_ID=3 and o.Add_Date>=@Get_Instructed_Date and o.Add_Date<dateadd(day,1,@Date_to)))  
 and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null and pp.Warehouse_ID=@Warehouse_ID", conn);
             da.SelectCommand.Parameters.Add("@Get_Instructed_Date", SqlDbType.DateTime).Value = dt1;
             da.SelectCommand.Parameters.Add("@Date_to", SqlDbType.DateTime).Value = dt2;
