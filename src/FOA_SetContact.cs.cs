@@ -387,23 +387,30 @@ namespace AdsPanel
 
         /// <summary>
         /// With no internet connection, the dialog closes as cancelled instead of showing the form
-        /// without its page.
+        /// without its page. The check runs on the worker's thread; the browser and the form are
+        /// touched on the form's own thread.
         /// </summary>
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
 
             if (FormPlugin.CheckForInternetConnection())
             {
-                webBrowser1.Navigate(url_opn_come_msg);
-                if (!webBrowser1.Visible)
+                this.Invoke((MethodInvoker)delegate
                 {
-                    webBrowser1.Visible = true;
-                }
+                    webBrowser1.Navigate(url_opn_come_msg);
+                    if (!webBrowser1.Visible)
+                    {
+                        webBrowser1.Visible = true;
+                    }
+                });
             }
             else
             {
-                this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-                this.Close();
+                this.Invoke((MethodInvoker)delegate
+                {
+                    this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    this.Close();
+                });
             }
         }
 

@@ -225,6 +225,38 @@ namespace AdsPanel.Tests
         }
 
         [Fact]
+        public void ContactOpensItsPageFromTheFormsThread()
+        {
+            Sql("INSERT INTO stock_warehouse (_id, wh_register) VALUES (9202, N'50123456')");
+            FormPlugin.DefaultSettings.active_warehouse_id = 9202;
+            bool check = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true; // a control touched from another thread throws, as the browser's does on Windows
+            try
+            {
+                using (RecordingServer server = new RecordingServer((path, body) => "<html></html>"))
+                {
+                    FormPlugin.WebApiUrl = server.Url;
+                    using (FOA_SetContact form = new FOA_SetContact { Conn = FormPlugin.DBRes.conn })
+                    {
+                        Exception error = null;
+                        bool done = false;
+                        Ui.Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorker1").RunWorkerCompleted += (s, e) => { error = e.Error; done = true; };
+                        form.Show();
+                        for (int i = 0; i < 100 && !done; i++) Ui.Pump(1);
+                        Assert.True(done);
+                        Assert.Null(error);
+                        Assert.True(Ui.Field<WebBrowser>(form, "webBrowser1").Visible);
+                    }
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = check;
+                Sql("DELETE FROM stock_warehouse WHERE _id = 9202");
+            }
+        }
+
+        [Fact]
         public void SurveyAsksForAnAnswerSendsAllSixStaysOpenWhenRefusedAndClosesWithOkWhenSentAgain()
         {
             int calls = 0;
