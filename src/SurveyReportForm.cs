@@ -61,7 +61,7 @@ namespace AdsPanel
 
         }
 
-        private void FAds_defintion_FormClosed(object sender, FormClosedEventArgs e)
+        private void FAds_defintion_FormClosing(object sender, FormClosingEventArgs e)
         {
             // The worker is created on the first submit, so it is null until the user has pressed
             // the button.
@@ -70,9 +70,9 @@ namespace AdsPanel
                 if (backgroundWorker_Main.IsBusy)
                 {
                     this.Text = global::AdsPanel.Resources.Messages.sys_msg_1288;
-                    // Clearing DialogResult here is meant to keep the caller from treating an
+                    // Cancelling the close keeps the form open, so the caller never treats an
                     // in-flight submit as finished.
-                    this.DialogResult = DialogResult.None;
+                    e.Cancel = true;
                     return;
                 }
                 else
@@ -87,7 +87,7 @@ namespace AdsPanel
             if (checkEdit_Choice_1.Checked == false && checkEdit_Choice_2.Checked == false && checkEdit_Choice_3.Checked == false && checkEdit_Choice_4.Checked == false && checkEdit_Choice_5.Checked == false && checkEdit_Choice_6.Checked == false)
             {
                 MessageBox.Show(this, global::AdsPanel.Resources.Messages.sys_msg_1245);
-                this.DialogResult = DialogResult.None;
+                e.Cancel = true;
                 return;
             }
             else
@@ -409,7 +409,7 @@ namespace AdsPanel
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = global::AdsPanel.Resources.Messages.sudalgaa_msg_1000;
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FAds_defintion_FormClosed);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FAds_defintion_FormClosing);
             this.Load += new System.EventHandler(this.FAds_defintion_Load);
             ((System.ComponentModel.ISupportInitialize)(this.checkEdit_Choice_1.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.checkEdit_Choice_2.Properties)).EndInit();

@@ -286,6 +286,20 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Fact]
+        public void SurveyClosedWithNoAnswerAsksForOneAndStaysOpen()
+        {
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (SurveyReportForm form = new SurveyReportForm { SurveyId = 3 })
+            {
+                form.Show();
+                form.Close();
+                Ui.Pump();
+                Assert.Equal(new[] { "Хаахаас өмнө дор хаяж нэг хариулт сонгоно уу." }, boxes.Texts);
+                Assert.True(form.Visible);
+            }
+        }
+
         [Theory]
         [InlineData("1234", "Yellow", "-1312338485")]
         [InlineData("12345678", "White", "-1312341545")]
