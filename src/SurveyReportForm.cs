@@ -25,8 +25,9 @@ namespace AdsPanel
     {
         #region EXCLUSIVE
         /// <summary>
-        /// Error text from the web call. It is written on the worker thread and read in
-        /// RunWorkerCompleted, so nothing else should touch it while the worker runs.
+        /// Error text from the web call, or of a DoWork that threw. It is written on the worker
+        /// thread (a throw's in RunWorkerCompleted) and read in RunWorkerCompleted, so nothing
+        /// else should touch it while the worker runs.
         /// </summary>
         string sup_opt_txt = string.Empty;
         #endregion
@@ -182,6 +183,13 @@ namespace AdsPanel
         /// </summary>
         private void backgroundWorker_Main_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            // A DoWork that threw failed too; its message is shown as the web call's would be.
+            if (e.Error != null)
+            {
+                working_error = true;
+                sup_opt_txt = e.Error.Message;
+            }
+
             if (working_error == true)
             {
                 // On failure the button gets its original caption back so the user can resend.

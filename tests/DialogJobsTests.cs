@@ -300,6 +300,24 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Fact]
+        public void SurveyWhoseSendThrowsStaysOpenAndSaysWhy()
+        {
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (SurveyReportForm form = new SurveyReportForm { SurveyId = 3, Conn = null }) // no local connection: the send throws
+            {
+                form.Show();
+                Ui.Field<CheckEdit>(form, "checkEdit_Choice_1").Checked = true;
+                SimpleButton send = Ui.Field<SimpleButton>(form, "simpleButton_Apply");
+                send.PerformClick();
+                for (int i = 0; i < 100 && !send.Enabled; i++) Ui.Pump(1);
+                Ui.Pump();
+                Assert.True(send.Enabled);
+                Assert.Equal(DialogResult.None, form.DialogResult);
+                Assert.Single(boxes.Texts);
+            }
+        }
+
         [Theory]
         [InlineData("1234", "Yellow", "-1312338485")]
         [InlineData("12345678", "White", "-1312341545")]
