@@ -146,9 +146,9 @@ namespace AdsPanel
         private void Utils()
         {
             ShowLoading(_utils);
-            // Runs after ShowLoading returns. If the fill failed and ds still has no tables,
-            // Tables[0] throws here.
-            gcGrid.DataSource = ds.Tables[0];
+            // Runs after ShowLoading returns. If the fill failed, ds has no table and the grid
+            // stays empty.
+            if (ds.Tables.Count > 0) gcGrid.DataSource = ds.Tables[0];
         }
 
         private void gcGrid_MouseDoubleClick(object sender, MouseEventArgs e)

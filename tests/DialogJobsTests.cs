@@ -80,6 +80,19 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Fact]
+        public void SeePriceWhoseProcedureFailsSaysSoAndStaysOpen()
+        {
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (FSeePrice form = new FSeePrice { Conn = new SqlConnection("Data Source=127.0.0.1,1;User ID=pos;Password=pos;Connect Timeout=3") }) // the local database does not answer
+            {
+                form.Show();
+                Ui.Pump();
+                Assert.Single(boxes.Texts, t => t.StartsWith("EPPA_Sun_Employee_Tree_SeePrice алдаа гарлаа: "));
+                Assert.True(form.Visible);
+            }
+        }
+
         [Theory]
         [InlineData(Keys.D1, 'ё', '1')]
         [InlineData(Keys.D0, 'э', '0')]
