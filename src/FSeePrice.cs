@@ -137,6 +137,7 @@ namespace AdsPanel
             catch (SqlException ex)
             {
                 MessageBox.Show("EPPA_Sun_Employee_Tree_SeePrice алдаа гарлаа: " + ex.Message);
+                command.Dispose();
                 return;
             }
 
