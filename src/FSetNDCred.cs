@@ -52,11 +52,13 @@ namespace AdsPanel
 
         private void username_box_EditValueChanged(object sender, EventArgs e)
         {
+            if (NULL.Contains(warehousesBtn.EditValue)) return;
             ds.Tables[table_name].Select("id=" + warehousesBtn.EditValue.ToString())[0]["nd_username"] = usernameBox.EditValue.ToString().Trim();
         }
 
         private void password_box_EditValueChanged(object sender, EventArgs e)
         {
+            if (NULL.Contains(warehousesBtn.EditValue)) return;
             ds.Tables[table_name].Select("id=" + warehousesBtn.EditValue.ToString())[0]["nd_password"] = passwBox.EditValue.ToString().Trim();
         }
 

@@ -171,6 +171,22 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Fact]
+        public void CredentialsTypedWithNoRowForTheWarehouseThrowNothing()
+        {
+            FormPlugin.ConnectionString = StandIns.LocalDb;
+            FormPlugin.DBRes.conn = new SqlConnection(StandIns.LocalDb);
+            FormPlugin.DefaultSettings.active_warehouse_id = 43;
+            Sql("delete from t_warehouse_point_cred where warehouse_id = 43");
+            using (FSetNDCred cred = new FSetNDCred())
+            {
+                cred.Show();
+                Ui.Field<TextEdit>(cred, "usernameBox").Text = "u1";
+                Ui.Field<TextEdit>(cred, "passwBox").Text = "p1";
+                Assert.Null(Ui.Field<LookUpEdit>(cred, "warehousesBtn").EditValue);
+            }
+        }
+
         [Theory]
         [InlineData("btOpenNDZaavar", "NDajiltan.exe")]
         [InlineData("btOpenZahialgaZaavar", "AMAR.exe")]
