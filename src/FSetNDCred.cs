@@ -126,6 +126,7 @@ namespace AdsPanel
                     catch (SqlException ex)
                     {
                         MessageBox.Show("Холболтын мэдээллийг бүртгэх явцад алдаа гарлаа. Алдааны зурваст: " + ex.Message);
+                        cmd.Dispose();
                         return;
                     }
                 }
