@@ -155,13 +155,16 @@ namespace AdsPanel
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
                 req.Method = WebRequestMethods.Http.Post;
                 req.ContentType = "application/x-www-form-urlencoded";
-                Stream str = ((HttpWebResponse)req.GetResponse()).GetResponseStream();
-                StreamReader msgStr = new StreamReader(str);
-                msgStr.ReadToEnd();
-                msgStr.Close();
-                msgStr.Dispose();
-                str.Close();
-                str.Dispose();
+                using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+                {
+                    Stream str = resp.GetResponseStream();
+                    StreamReader msgStr = new StreamReader(str);
+                    msgStr.ReadToEnd();
+                    msgStr.Close();
+                    msgStr.Dispose();
+                    str.Close();
+                    str.Dispose();
+                }
             }
             catch
             {
