@@ -198,7 +198,7 @@ namespace AdsPanel
 			DBRes.AddParam(new SqlParameter("@partner_id", SqlDbType.Int)).Value = PartnerID;
 			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = _ddd;
 
-			if (!DBRes.Fill(ds, "usp_s01_load_data_EMYaam", TableName, CommandType.Text, false, _conn, null)) return false;
+			if (!DBRes.Fill(ds, "usp_s01_load_data_EMYaam", TableName, CommandType.StoredProcedure, false, _conn, null)) return false;
 			
 			bool HasError = false;
 			ShowLoading(delegate
