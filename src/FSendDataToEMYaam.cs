@@ -568,7 +568,7 @@ namespace AdsPanel
             this.deDate.Properties.EditFormat.FormatString = "yyyy-MM-dd";
             this.deDate.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             this.deDate.Properties.Mask.EditMask = "yyyy-MM-dd";
-            this.deDate.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
+            this.deDate.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.DateTime;
             this.deDate.Size = new System.Drawing.Size(115, 22);
             this.deDate.TabIndex = 6;
             // 
@@ -617,7 +617,7 @@ namespace AdsPanel
             this.deDate1.Properties.EditFormat.FormatString = "yyyy-MM-dd";
             this.deDate1.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             this.deDate1.Properties.Mask.EditMask = "yyyy-MM-dd";
-            this.deDate1.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
+            this.deDate1.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.DateTime;
             this.deDate1.Size = new System.Drawing.Size(100, 20);
             this.deDate1.TabIndex = 10;
             // 
@@ -636,7 +636,7 @@ namespace AdsPanel
             this.deDate2.Properties.EditFormat.FormatString = "yyyy-MM-dd";
             this.deDate2.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             this.deDate2.Properties.Mask.EditMask = "yyyy-MM-dd";
-            this.deDate2.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
+            this.deDate2.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.DateTime;
             this.deDate2.Size = new System.Drawing.Size(100, 20);
             this.deDate2.TabIndex = 9;
             // 
