@@ -246,9 +246,7 @@ namespace AdsPanel
             // Cancel.
             PluginInterface.FormPlugin.ShowLoading(delegate()
             {
-                // Convert.ToInt16 throws OverflowException for warehouse ids above 32767, even
-                // though the method takes an int.
-                Succeeded = RegisterWarehouseToEmBainuu(CompanyTIN_TextEdit.EditValue.ToString(), Conn.Database, Convert.ToInt16(PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id));
+                Succeeded = RegisterWarehouseToEmBainuu(CompanyTIN_TextEdit.EditValue.ToString(), Conn.Database, PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id);
             }, delegate() { FOA_SetEmBainuu_Shown(null, new EventArgs()); }, delegate() { CancelDialog(); }, StringLookup.bp(-1312340477));
         }
 
