@@ -241,13 +241,18 @@ namespace AdsPanel
             RndExecSqlCmd.Parameters.Clear(); RndExecSqlCmd.Dispose();
 
             bool Succeeded = false;
-            // The first delegate does the web call. In the shown code, the second delegate re-runs
-            // the Shown handler to reload the fields, and the third sets the dialog result to
-            // Cancel.
+            // The first delegate does the web call. The second closes the dialog with OK when the
+            // service took the registration, or reports the refusal and re-runs the Shown handler
+            // to reload the fields; the third sets the dialog result to Cancel.
             PluginInterface.FormPlugin.ShowLoading(delegate()
             {
                 Succeeded = RegisterWarehouseToEmBainuu(CompanyTIN_TextEdit.EditValue.ToString(), Conn.Database, PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id);
-            }, delegate() { FOA_SetEmBainuu_Shown(null, new EventArgs()); }, delegate() { CancelDialog(); }, StringLookup.bp(-1312340477));
+            }, delegate()
+            {
+                if (Succeeded) { DialogResult = DialogResult.OK; return; }
+                PluginInterface.FormPlugin.SetOrShowErrMsg(StringLookup.bp(-1312340400));
+                FOA_SetEmBainuu_Shown(null, new EventArgs());
+            }, delegate() { CancelDialog(); }, StringLookup.bp(-1312340477));
         }
 
         /// <summary>
