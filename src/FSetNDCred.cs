@@ -52,11 +52,13 @@ namespace AdsPanel
 
         private void username_box_EditValueChanged(object sender, EventArgs e)
         {
+            if (NULL.Contains(warehousesBtn.EditValue)) return;
             ds.Tables[table_name].Select("id=" + warehousesBtn.EditValue.ToString())[0]["nd_username"] = usernameBox.EditValue.ToString().Trim();
         }
 
         private void password_box_EditValueChanged(object sender, EventArgs e)
         {
+            if (NULL.Contains(warehousesBtn.EditValue)) return;
             ds.Tables[table_name].Select("id=" + warehousesBtn.EditValue.ToString())[0]["nd_password"] = passwBox.EditValue.ToString().Trim();
         }
 
@@ -124,6 +126,7 @@ namespace AdsPanel
                     catch (SqlException ex)
                     {
                         MessageBox.Show("Холболтын мэдээллийг бүртгэх явцад алдаа гарлаа. Алдааны зурваст: " + ex.Message);
+                        cmd.Dispose();
                         return;
                     }
                 }
@@ -152,13 +155,16 @@ namespace AdsPanel
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
                 req.Method = WebRequestMethods.Http.Post;
                 req.ContentType = "application/x-www-form-urlencoded";
-                Stream str = ((HttpWebResponse)req.GetResponse()).GetResponseStream();
-                StreamReader msgStr = new StreamReader(str);
-                msgStr.ReadToEnd();
-                msgStr.Close();
-                msgStr.Dispose();
-                str.Close();
-                str.Dispose();
+                using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+                {
+                    Stream str = resp.GetResponseStream();
+                    StreamReader msgStr = new StreamReader(str);
+                    msgStr.ReadToEnd();
+                    msgStr.Close();
+                    msgStr.Dispose();
+                    str.Close();
+                    str.Dispose();
+                }
             }
             catch
             {

@@ -25,8 +25,9 @@ namespace AdsPanel
     {
         #region EXCLUSIVE
         /// <summary>
-        /// Error text from the web call. It is written on the worker thread and read in
-        /// RunWorkerCompleted, so nothing else should touch it while the worker runs.
+        /// Error text from the web call, or of a DoWork that threw. It is written on the worker
+        /// thread (a throw's in RunWorkerCompleted) and read in RunWorkerCompleted, so nothing
+        /// else should touch it while the worker runs.
         /// </summary>
         string sup_opt_txt = string.Empty;
         #endregion
@@ -61,7 +62,7 @@ namespace AdsPanel
 
         }
 
-        private void FAds_defintion_FormClosed(object sender, FormClosedEventArgs e)
+        private void FAds_defintion_FormClosing(object sender, FormClosingEventArgs e)
         {
             // The worker is created on the first submit, so it is null until the user has pressed
             // the button.
@@ -70,9 +71,9 @@ namespace AdsPanel
                 if (backgroundWorker_Main.IsBusy)
                 {
                     this.Text = global::AdsPanel.Resources.Messages.sys_msg_1288;
-                    // Clearing DialogResult here is meant to keep the caller from treating an
+                    // Cancelling the close keeps the form open, so the caller never treats an
                     // in-flight submit as finished.
-                    this.DialogResult = DialogResult.None;
+                    e.Cancel = true;
                     return;
                 }
                 else
@@ -87,7 +88,7 @@ namespace AdsPanel
             if (checkEdit_Choice_1.Checked == false && checkEdit_Choice_2.Checked == false && checkEdit_Choice_3.Checked == false && checkEdit_Choice_4.Checked == false && checkEdit_Choice_5.Checked == false && checkEdit_Choice_6.Checked == false)
             {
                 MessageBox.Show(this, global::AdsPanel.Resources.Messages.sys_msg_1245);
-                this.DialogResult = DialogResult.None;
+                e.Cancel = true;
                 return;
             }
             else
@@ -182,6 +183,13 @@ namespace AdsPanel
         /// </summary>
         private void backgroundWorker_Main_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            // A DoWork that threw failed too; its message is shown as the web call's would be.
+            if (e.Error != null)
+            {
+                working_error = true;
+                sup_opt_txt = e.Error.Message;
+            }
+
             if (working_error == true)
             {
                 // On failure the button gets its original caption back so the user can resend.
@@ -409,7 +417,7 @@ namespace AdsPanel
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = global::AdsPanel.Resources.Messages.sudalgaa_msg_1000;
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FAds_defintion_FormClosed);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FAds_defintion_FormClosing);
             this.Load += new System.EventHandler(this.FAds_defintion_Load);
             ((System.ComponentModel.ISupportInitialize)(this.checkEdit_Choice_1.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.checkEdit_Choice_2.Properties)).EndInit();

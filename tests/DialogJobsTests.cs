@@ -80,6 +80,19 @@ namespace AdsPanel.Tests
             }
         }
 
+        [Fact]
+        public void SeePriceWhoseProcedureFailsSaysSoAndStaysOpen()
+        {
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (FSeePrice form = new FSeePrice { Conn = new SqlConnection("Data Source=127.0.0.1,1;User ID=pos;Password=pos;Connect Timeout=3") }) // the local database does not answer
+            {
+                form.Show();
+                Ui.Pump();
+                Assert.Single(boxes.Texts, t => t.StartsWith("EPPA_Sun_Employee_Tree_SeePrice алдаа гарлаа: "));
+                Assert.True(form.Visible);
+            }
+        }
+
         [Theory]
         [InlineData(Keys.D1, 'ё', '1')]
         [InlineData(Keys.D0, 'э', '0')]
@@ -225,6 +238,38 @@ namespace AdsPanel.Tests
         }
 
         [Fact]
+        public void ContactOpensItsPageFromTheFormsThread()
+        {
+            Sql("INSERT INTO stock_warehouse (_id, wh_register) VALUES (9202, N'50123456')");
+            FormPlugin.DefaultSettings.active_warehouse_id = 9202;
+            bool check = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true; // a control touched from another thread throws, as the browser's does on Windows
+            try
+            {
+                using (RecordingServer server = new RecordingServer((path, body) => "<html></html>"))
+                {
+                    FormPlugin.WebApiUrl = server.Url;
+                    using (FOA_SetContact form = new FOA_SetContact { Conn = FormPlugin.DBRes.conn })
+                    {
+                        Exception error = null;
+                        bool done = false;
+                        Ui.Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorker1").RunWorkerCompleted += (s, e) => { error = e.Error; done = true; };
+                        form.Show();
+                        for (int i = 0; i < 100 && !done; i++) Ui.Pump(1);
+                        Assert.True(done);
+                        Assert.Null(error);
+                        Assert.True(Ui.Field<WebBrowser>(form, "webBrowser1").Visible);
+                    }
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = check;
+                Sql("DELETE FROM stock_warehouse WHERE _id = 9202");
+            }
+        }
+
+        [Fact]
         public void SurveyAsksForAnAnswerSendsAllSixStaysOpenWhenRefusedAndClosesWithOkWhenSentAgain()
         {
             int calls = 0;
@@ -251,6 +296,38 @@ namespace AdsPanel.Tests
                 Assert.Equal(DialogResult.OK, form.DialogResult);
                 Assert.Contains("{\"name\":\"choice_6\",\"type\":\"System.Boolean\",\"size\":0,\"direction\":\"in\",\"value\":true}", server.Requests[1].Value);
                 Assert.Equal("Exclusive/Ad/PanelAdsFillList", server.Requests[1].Key);
+            }
+        }
+
+        [Fact]
+        public void SurveyClosedWithNoAnswerAsksForOneAndStaysOpen()
+        {
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (SurveyReportForm form = new SurveyReportForm { SurveyId = 3 })
+            {
+                form.Show();
+                form.Close();
+                Ui.Pump();
+                Assert.Equal(new[] { "Хаахаас өмнө дор хаяж нэг хариулт сонгоно уу." }, boxes.Texts);
+                Assert.True(form.Visible);
+            }
+        }
+
+        [Fact]
+        public void SurveyWhoseSendThrowsStaysOpenAndSaysWhy()
+        {
+            using (MessageBoxes boxes = new MessageBoxes())
+            using (SurveyReportForm form = new SurveyReportForm { SurveyId = 3, Conn = null }) // no local connection: the send throws
+            {
+                form.Show();
+                Ui.Field<CheckEdit>(form, "checkEdit_Choice_1").Checked = true;
+                SimpleButton send = Ui.Field<SimpleButton>(form, "simpleButton_Apply");
+                send.PerformClick();
+                for (int i = 0; i < 100 && !send.Enabled; i++) Ui.Pump(1);
+                Ui.Pump();
+                Assert.True(send.Enabled);
+                Assert.Equal(DialogResult.None, form.DialogResult);
+                Assert.Single(boxes.Texts);
             }
         }
 
