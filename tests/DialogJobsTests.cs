@@ -243,6 +243,7 @@ namespace AdsPanel.Tests
             Sql("INSERT INTO stock_warehouse (_id, wh_register) VALUES (9202, N'50123456')");
             FormPlugin.DefaultSettings.active_warehouse_id = 9202;
             bool check = Control.CheckForIllegalCrossThreadCalls;
+            string saveUrl = FormPlugin.WebApiUrl;
             Control.CheckForIllegalCrossThreadCalls = true; // a control touched from another thread throws, as the browser's does on Windows
             try
             {
@@ -265,6 +266,7 @@ namespace AdsPanel.Tests
             finally
             {
                 Control.CheckForIllegalCrossThreadCalls = check;
+                FormPlugin.WebApiUrl = saveUrl;
                 Sql("DELETE FROM stock_warehouse WHERE _id = 9202");
             }
         }
