@@ -233,6 +233,7 @@ namespace AdsPanel.Tests
             finally
             {
                 FormPlugin.orion_token = string.Empty;
+                FormPlugin.DefaultSettings.suulgats_id = -1;
                 Sql("DELETE FROM stock_warehouse WHERE _id = 9201; DELETE FROM fd_sum_duureg WHERE aimag_id IN (N'T1', N'T2'); DELETE FROM fd_aimag WHERE aimag_id IN (N'T1', N'T2')");
             }
         }

@@ -322,6 +322,7 @@ namespace AdsPanel.Tests
                 typeof(AdsPanel).GetField("emiinsanBoxState", flags).SetValue(null, StringLookup.bp(-1312299327));
                 AdsPanel.is_start_finished = true;
                 FormPlugin.DefaultSettings.active_warehouse_id = 3;
+                FormPlugin.DefaultSettings.suulgats_id = -1; // no sale point, so no announcement is due on this tick
                 FormPlugin.orion_token = "token";
                 // The counter starts at -1, so this tick is the one that starts the job.
                 typeof(AdsPanel).GetMethod("OnTick", flags).Invoke(panel, new object[] { panel, EventArgs.Empty });
