@@ -200,6 +200,7 @@ namespace AdsPanel.Tests
             FormPlugin.DBRes.conn = new SqlConnection(StandIns.LocalDb);
             FormPlugin.DefaultSettings.active_warehouse_id = 43;
             Sql("delete from t_warehouse_point_cred where warehouse_id = 43");
+            using (AdsPanel panel = NewPanel()) // the panel, which opens this dialog, is built first
             using (FSetNDCred cred = new FSetNDCred())
             {
                 cred.Show();
