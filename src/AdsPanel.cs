@@ -264,21 +264,6 @@ namespace AdsPanel
         #endregion
         #region ........Functions..............................................
 
-        private bool IsBackWorkerInList(BackgroundWorker worker)
-        {
-            foreach (AdItem item in adList)
-            {
-                if (item.Worker == worker)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        private void Empty_EventHandler(object sender, EventArgs e)
-        {
-        }
         #endregion
 
         private void WriteLastSql(string sql, SqlConnection SqlConnectionLicenc)
