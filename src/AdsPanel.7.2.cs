@@ -196,7 +196,7 @@ namespace AdsPanel
             this.Controls.Add(this.btOpenNDZaavar);
             this.Name = "AdsPanel";
             this.Size = new System.Drawing.Size(375, 120);
-            this.Load += new System.EventHandler(this.HandleTickEvent);
+            this.Load += new System.EventHandler(this.AdsPanel_Load);
             this.ResumeLayout(false);
 
         }

@@ -234,7 +234,7 @@ namespace AdsPanel
             return false;
         }
 
-        private void HandleTickEvent(object sender, EventArgs e)
+        private void AdsPanel_Load(object sender, EventArgs e)
         {
         }
 
