@@ -223,7 +223,7 @@ namespace AdsPanel
             DevExpress.Data.CurrencyDataController.DisableThreadingProblemsDetection = true;
 
             InitializeComponent();
-            hideTimer.Start();
+            queueTimer.Start();
             adPanel.BackgroundImage = (Image)_static.rm.GetObject("adssplash");
             // The starting rotation index comes from the day of the month. Day 1 gives 0, day 30
             // gives 29, and day 31 gives 30, which is reset to 0. The index is incremented before
@@ -233,7 +233,7 @@ namespace AdsPanel
             {
                 currentIndex = 0;
             }
-            reconnectTimer.Start();
+            scheduleTimer.Start();
 
             // An empty nd_username means credentials were never set, so only the setup button is
             // offered. Otherwise only the guide button is shown.

@@ -21,12 +21,12 @@ namespace AdsPanel
             this.btOpenNDZaavar = new DevExpress.XtraEditors.SimpleButton();
             this.btOpenZahialgaZaavar = new DevExpress.XtraEditors.SimpleButton();
             this.showWorker = new System.ComponentModel.BackgroundWorker();
-            this.reconnectTimer = new System.Windows.Forms.Timer(this.components);
+            this.scheduleTimer = new System.Windows.Forms.Timer(this.components);
             this.cacheWorker = new System.ComponentModel.BackgroundWorker();
             this.openWorker = new System.ComponentModel.BackgroundWorker();
             this.checkWorker = new System.ComponentModel.BackgroundWorker();
             this.loadWorker = new System.ComponentModel.BackgroundWorker();
-            this.hideTimer = new System.Windows.Forms.Timer(this.components);
+            this.queueTimer = new System.Windows.Forms.Timer(this.components);
             this.bannerWorker = new System.ComponentModel.BackgroundWorker();
             this.saveWorker = new System.ComponentModel.BackgroundWorker();
             this.cleanWorker = new System.ComponentModel.BackgroundWorker();
@@ -111,10 +111,10 @@ namespace AdsPanel
             this.showWorker.WorkerSupportsCancellation = true;
             this.showWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.SyncTaxpayerStatus);
             // 
-            // reconnectTimer
+            // scheduleTimer
             // 
-            this.reconnectTimer.Interval = 1000;
-            this.reconnectTimer.Tick += new System.EventHandler(this.OnTick);
+            this.scheduleTimer.Interval = 1000;
+            this.scheduleTimer.Tick += new System.EventHandler(this.OnTick);
             // 
             // cacheWorker
             // 
@@ -138,9 +138,9 @@ namespace AdsPanel
             this.loadWorker.WorkerSupportsCancellation = true;
             this.loadWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.RunSqlCommand);
             // 
-            // hideTimer
+            // queueTimer
             // 
-            this.hideTimer.Tick += new System.EventHandler(this.ProcessQueue);
+            this.queueTimer.Tick += new System.EventHandler(this.ProcessQueue);
             // 
             // bannerWorker
             // 

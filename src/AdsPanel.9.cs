@@ -140,14 +140,14 @@ namespace AdsPanel
         public SimpleButton btSetNDCred;
         public SimpleButton btOpenNDZaavar;
         public SimpleButton btOpenZahialgaZaavar;
-        private Timer reconnectTimer;
+        private Timer scheduleTimer;
         private BackgroundWorker cacheWorker;
         private BackgroundWorker idleWorker;
         private BackgroundWorker showWorker;
         private BackgroundWorker openWorker;
         private BackgroundWorker checkWorker;
         private BackgroundWorker loadWorker;
-        private Timer hideTimer;
+        private Timer queueTimer;
         private BackgroundWorker bannerWorker;
         private BackgroundWorker saveWorker;
         private BackgroundWorker cleanWorker;

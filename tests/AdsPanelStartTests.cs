@@ -36,7 +36,7 @@ namespace AdsPanel.Tests
                     Assert.NotNull(panel.bw_ReclamPic);
                     foreach (string worker in new[] { "showWorker", "cacheWorker", "openWorker", "checkWorker", "loadWorker", "bannerWorker", "saveWorker", "cleanWorker", "backgroundWorker", "closeWorker", "refreshWorker2" })
                         Assert.NotNull(Ui.Field<BackgroundWorker>(panel, worker));
-                    Timer tick = Ui.Field<Timer>(panel, "reconnectTimer"), pump = Ui.Field<Timer>(panel, "hideTimer");
+                    Timer tick = Ui.Field<Timer>(panel, "scheduleTimer"), pump = Ui.Field<Timer>(panel, "queueTimer");
                     Assert.True(tick.Enabled && pump.Enabled);
                     Assert.Equal(1000, tick.Interval);
 

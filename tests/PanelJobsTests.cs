@@ -27,8 +27,8 @@ namespace AdsPanel.Tests
         {
             AdsPanel panel = new AdsPanel();
             panel.LoadStaffs();
-            Ui.Field<Timer>(panel, "reconnectTimer").Stop();
-            Ui.Field<Timer>(panel, "hideTimer").Stop();
+            Ui.Field<Timer>(panel, "scheduleTimer").Stop();
+            Ui.Field<Timer>(panel, "queueTimer").Stop();
             return panel;
         }
 
