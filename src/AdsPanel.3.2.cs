@@ -250,24 +250,24 @@ namespace AdsPanel
 
             // IsWorkerTracked keeps a worker from being queued twice. The queue runs its entries
             // strictly one after another in ProcessQueue.
-            if (!Is_In_Offline_Mode && !IsWorkerTracked(backgroundWorker))
+            if (!Is_In_Offline_Mode && !IsWorkerTracked(orionTokenWorker))
             {
-                adList.Add(new AdItem(backgroundWorker));
+                adList.Add(new AdItem(orionTokenWorker));
             }
 
-            if (!Is_In_Offline_Mode && !IsWorkerTracked(cacheWorker))
+            if (!Is_In_Offline_Mode && !IsWorkerTracked(syncLogWorker))
             {
-                adList.Add(new AdItem(cacheWorker));
+                adList.Add(new AdItem(syncLogWorker));
             }
 
-            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && !IsWorkerTracked(showWorker))
+            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && !IsWorkerTracked(taxpayerWorker))
             {
-                adList.Add(new AdItem(showWorker));
+                adList.Add(new AdItem(taxpayerWorker));
             }
 
-            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_no_hasah_strict && !IsWorkerTracked(openWorker))
+            if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_no_hasah_strict && !IsWorkerTracked(pendingCountWorker))
             {
-                adList.Add(new AdItem(openWorker));
+                adList.Add(new AdItem(pendingCountWorker));
             }
 
 
@@ -394,9 +394,9 @@ namespace AdsPanel
                 imageIndex++;
                 // Enqueues the cleanup worker once pageSize ticks have passed, provided it is
                 // neither running nor already queued.
-                if (pageSize <= imageIndex && !cleanWorker.IsBusy && !IsWorkerTracked(cleanWorker))
+                if (pageSize <= imageIndex && !mainBackWorker.IsBusy && !IsWorkerTracked(mainBackWorker))
                 {
-                    adList.Add(new AdItem(cleanWorker));
+                    adList.Add(new AdItem(mainBackWorker));
                 }
             }
 
@@ -439,12 +439,12 @@ namespace AdsPanel
                 tickCounter++;
                 // Fires once after maxRetries qualifying ticks. isReclamShown keeps it from firing
                 // again.
-                if (tickCounter >= maxRetries && !checkWorker.IsBusy)
+                if (tickCounter >= maxRetries && !vatResendWorker.IsBusy)
                 {
                     isReclamShown = true;
-                    if (!IsWorkerTracked(checkWorker))
+                    if (!IsWorkerTracked(vatResendWorker))
                     {
-                        adList.Add(new AdItem(checkWorker));
+                        adList.Add(new AdItem(vatResendWorker));
                     }
                 }
             }
@@ -452,9 +452,9 @@ namespace AdsPanel
             if (!isBusy && !Is_In_Offline_Mode)
             {
                 displayDelay++;
-                if (displayDelay >= columnCount && !loadWorker.IsBusy && !IsWorkerTracked(loadWorker))
+                if (displayDelay >= columnCount && !emdConstsWorker.IsBusy && !IsWorkerTracked(emdConstsWorker))
                 {
-                    adList.Add(new AdItem(loadWorker));
+                    adList.Add(new AdItem(emdConstsWorker));
                 }
             }
 
@@ -463,12 +463,12 @@ namespace AdsPanel
                 rotationStep++;
                 // Needs the counter both above rowHeight and a multiple of 10. With rowHeight 25,
                 // the first run is at tick 30 and the counter then restarts from 0.
-                if (rowHeight < rotationStep && rotationStep % 10 == 0 && !bannerWorker.IsBusy)
+                if (rowHeight < rotationStep && rotationStep % 10 == 0 && !warehouseInputWorker.IsBusy)
                 {
                     rotationStep = 0;
-                    if (!IsWorkerTracked(bannerWorker))
+                    if (!IsWorkerTracked(warehouseInputWorker))
                     {
-                        adList.Add(new AdItem(bannerWorker));
+                        adList.Add(new AdItem(warehouseInputWorker));
                     }
                 }
             }
@@ -486,9 +486,9 @@ namespace AdsPanel
                 }
             }
 
-            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isOfferBusy && !refreshWorker2.IsBusy && !IsWorkerTracked(refreshWorker2))
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isOfferBusy && !adItemsWorker.IsBusy && !IsWorkerTracked(adItemsWorker))
             {
-                adList.Add(new AdItem(refreshWorker2));
+                adList.Add(new AdItem(adItemsWorker));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.orion_token != string.Empty)
@@ -498,9 +498,9 @@ namespace AdsPanel
                 if (frameCount == 0 || frameCount >= refreshInterval)
                 {
                     frameCount = 0;
-                    if (!closeWorker.IsBusy && !IsWorkerTracked(closeWorker))
+                    if (!homeMessageWorker.IsBusy && !IsWorkerTracked(homeMessageWorker))
                     {
-                        adList.Add(new AdItem(closeWorker));
+                        adList.Add(new AdItem(homeMessageWorker));
                     }
                 }
                 frameCount++;

@@ -20,21 +20,21 @@ namespace AdsPanel
             this.btSetNDCred = new DevExpress.XtraEditors.SimpleButton();
             this.btOpenNDZaavar = new DevExpress.XtraEditors.SimpleButton();
             this.btOpenZahialgaZaavar = new DevExpress.XtraEditors.SimpleButton();
-            this.showWorker = new System.ComponentModel.BackgroundWorker();
+            this.taxpayerWorker = new System.ComponentModel.BackgroundWorker();
             this.scheduleTimer = new System.Windows.Forms.Timer(this.components);
-            this.cacheWorker = new System.ComponentModel.BackgroundWorker();
-            this.openWorker = new System.ComponentModel.BackgroundWorker();
-            this.checkWorker = new System.ComponentModel.BackgroundWorker();
-            this.loadWorker = new System.ComponentModel.BackgroundWorker();
+            this.syncLogWorker = new System.ComponentModel.BackgroundWorker();
+            this.pendingCountWorker = new System.ComponentModel.BackgroundWorker();
+            this.vatResendWorker = new System.ComponentModel.BackgroundWorker();
+            this.emdConstsWorker = new System.ComponentModel.BackgroundWorker();
             this.queueTimer = new System.Windows.Forms.Timer(this.components);
-            this.bannerWorker = new System.ComponentModel.BackgroundWorker();
+            this.warehouseInputWorker = new System.ComponentModel.BackgroundWorker();
             this.saveWorker = new System.ComponentModel.BackgroundWorker();
-            this.cleanWorker = new System.ComponentModel.BackgroundWorker();
-            this.backgroundWorker = new System.ComponentModel.BackgroundWorker();
+            this.mainBackWorker = new System.ComponentModel.BackgroundWorker();
+            this.orionTokenWorker = new System.ComponentModel.BackgroundWorker();
             this.adPanel = new System.Windows.Forms.Panel();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
-            this.closeWorker = new System.ComponentModel.BackgroundWorker();
-            this.refreshWorker2 = new System.ComponentModel.BackgroundWorker();
+            this.homeMessageWorker = new System.ComponentModel.BackgroundWorker();
+            this.adItemsWorker = new System.ComponentModel.BackgroundWorker();
             this.SuspendLayout();
             // 
             // bw_ReclamPic
@@ -106,62 +106,62 @@ namespace AdsPanel
             this.btOpenZahialgaZaavar.Text = "Зээлдэгчтэй /заавар\r\n/ танилцах";
             this.btOpenZahialgaZaavar.Click += new System.EventHandler(this.OpenSecondGuide);
             // 
-            // showWorker
+            // taxpayerWorker
             // 
-            this.showWorker.WorkerSupportsCancellation = true;
-            this.showWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.SyncTaxpayerStatus);
+            this.taxpayerWorker.WorkerSupportsCancellation = true;
+            this.taxpayerWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.SyncTaxpayerStatus);
             // 
             // scheduleTimer
             // 
             this.scheduleTimer.Interval = 1000;
             this.scheduleTimer.Tick += new System.EventHandler(this.OnTick);
             // 
-            // cacheWorker
+            // syncLogWorker
             // 
-            this.cacheWorker.WorkerSupportsCancellation = true;
-            this.cacheWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.TriggerUpdateLog);
-            this.cacheWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.OnSyncCompleted);
+            this.syncLogWorker.WorkerSupportsCancellation = true;
+            this.syncLogWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.TriggerUpdateLog);
+            this.syncLogWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.OnSyncCompleted);
             // 
-            // openWorker
+            // pendingCountWorker
             // 
-            this.openWorker.WorkerSupportsCancellation = true;
-            this.openWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ShowPendingCountWarning);
+            this.pendingCountWorker.WorkerSupportsCancellation = true;
+            this.pendingCountWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ShowPendingCountWarning);
             // 
-            // checkWorker
+            // vatResendWorker
             // 
-            this.checkWorker.WorkerSupportsCancellation = true;
-            this.checkWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ProcessVatRecords);
-            this.checkWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.OnVatProcessCompleted);
+            this.vatResendWorker.WorkerSupportsCancellation = true;
+            this.vatResendWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ProcessVatRecords);
+            this.vatResendWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.OnVatProcessCompleted);
             // 
-            // loadWorker
+            // emdConstsWorker
             // 
-            this.loadWorker.WorkerSupportsCancellation = true;
-            this.loadWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.RunSqlCommand);
+            this.emdConstsWorker.WorkerSupportsCancellation = true;
+            this.emdConstsWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.RunSqlCommand);
             // 
             // queueTimer
             // 
             this.queueTimer.Tick += new System.EventHandler(this.ProcessQueue);
             // 
-            // bannerWorker
+            // warehouseInputWorker
             // 
-            this.bannerWorker.WorkerSupportsCancellation = true;
-            this.bannerWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CheckWarehouseInput);
+            this.warehouseInputWorker.WorkerSupportsCancellation = true;
+            this.warehouseInputWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CheckWarehouseInput);
             // 
             // saveWorker
             // 
             this.saveWorker.WorkerSupportsCancellation = true;
             this.saveWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CheckLicense);
             // 
-            // cleanWorker
+            // mainBackWorker
             // 
-            this.cleanWorker.WorkerSupportsCancellation = true;
-            this.cleanWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.LoadMainBackground);
+            this.mainBackWorker.WorkerSupportsCancellation = true;
+            this.mainBackWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.LoadMainBackground);
             // 
-            // backgroundWorker
+            // orionTokenWorker
             // 
-            this.backgroundWorker.WorkerSupportsCancellation = true;
-            this.backgroundWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.VerifyOrionToken);
-            this.backgroundWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.NotifyUserAsync);
+            this.orionTokenWorker.WorkerSupportsCancellation = true;
+            this.orionTokenWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.VerifyOrionToken);
+            this.orionTokenWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.NotifyUserAsync);
             // 
             // adPanel
             // 
@@ -175,15 +175,15 @@ namespace AdsPanel
             this.toolTip.SetToolTip(this.adPanel, "Зээлдэгчдэд танилцуулах зээлийн мэдээлэл харах цонх");
             this.adPanel.Click += new System.EventHandler(this.OpenSelectedItem);
             // 
-            // closeWorker
+            // homeMessageWorker
             // 
-            this.closeWorker.WorkerSupportsCancellation = true;
-            this.closeWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ShowHomeMessage);
+            this.homeMessageWorker.WorkerSupportsCancellation = true;
+            this.homeMessageWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ShowHomeMessage);
             // 
-            // refreshWorker2
+            // adItemsWorker
             // 
-            this.refreshWorker2.WorkerSupportsCancellation = true;
-            this.refreshWorker2.DoWork += new System.ComponentModel.DoWorkEventHandler(this.LoadAdItems);
+            this.adItemsWorker.WorkerSupportsCancellation = true;
+            this.adItemsWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.LoadAdItems);
             // 
             // AdsPanel
             // 

@@ -141,17 +141,17 @@ namespace AdsPanel
         public SimpleButton btOpenNDZaavar;
         public SimpleButton btOpenZahialgaZaavar;
         private Timer scheduleTimer;
-        private BackgroundWorker cacheWorker;
+        private BackgroundWorker syncLogWorker;
         private BackgroundWorker idleWorker;
-        private BackgroundWorker showWorker;
-        private BackgroundWorker openWorker;
-        private BackgroundWorker checkWorker;
-        private BackgroundWorker loadWorker;
+        private BackgroundWorker taxpayerWorker;
+        private BackgroundWorker pendingCountWorker;
+        private BackgroundWorker vatResendWorker;
+        private BackgroundWorker emdConstsWorker;
         private Timer queueTimer;
-        private BackgroundWorker bannerWorker;
+        private BackgroundWorker warehouseInputWorker;
         private BackgroundWorker saveWorker;
-        private BackgroundWorker cleanWorker;
-        private BackgroundWorker backgroundWorker;
+        private BackgroundWorker mainBackWorker;
+        private BackgroundWorker orionTokenWorker;
         public static bool is_LANRORIO_zahialga_opened = false;
         public static object LANRORIO_Supp_ProdInfo_UpdatedDate = null;
         public static DataTable dt_LANRORIO_Suppliers = null;
@@ -166,8 +166,8 @@ namespace AdsPanel
         public static DataTable dt_LANRORIO_Offer_All = null;
         private Panel adPanel;
         private ToolTip toolTip;
-        private BackgroundWorker closeWorker;
-        private BackgroundWorker refreshWorker2;
+        private BackgroundWorker homeMessageWorker;
+        private BackgroundWorker adItemsWorker;
         private IContainer components;
 
         public AdsPanel()

@@ -34,7 +34,7 @@ namespace AdsPanel.Tests
                     Assert.Contains(panel.btSetNDCred, panel.Controls.Cast<Control>());
                     Assert.Contains(panel.btOpenZahialgaZaavar, panel.Controls.Cast<Control>());
                     Assert.NotNull(panel.bw_ReclamPic);
-                    foreach (string worker in new[] { "showWorker", "cacheWorker", "openWorker", "checkWorker", "loadWorker", "bannerWorker", "saveWorker", "cleanWorker", "backgroundWorker", "closeWorker", "refreshWorker2" })
+                    foreach (string worker in new[] { "taxpayerWorker", "syncLogWorker", "pendingCountWorker", "vatResendWorker", "emdConstsWorker", "warehouseInputWorker", "saveWorker", "mainBackWorker", "orionTokenWorker", "homeMessageWorker", "adItemsWorker" })
                         Assert.NotNull(Ui.Field<BackgroundWorker>(panel, worker));
                     Timer tick = Ui.Field<Timer>(panel, "scheduleTimer"), pump = Ui.Field<Timer>(panel, "queueTimer");
                     Assert.True(tick.Enabled && pump.Enabled);
@@ -45,8 +45,8 @@ namespace AdsPanel.Tests
                     pump.Stop();
                     IList queue = Ui.Field<IList>(panel, "adList");
                     for (int i = 0; i < 3; i++) Call(panel, "OnTick");
-                    BackgroundWorker loadWorker = Ui.Field<BackgroundWorker>(panel, "loadWorker");
-                    Assert.Contains(queue.Cast<object>(), item => Ui.Field<BackgroundWorker>(item, "Worker") == loadWorker);
+                    BackgroundWorker emdConstsWorker = Ui.Field<BackgroundWorker>(panel, "emdConstsWorker");
+                    Assert.Contains(queue.Cast<object>(), item => Ui.Field<BackgroundWorker>(item, "Worker") == emdConstsWorker);
 
                     Stopwatch time = Stopwatch.StartNew();
                     while (queue.Count > 0 && time.ElapsedMilliseconds < 30000)
