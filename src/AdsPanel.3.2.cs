@@ -274,11 +274,11 @@ namespace AdsPanel
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && EBarimt_Staffs.Actions.posapi2_regno != string.Empty)
             {
 
-                imageLoader.DoWork -= new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
-                imageLoader.DoWork += new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
-                if (!IsWorkerTracked(imageLoader))
+                posapi2TinWorker.DoWork -= new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
+                posapi2TinWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
+                if (!IsWorkerTracked(posapi2TinWorker))
                 {
-                    adList.Add(new AdItem(imageLoader));
+                    adList.Add(new AdItem(posapi2TinWorker));
                 }
             }
         }
@@ -339,14 +339,14 @@ namespace AdsPanel
             if (is_start_finished && !isSupplierLoaded && FormPlugin.DefaultSettings.is_log_user_action)
             {
                 isSupplierLoaded = true;
-                if (suppInfoWorker == null)
+                if (sessionIdWorker == null)
                 {
-                    suppInfoWorker = new BackgroundWorker();
-                    suppInfoWorker.DoWork += new DoWorkEventHandler(LoadSessionId);
+                    sessionIdWorker = new BackgroundWorker();
+                    sessionIdWorker.DoWork += new DoWorkEventHandler(LoadSessionId);
                 }
-                if (!IsWorkerTracked(suppInfoWorker) && !suppInfoWorker.IsBusy)
+                if (!IsWorkerTracked(sessionIdWorker) && !sessionIdWorker.IsBusy)
                 {
-                    adList.Add(new AdItem(suppInfoWorker));
+                    adList.Add(new AdItem(sessionIdWorker));
                 }
             }
 
@@ -359,28 +359,28 @@ namespace AdsPanel
                 if (lastSupplierIndex == 0 || refreshDelay <= lastSupplierIndex)
                 {
                     lastSupplierIndex = 0;
-                    if (reclamSmallWorker == null)
+                    if (amarTablesWorker == null)
                     {
-                        reclamSmallWorker = new BackgroundWorker();
-                        reclamSmallWorker.DoWork += new DoWorkEventHandler(LoadAmarTables);
-                        reclamSmallWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLoadTablesCompleted);
+                        amarTablesWorker = new BackgroundWorker();
+                        amarTablesWorker.DoWork += new DoWorkEventHandler(LoadAmarTables);
+                        amarTablesWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLoadTablesCompleted);
                     }
-                    if (!reclamSmallWorker.IsBusy) reclamSmallWorker.RunWorkerAsync();
+                    if (!amarTablesWorker.IsBusy) amarTablesWorker.RunWorkerAsync();
                 }
             }
 
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && !isBannerEnabled && !isBannerBusy)
             {
                 isBannerBusy = true;
-                if (productWorker == null)
+                if (announcementImageWorker == null)
                 {
-                    productWorker = new BackgroundWorker();
-                    productWorker.DoWork += new DoWorkEventHandler(LoadAnnouncementImage);
-                    productWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnAnnouncementLoaded);
+                    announcementImageWorker = new BackgroundWorker();
+                    announcementImageWorker.DoWork += new DoWorkEventHandler(LoadAnnouncementImage);
+                    announcementImageWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnAnnouncementLoaded);
                 }
-                if (!IsWorkerTracked(productWorker) && !productWorker.IsBusy)
+                if (!IsWorkerTracked(announcementImageWorker) && !announcementImageWorker.IsBusy)
                 {
-                    adList.Add(new AdItem(productWorker));
+                    adList.Add(new AdItem(announcementImageWorker));
                 }
             }
 
@@ -508,19 +508,19 @@ namespace AdsPanel
 
             if (!Is_In_Offline_Mode && !is_Img_LoginBack_Loaded && FormPlugin.DefaultSettings.suulgats_id > -1 && FormPlugin.orion_token != string.Empty && is_start_finished)
             {
-                if (offerWorker == null)
+                if (loginBackWorker == null)
                 {
-                    offerWorker = new BackgroundWorker();
-                    offerWorker.DoWork += new DoWorkEventHandler(LoadAdImage);
+                    loginBackWorker = new BackgroundWorker();
+                    loginBackWorker.DoWork += new DoWorkEventHandler(LoadAdImage);
                 }
-                if (!IsWorkerTracked(offerWorker) && !offerWorker.IsBusy)
+                if (!IsWorkerTracked(loginBackWorker) && !loginBackWorker.IsBusy)
                 {
                     // The flag is set before enqueueing so that this image load is requested only
                     // once.
                     is_Img_LoginBack_Loaded = true;
-                    if (!IsWorkerTracked(offerWorker))
+                    if (!IsWorkerTracked(loginBackWorker))
                     {
-                        adList.Add(new AdItem(offerWorker));
+                        adList.Add(new AdItem(loginBackWorker));
                     }
                 }
             }
@@ -532,15 +532,15 @@ namespace AdsPanel
                 // further enqueue.
                 if (maxLoadAttempts < hoverIndex)
                 {
-                    if (supplierWorker == null)
+                    if (bankAccountsWorker == null)
                     {
-                        supplierWorker = new BackgroundWorker();
-                        supplierWorker.DoWork += new DoWorkEventHandler(ImportStaffBankAccounts);
+                        bankAccountsWorker = new BackgroundWorker();
+                        bankAccountsWorker.DoWork += new DoWorkEventHandler(ImportStaffBankAccounts);
                     }
-                    if (!IsWorkerTracked(supplierWorker) && !supplierWorker.IsBusy)
+                    if (!IsWorkerTracked(bankAccountsWorker) && !bankAccountsWorker.IsBusy)
                     {
                         isSupplierBusy = true;
-                        adList.Add(new AdItem(supplierWorker));
+                        adList.Add(new AdItem(bankAccountsWorker));
                     }
                 }
             }
@@ -548,11 +548,11 @@ namespace AdsPanel
             if (is_start_finished && isBannerEnabled && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && !isSuppInfoLoaded)
             {
                 isSuppInfoLoaded = true;
-                logLoader.DoWork += new DoWorkEventHandler(SyncMerchantTin);
-                logLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnTinSyncCompleted);
-                if (!IsWorkerTracked(logLoader))
+                merchantTinWorker.DoWork += new DoWorkEventHandler(SyncMerchantTin);
+                merchantTinWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnTinSyncCompleted);
+                if (!IsWorkerTracked(merchantTinWorker))
                 {
-                    adList.Add(new AdItem(logLoader));
+                    adList.Add(new AdItem(merchantTinWorker));
                 }
             }
 
@@ -561,11 +561,11 @@ namespace AdsPanel
                 isSuppInfoBusy = true;
                 if (IsSyncStillFresh())
                 {
-                    cacheLoader.DoWork += new DoWorkEventHandler(EnsureExchangeUrl);
-                    cacheLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnBankImportCompleted);
-                    if (!IsWorkerTracked(cacheLoader))
+                    exchangeUrlWorker.DoWork += new DoWorkEventHandler(EnsureExchangeUrl);
+                    exchangeUrlWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnBankImportCompleted);
+                    if (!IsWorkerTracked(exchangeUrlWorker))
                     {
-                        adList.Add(new AdItem(cacheLoader));
+                        adList.Add(new AdItem(exchangeUrlWorker));
                     }
                 }
             }
@@ -573,39 +573,39 @@ namespace AdsPanel
             if (is_start_finished && !isDirectOrderBusy && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2)
             {
                 isDirectOrderBusy = true;
-                if (directOrderWorker == null)
+                if (exchangeUrlModeWorker == null)
                 {
-                    directOrderWorker = new BackgroundWorker();
-                    directOrderWorker.DoWork += new DoWorkEventHandler(SyncExchangeUrlMode);
+                    exchangeUrlModeWorker = new BackgroundWorker();
+                    exchangeUrlModeWorker.DoWork += new DoWorkEventHandler(SyncExchangeUrlMode);
                 }
-                if (!IsWorkerTracked(directOrderWorker))
+                if (!IsWorkerTracked(exchangeUrlModeWorker))
                 {
-                    adList.Add(new AdItem(directOrderWorker));
+                    adList.Add(new AdItem(exchangeUrlModeWorker));
                 }
             }
 
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && is_start_finished && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isProductBusy && dt_AMAR_Reclams_Huge != null && dt_AMAR_Reclams_Huge.Rows.Count > 0)
             {
-                if (categoryWorker == null)
+                if (reclamImagesWorker == null)
                 {
-                    categoryWorker = new BackgroundWorker();
-                    categoryWorker.DoWork += new DoWorkEventHandler(DownloadReclamImages);
+                    reclamImagesWorker = new BackgroundWorker();
+                    reclamImagesWorker.DoWork += new DoWorkEventHandler(DownloadReclamImages);
                 }
-                if (!IsWorkerTracked(categoryWorker) && !categoryWorker.IsBusy)
+                if (!IsWorkerTracked(reclamImagesWorker) && !reclamImagesWorker.IsBusy)
                 {
                     isProductBusy = true;
-                    adList.Add(new AdItem(categoryWorker));
+                    adList.Add(new AdItem(reclamImagesWorker));
                 }
             }
 
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isReclamHugeLoaded)
             {
                 isReclamHugeLoaded = true;
-                reclamHugeWorker = new BackgroundWorker();
-                reclamHugeWorker.DoWork += new DoWorkEventHandler(SyncJorSentStatuses);
-                if (!IsWorkerTracked(reclamHugeWorker))
+                jorSentWorker = new BackgroundWorker();
+                jorSentWorker.DoWork += new DoWorkEventHandler(SyncJorSentStatuses);
+                if (!IsWorkerTracked(jorSentWorker))
                 {
-                    adList.Add(new AdItem(reclamHugeWorker));
+                    adList.Add(new AdItem(jorSentWorker));
                 }
             }
 
@@ -618,65 +618,65 @@ namespace AdsPanel
             if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isPhotoListBusy)
             {
                 isPhotoListBusy = true;
-                if (statusWorker == null)
+                if (offerCheckWorker == null)
                 {
-                    statusWorker = new BackgroundWorker();
-                    statusWorker.DoWork += new DoWorkEventHandler(RunOfferCheck);
-                    statusWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnOfferCheckCompleted);
+                    offerCheckWorker = new BackgroundWorker();
+                    offerCheckWorker.DoWork += new DoWorkEventHandler(RunOfferCheck);
+                    offerCheckWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnOfferCheckCompleted);
                 }
-                if (!IsWorkerTracked(statusWorker))
+                if (!IsWorkerTracked(offerCheckWorker))
                 {
-                    adList.Add(new AdItem(statusWorker));
+                    adList.Add(new AdItem(offerCheckWorker));
                 }
             }
 
             if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isStatusBusy && is_AMAR_offer_module_opened_first_time && isPhotoListBusy)
             {
                 isStatusBusy = true;
-                if (refreshWorker == null)
+                if (offerTablesWorker == null)
                 {
-                    refreshWorker = new BackgroundWorker();
-                    refreshWorker.DoWork += new DoWorkEventHandler(LoadOfferTables);
-                    refreshWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(ShowOfferMessage);
+                    offerTablesWorker = new BackgroundWorker();
+                    offerTablesWorker.DoWork += new DoWorkEventHandler(LoadOfferTables);
+                    offerTablesWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(ShowOfferMessage);
                 }
-                if (!IsWorkerTracked(refreshWorker))
+                if (!IsWorkerTracked(offerTablesWorker))
                 {
-                    adList.Add(new AdItem(refreshWorker));
+                    adList.Add(new AdItem(offerTablesWorker));
                 }
             }
 
             if (FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && is_start_finished && !isStartupBusy)
             {
                 isStartupBusy = true;
-                announcementWorker = new BackgroundWorker();
-                announcementWorker.DoWork += new DoWorkEventHandler(SaveSuulgatsSettings);
-                if (!IsWorkerTracked(announcementWorker))
+                suulgatsSettingsWorker = new BackgroundWorker();
+                suulgatsSettingsWorker.DoWork += new DoWorkEventHandler(SaveSuulgatsSettings);
+                if (!IsWorkerTracked(suulgatsSettingsWorker))
                 {
-                    adList.Add(new AdItem(announcementWorker));
+                    adList.Add(new AdItem(suulgatsSettingsWorker));
                 }
             }
 
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isCategoryBusy)
             {
                 isCategoryBusy = true;
-                photoListWorker = new BackgroundWorker();
-                photoListWorker.DoWork += new DoWorkEventHandler(SyncInsuranceStatuses);
-                photoListWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnSyncCompleted2);
-                if (!IsWorkerTracked(photoListWorker))
+                insuranceStatusWorker = new BackgroundWorker();
+                insuranceStatusWorker.DoWork += new DoWorkEventHandler(SyncInsuranceStatuses);
+                insuranceStatusWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnSyncCompleted2);
+                if (!IsWorkerTracked(insuranceStatusWorker))
                 {
-                    adList.Add(new AdItem(photoListWorker));
+                    adList.Add(new AdItem(insuranceStatusWorker));
                 }
             }
 
             if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && is_start_finished && !isCustomMsgShown)
             {
                 isCustomMsgShown = true;
-                startupWorker = new BackgroundWorker();
-                startupWorker.DoWork += new DoWorkEventHandler(LogUserActionsIfDue);
-                startupWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLogWorkerCompleted);
-                if (!IsWorkerTracked(startupWorker))
+                userActionsWorker = new BackgroundWorker();
+                userActionsWorker.DoWork += new DoWorkEventHandler(LogUserActionsIfDue);
+                userActionsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLogWorkerCompleted);
+                if (!IsWorkerTracked(userActionsWorker))
                 {
-                    adList.Add(new AdItem(startupWorker));
+                    adList.Add(new AdItem(userActionsWorker));
                 }
             }
         }

@@ -318,7 +318,7 @@ namespace AdsPanel.Tests
                 System.ComponentModel.BackgroundWorker running = new System.ComponentModel.BackgroundWorker();
                 running.DoWork += (sender, e) => release.WaitOne();
                 running.RunWorkerAsync();
-                typeof(AdsPanel).GetField("reclamSmallWorker", flags).SetValue(panel, running);
+                typeof(AdsPanel).GetField("amarTablesWorker", flags).SetValue(panel, running);
                 typeof(AdsPanel).GetField("isBannerShown", flags).SetValue(panel, true);
                 typeof(AdsPanel).GetField("emiinsanBoxState", flags).SetValue(null, StringLookup.bp(-1312299327));
                 AdsPanel.is_start_finished = true;
