@@ -391,10 +391,10 @@ namespace AdsPanel
 
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && !is_Img_Main_Back_Loaded && FormPlugin.DefaultSettings.suulgats_id > -1 && FormPlugin.orion_token != string.Empty)
             {
-                imageIndex++;
-                // Enqueues the cleanup worker once pageSize ticks have passed, provided it is
-                // neither running nor already queued.
-                if (pageSize <= imageIndex && !mainBackWorker.IsBusy && !IsWorkerTracked(mainBackWorker))
+                mainBackTicks++;
+                // Enqueues the main-background worker once mainBackDelay ticks have passed, provided
+                // it is neither running nor already queued.
+                if (mainBackDelay <= mainBackTicks && !mainBackWorker.IsBusy && !IsWorkerTracked(mainBackWorker))
                 {
                     adList.Add(new AdItem(mainBackWorker));
                 }
@@ -436,10 +436,10 @@ namespace AdsPanel
 
             if (!isReclamShown && !Is_In_Offline_Mode && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.is_enable_VAT && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished)
             {
-                tickCounter++;
-                // Fires once after maxRetries qualifying ticks. isReclamShown keeps it from firing
-                // again.
-                if (tickCounter >= maxRetries && !vatResendWorker.IsBusy)
+                vatResendTicks++;
+                // Fires once after vatResendDelay qualifying ticks. isReclamShown keeps it from
+                // firing again.
+                if (vatResendTicks >= vatResendDelay && !vatResendWorker.IsBusy)
                 {
                     isReclamShown = true;
                     if (!IsWorkerTracked(vatResendWorker))
@@ -451,8 +451,8 @@ namespace AdsPanel
 
             if (!isBusy && !Is_In_Offline_Mode)
             {
-                displayDelay++;
-                if (displayDelay >= columnCount && !emdConstsWorker.IsBusy && !IsWorkerTracked(emdConstsWorker))
+                emdConstsTicks++;
+                if (emdConstsTicks >= emdConstsDelay && !emdConstsWorker.IsBusy && !IsWorkerTracked(emdConstsWorker))
                 {
                     adList.Add(new AdItem(emdConstsWorker));
                 }
@@ -460,12 +460,12 @@ namespace AdsPanel
 
             if (FormPlugin.com_is_supplier && FormPlugin.DefaultSettings.active_warehouse_id > -1 && orion_partner_id > -1 && isActive && FormPlugin.orion_token != string.Empty && is_start_finished && emiinsanBoxState != StringLookup.bp(-1312296620))
             {
-                rotationStep++;
-                // Needs the counter both above rowHeight and a multiple of 10. With rowHeight 25,
-                // the first run is at tick 30 and the counter then restarts from 0.
-                if (rowHeight < rotationStep && rotationStep % 10 == 0 && !warehouseInputWorker.IsBusy)
+                warehouseInputTicks++;
+                // Needs the counter both above warehouseInputDelay and a multiple of 10. With
+                // warehouseInputDelay 75, the first run is at tick 80 and the counter then restarts from 0.
+                if (warehouseInputDelay < warehouseInputTicks && warehouseInputTicks % 10 == 0 && !warehouseInputWorker.IsBusy)
                 {
-                    rotationStep = 0;
+                    warehouseInputTicks = 0;
                     if (!IsWorkerTracked(warehouseInputWorker))
                     {
                         adList.Add(new AdItem(warehouseInputWorker));
