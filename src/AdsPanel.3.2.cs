@@ -252,22 +252,22 @@ namespace AdsPanel
             // strictly one after another in ProcessQueue.
             if (!Is_In_Offline_Mode && !IsWorkerTracked(backgroundWorker))
             {
-                adList.Add(new AdItem(backgroundWorker));
+                adList.Add(new QueuedWorker(backgroundWorker));
             }
 
             if (!Is_In_Offline_Mode && !IsWorkerTracked(cacheWorker))
             {
-                adList.Add(new AdItem(cacheWorker));
+                adList.Add(new QueuedWorker(cacheWorker));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && !IsWorkerTracked(showWorker))
             {
-                adList.Add(new AdItem(showWorker));
+                adList.Add(new QueuedWorker(showWorker));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_no_hasah_strict && !IsWorkerTracked(openWorker))
             {
-                adList.Add(new AdItem(openWorker));
+                adList.Add(new QueuedWorker(openWorker));
             }
 
 
@@ -278,7 +278,7 @@ namespace AdsPanel
                 imageLoader.DoWork += new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
                 if (!IsWorkerTracked(imageLoader))
                 {
-                    adList.Add(new AdItem(imageLoader));
+                    adList.Add(new QueuedWorker(imageLoader));
                 }
             }
         }
@@ -346,7 +346,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(suppInfoWorker) && !suppInfoWorker.IsBusy)
                 {
-                    adList.Add(new AdItem(suppInfoWorker));
+                    adList.Add(new QueuedWorker(suppInfoWorker));
                 }
             }
 
@@ -380,7 +380,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(productWorker) && !productWorker.IsBusy)
                 {
-                    adList.Add(new AdItem(productWorker));
+                    adList.Add(new QueuedWorker(productWorker));
                 }
             }
 
@@ -396,7 +396,7 @@ namespace AdsPanel
                 // neither running nor already queued.
                 if (pageSize <= imageIndex && !cleanWorker.IsBusy && !IsWorkerTracked(cleanWorker))
                 {
-                    adList.Add(new AdItem(cleanWorker));
+                    adList.Add(new QueuedWorker(cleanWorker));
                 }
             }
 
@@ -444,7 +444,7 @@ namespace AdsPanel
                     isReclamShown = true;
                     if (!IsWorkerTracked(checkWorker))
                     {
-                        adList.Add(new AdItem(checkWorker));
+                        adList.Add(new QueuedWorker(checkWorker));
                     }
                 }
             }
@@ -454,7 +454,7 @@ namespace AdsPanel
                 displayDelay++;
                 if (displayDelay >= columnCount && !loadWorker.IsBusy && !IsWorkerTracked(loadWorker))
                 {
-                    adList.Add(new AdItem(loadWorker));
+                    adList.Add(new QueuedWorker(loadWorker));
                 }
             }
 
@@ -468,7 +468,7 @@ namespace AdsPanel
                     rotationStep = 0;
                     if (!IsWorkerTracked(bannerWorker))
                     {
-                        adList.Add(new AdItem(bannerWorker));
+                        adList.Add(new QueuedWorker(bannerWorker));
                     }
                 }
             }
@@ -481,14 +481,14 @@ namespace AdsPanel
                     fadeStep = 0;
                     if (!IsWorkerTracked(saveWorker))
                     {
-                        adList.Add(new AdItem(saveWorker));
+                        adList.Add(new QueuedWorker(saveWorker));
                     }
                 }
             }
 
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isOfferBusy && !refreshWorker2.IsBusy && !IsWorkerTracked(refreshWorker2))
             {
-                adList.Add(new AdItem(refreshWorker2));
+                adList.Add(new QueuedWorker(refreshWorker2));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.orion_token != string.Empty)
@@ -500,7 +500,7 @@ namespace AdsPanel
                     frameCount = 0;
                     if (!closeWorker.IsBusy && !IsWorkerTracked(closeWorker))
                     {
-                        adList.Add(new AdItem(closeWorker));
+                        adList.Add(new QueuedWorker(closeWorker));
                     }
                 }
                 frameCount++;
@@ -520,7 +520,7 @@ namespace AdsPanel
                     is_Img_LoginBack_Loaded = true;
                     if (!IsWorkerTracked(offerWorker))
                     {
-                        adList.Add(new AdItem(offerWorker));
+                        adList.Add(new QueuedWorker(offerWorker));
                     }
                 }
             }
@@ -540,7 +540,7 @@ namespace AdsPanel
                     if (!IsWorkerTracked(supplierWorker) && !supplierWorker.IsBusy)
                     {
                         isSupplierBusy = true;
-                        adList.Add(new AdItem(supplierWorker));
+                        adList.Add(new QueuedWorker(supplierWorker));
                     }
                 }
             }
@@ -552,7 +552,7 @@ namespace AdsPanel
                 logLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnTinSyncCompleted);
                 if (!IsWorkerTracked(logLoader))
                 {
-                    adList.Add(new AdItem(logLoader));
+                    adList.Add(new QueuedWorker(logLoader));
                 }
             }
 
@@ -565,7 +565,7 @@ namespace AdsPanel
                     cacheLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnBankImportCompleted);
                     if (!IsWorkerTracked(cacheLoader))
                     {
-                        adList.Add(new AdItem(cacheLoader));
+                        adList.Add(new QueuedWorker(cacheLoader));
                     }
                 }
             }
@@ -580,7 +580,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(directOrderWorker))
                 {
-                    adList.Add(new AdItem(directOrderWorker));
+                    adList.Add(new QueuedWorker(directOrderWorker));
                 }
             }
 
@@ -594,7 +594,7 @@ namespace AdsPanel
                 if (!IsWorkerTracked(categoryWorker) && !categoryWorker.IsBusy)
                 {
                     isProductBusy = true;
-                    adList.Add(new AdItem(categoryWorker));
+                    adList.Add(new QueuedWorker(categoryWorker));
                 }
             }
 
@@ -605,7 +605,7 @@ namespace AdsPanel
                 reclamHugeWorker.DoWork += new DoWorkEventHandler(SyncJorSentStatuses);
                 if (!IsWorkerTracked(reclamHugeWorker))
                 {
-                    adList.Add(new AdItem(reclamHugeWorker));
+                    adList.Add(new QueuedWorker(reclamHugeWorker));
                 }
             }
 
@@ -626,7 +626,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(statusWorker))
                 {
-                    adList.Add(new AdItem(statusWorker));
+                    adList.Add(new QueuedWorker(statusWorker));
                 }
             }
 
@@ -641,7 +641,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(refreshWorker))
                 {
-                    adList.Add(new AdItem(refreshWorker));
+                    adList.Add(new QueuedWorker(refreshWorker));
                 }
             }
 
@@ -652,7 +652,7 @@ namespace AdsPanel
                 announcementWorker.DoWork += new DoWorkEventHandler(SaveSuulgatsSettings);
                 if (!IsWorkerTracked(announcementWorker))
                 {
-                    adList.Add(new AdItem(announcementWorker));
+                    adList.Add(new QueuedWorker(announcementWorker));
                 }
             }
 
@@ -664,7 +664,7 @@ namespace AdsPanel
                 photoListWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnSyncCompleted2);
                 if (!IsWorkerTracked(photoListWorker))
                 {
-                    adList.Add(new AdItem(photoListWorker));
+                    adList.Add(new QueuedWorker(photoListWorker));
                 }
             }
 
@@ -676,7 +676,7 @@ namespace AdsPanel
                 startupWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLogWorkerCompleted);
                 if (!IsWorkerTracked(startupWorker))
                 {
-                    adList.Add(new AdItem(startupWorker));
+                    adList.Add(new QueuedWorker(startupWorker));
                 }
             }
         }

@@ -228,18 +228,18 @@ namespace AdsPanel
         /// Pairs a background worker with an active flag and an optional string argument, which
         /// defaults to empty rather than null.
         /// </summary>
-        private sealed class AdItem
+        private sealed class QueuedWorker
         {
             public BackgroundWorker Worker;
             public bool IsActive;
             public string Argument = string.Empty;
 
-            public AdItem(BackgroundWorker worker)
+            public QueuedWorker(BackgroundWorker worker)
             {
                 Worker = worker;
             }
 
-            public AdItem(BackgroundWorker worker, string argument)
+            public QueuedWorker(BackgroundWorker worker, string argument)
             {
                 Worker = worker;
                 Argument = argument;

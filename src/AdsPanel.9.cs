@@ -19,7 +19,7 @@ namespace AdsPanel
     {
         private static TOnNDUserPassShowF10 ndUserPassShowF10Handlers;
         private static TOnWriteLog writeLog;
-        private List<AdItem> adList = new List<AdItem>();
+        private List<QueuedWorker> adList = new List<QueuedWorker>();
         private int maxAdCount = 14;
         private static bool isOfflineMode = false;
         private int selectedAdIndex;
@@ -222,7 +222,7 @@ namespace AdsPanel
 
         private bool IsWorkerTracked(BackgroundWorker worker)
         {
-            foreach (AdItem item in this.adList)
+            foreach (QueuedWorker item in this.adList)
             {
                 if ((item.Worker == worker))
                 {

@@ -266,7 +266,7 @@ namespace AdsPanel
 
         private bool IsBackWorkerInList(BackgroundWorker worker)
         {
-            foreach (AdItem item in adList)
+            foreach (QueuedWorker item in adList)
             {
                 if (item.Worker == worker)
                 {
