@@ -122,7 +122,7 @@ namespace AdsPanel
                 }
             }
 
-            customMsgClickHandler = FOffer_fill1;
+            customMsgClickHandler = OpenOfferModule;
 
             // An empty lastMessageText means no notice and no reminder timer. Example: 12 rows give
             // "ХАРГАЛ.САНАЛ/12".
@@ -145,7 +145,7 @@ namespace AdsPanel
         /// <summary>
         /// A click on the offers notice: opens the host's offer module with the loaded reports.
         /// </summary>
-        private void FOffer_fill1(object submitted_input, IctaaSendResult result)
+        private void OpenOfferModule(object submitted_input, IctaaSendResult result)
         {
             is_AMAR_offer_module_opened_first_time = false;
             if (FormPlugin.ShowModule("FOffer", new object[] { dt_AMAR_Offer_DirectOrder, dt_AMAR_Offer_All }).resultList == null)
