@@ -661,7 +661,7 @@ namespace AdsPanel
                 isCategoryBusy = true;
                 photoListWorker = new BackgroundWorker();
                 photoListWorker.DoWork += new DoWorkEventHandler(SyncInsuranceStatuses);
-                photoListWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnSyncCompleted2);
+                photoListWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnInsuranceSyncCompleted);
                 if (!IsWorkerTracked(photoListWorker))
                 {
                     adList.Add(new QueuedWorker(photoListWorker));

@@ -592,7 +592,7 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
             }
         }
 
-        private void OnSyncCompleted2(object sender, RunWorkerCompletedEventArgs e)
+        private void OnInsuranceSyncCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
 
         }
