@@ -798,7 +798,7 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
                 // reported, and the loop still goes on to the next row.
                 try
                 {
-                    writeLog(prop_title, PluginInterface.FormPlugin.HomeMessageType.PromotionAppeared, use_color, false, true, false, new PluginInterface.TOnCustomMsgClick(sp._CLICKED), i.ToString(), new Font(prop_font_name, (float)prop_font_size_int, prop_font_style));
+                    writeLog(prop_title, PluginInterface.FormPlugin.HomeMessageType.PromotionAppeared, use_color, false, true, false, new PluginInterface.TOnCustomMsgClick(sp.OnMessageClick), i.ToString(), new Font(prop_font_name, (float)prop_font_size_int, prop_font_style));
                 }
                 catch (Exception ex)
                 {
@@ -854,7 +854,7 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
             public DateTime prop_start_time;
             public int prop_promotion_id;
 
-            public void _CLICKED(object submitted_input, IctaaSendResult result)
+            public void OnMessageClick(object submitted_input, IctaaSendResult result)
             {
                 DataTable ads = owner.todayAds;
                 for (int i = 0; ads != null && i < ads.Rows.Count; i++)
