@@ -30,7 +30,7 @@ namespace AdsPanel
         /// </summary>
         private void LoadOfferTables(object sender, DoWorkEventArgs e)
         {
-            if (!IsInitializedMEDATAOfflineModule())
+            if (!IsOnlineWithLocalDb())
             {
                 return;
             }
@@ -137,7 +137,7 @@ namespace AdsPanel
         /// The offer reports need the local database (its name goes to the service): true when the
         /// host's connection is set and the panel is not in offline mode.
         /// </summary>
-        private static bool IsInitializedMEDATAOfflineModule()
+        private static bool IsOnlineWithLocalDb()
         {
             return !Is_In_Offline_Mode && FormPlugin.DBRes.conn != null;
         }
