@@ -251,7 +251,7 @@ namespace AdsPanel
         /// ExecuteScalar takes the first row, which the ascending order makes the oldest. No rows
         /// gives null.
         /// </summary>
-        private void backgroundWorkerDoHomeMsgInfo1_DoWork(object sender, DoWorkEventArgs e)
+        private void WarnOfWaitingComplaints(object sender, DoWorkEventArgs e)
         {
             SqlConnection connTemp = OpenInnerDbConnection();
             if (connTemp == null)
