@@ -475,7 +475,7 @@ namespace AdsPanel
             writeLog.Invoke(msg, msgType, msgColor, isBold, isOnce, isOnIcon, onClick, msgKey, msgFont);
         }
 
-        private void backgroundWorkerDoHomeMsgInfo3_DoWork(object sender, DoWorkEventArgs e)
+        private void WarnOnVistaOrServer2008(object sender, DoWorkEventArgs e)
         {
             // Any exception while reading the OS version leaves the flag false, so no notice
             // appears.
