@@ -14,7 +14,7 @@ namespace AdsPanel
     public partial class AdsPanel : UserControl
     {
 
-        private void mark_htis_to_bank(object sender, DoWorkEventArgs e)
+        private void SaveAdPaymentLog(object sender, DoWorkEventArgs e)
         {
             SqlCommand mysqlcmd;
             DataRow dr;
