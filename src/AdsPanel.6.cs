@@ -410,7 +410,7 @@ namespace AdsPanel
         /// Adds a ping row with RecordCount 0 and keeps its new id in fs. update_row_id depends on
         /// fs being set by this first.
         /// </summary>
-        private void mysql_ping(object sender, DoWorkEventArgs e)
+        private void InsertPingRow(object sender, DoWorkEventArgs e)
         {
             SqlConnection conn = conn_FromLocalDb();
             if (conn == null)
@@ -440,7 +440,7 @@ namespace AdsPanel
         }
 
         /// <summary>
-        /// Increments RecordCount on the ping row created by mysql_ping. The caller owns conn, and
+        /// Increments RecordCount on the ping row created by InsertPingRow. The caller owns conn, and
         /// it is not closed here.
         /// </summary>
         private static void update_row_id(SqlConnection conn)
