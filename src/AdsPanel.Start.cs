@@ -252,22 +252,22 @@ namespace AdsPanel
             // strictly one after another in ProcessQueue.
             if (!Is_In_Offline_Mode && !IsWorkerTracked(orionTokenWorker))
             {
-                adList.Add(new AdItem(orionTokenWorker));
+                adList.Add(new QueuedWorker(orionTokenWorker));
             }
 
             if (!Is_In_Offline_Mode && !IsWorkerTracked(syncLogWorker))
             {
-                adList.Add(new AdItem(syncLogWorker));
+                adList.Add(new QueuedWorker(syncLogWorker));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_enable_VAT && !IsWorkerTracked(taxpayerWorker))
             {
-                adList.Add(new AdItem(taxpayerWorker));
+                adList.Add(new QueuedWorker(taxpayerWorker));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.is_no_hasah_strict && !IsWorkerTracked(pendingCountWorker))
             {
-                adList.Add(new AdItem(pendingCountWorker));
+                adList.Add(new QueuedWorker(pendingCountWorker));
             }
 
 
@@ -278,7 +278,7 @@ namespace AdsPanel
                 posapi2TinWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(LoadPosapi2Tin);
                 if (!IsWorkerTracked(posapi2TinWorker))
                 {
-                    adList.Add(new AdItem(posapi2TinWorker));
+                    adList.Add(new QueuedWorker(posapi2TinWorker));
                 }
             }
         }
@@ -346,7 +346,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(sessionIdWorker) && !sessionIdWorker.IsBusy)
                 {
-                    adList.Add(new AdItem(sessionIdWorker));
+                    adList.Add(new QueuedWorker(sessionIdWorker));
                 }
             }
 
@@ -380,7 +380,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(announcementImageWorker) && !announcementImageWorker.IsBusy)
                 {
-                    adList.Add(new AdItem(announcementImageWorker));
+                    adList.Add(new QueuedWorker(announcementImageWorker));
                 }
             }
 
@@ -396,7 +396,7 @@ namespace AdsPanel
                 // it is neither running nor already queued.
                 if (mainBackDelay <= mainBackTicks && !mainBackWorker.IsBusy && !IsWorkerTracked(mainBackWorker))
                 {
-                    adList.Add(new AdItem(mainBackWorker));
+                    adList.Add(new QueuedWorker(mainBackWorker));
                 }
             }
 
@@ -444,7 +444,7 @@ namespace AdsPanel
                     isReclamShown = true;
                     if (!IsWorkerTracked(vatResendWorker))
                     {
-                        adList.Add(new AdItem(vatResendWorker));
+                        adList.Add(new QueuedWorker(vatResendWorker));
                     }
                 }
             }
@@ -454,7 +454,7 @@ namespace AdsPanel
                 emdConstsTicks++;
                 if (emdConstsTicks >= emdConstsDelay && !emdConstsWorker.IsBusy && !IsWorkerTracked(emdConstsWorker))
                 {
-                    adList.Add(new AdItem(emdConstsWorker));
+                    adList.Add(new QueuedWorker(emdConstsWorker));
                 }
             }
 
@@ -468,7 +468,7 @@ namespace AdsPanel
                     warehouseInputTicks = 0;
                     if (!IsWorkerTracked(warehouseInputWorker))
                     {
-                        adList.Add(new AdItem(warehouseInputWorker));
+                        adList.Add(new QueuedWorker(warehouseInputWorker));
                     }
                 }
             }
@@ -481,14 +481,14 @@ namespace AdsPanel
                     fadeStep = 0;
                     if (!IsWorkerTracked(saveWorker))
                     {
-                        adList.Add(new AdItem(saveWorker));
+                        adList.Add(new QueuedWorker(saveWorker));
                     }
                 }
             }
 
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isOfferBusy && !adItemsWorker.IsBusy && !IsWorkerTracked(adItemsWorker))
             {
-                adList.Add(new AdItem(adItemsWorker));
+                adList.Add(new QueuedWorker(adItemsWorker));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.orion_token != string.Empty)
@@ -500,7 +500,7 @@ namespace AdsPanel
                     frameCount = 0;
                     if (!homeMessageWorker.IsBusy && !IsWorkerTracked(homeMessageWorker))
                     {
-                        adList.Add(new AdItem(homeMessageWorker));
+                        adList.Add(new QueuedWorker(homeMessageWorker));
                     }
                 }
                 frameCount++;
@@ -520,7 +520,7 @@ namespace AdsPanel
                     is_Img_LoginBack_Loaded = true;
                     if (!IsWorkerTracked(loginBackWorker))
                     {
-                        adList.Add(new AdItem(loginBackWorker));
+                        adList.Add(new QueuedWorker(loginBackWorker));
                     }
                 }
             }
@@ -540,7 +540,7 @@ namespace AdsPanel
                     if (!IsWorkerTracked(bankAccountsWorker) && !bankAccountsWorker.IsBusy)
                     {
                         isSupplierBusy = true;
-                        adList.Add(new AdItem(bankAccountsWorker));
+                        adList.Add(new QueuedWorker(bankAccountsWorker));
                     }
                 }
             }
@@ -552,7 +552,7 @@ namespace AdsPanel
                 merchantTinWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnTinSyncCompleted);
                 if (!IsWorkerTracked(merchantTinWorker))
                 {
-                    adList.Add(new AdItem(merchantTinWorker));
+                    adList.Add(new QueuedWorker(merchantTinWorker));
                 }
             }
 
@@ -565,7 +565,7 @@ namespace AdsPanel
                     exchangeUrlWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnBankImportCompleted);
                     if (!IsWorkerTracked(exchangeUrlWorker))
                     {
-                        adList.Add(new AdItem(exchangeUrlWorker));
+                        adList.Add(new QueuedWorker(exchangeUrlWorker));
                     }
                 }
             }
@@ -580,7 +580,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(exchangeUrlModeWorker))
                 {
-                    adList.Add(new AdItem(exchangeUrlModeWorker));
+                    adList.Add(new QueuedWorker(exchangeUrlModeWorker));
                 }
             }
 
@@ -594,7 +594,7 @@ namespace AdsPanel
                 if (!IsWorkerTracked(reclamImagesWorker) && !reclamImagesWorker.IsBusy)
                 {
                     isProductBusy = true;
-                    adList.Add(new AdItem(reclamImagesWorker));
+                    adList.Add(new QueuedWorker(reclamImagesWorker));
                 }
             }
 
@@ -605,7 +605,7 @@ namespace AdsPanel
                 jorSentWorker.DoWork += new DoWorkEventHandler(SyncJorSentStatuses);
                 if (!IsWorkerTracked(jorSentWorker))
                 {
-                    adList.Add(new AdItem(jorSentWorker));
+                    adList.Add(new QueuedWorker(jorSentWorker));
                 }
             }
 
@@ -626,7 +626,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(offerCheckWorker))
                 {
-                    adList.Add(new AdItem(offerCheckWorker));
+                    adList.Add(new QueuedWorker(offerCheckWorker));
                 }
             }
 
@@ -641,7 +641,7 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(offerTablesWorker))
                 {
-                    adList.Add(new AdItem(offerTablesWorker));
+                    adList.Add(new QueuedWorker(offerTablesWorker));
                 }
             }
 
@@ -652,7 +652,7 @@ namespace AdsPanel
                 suulgatsSettingsWorker.DoWork += new DoWorkEventHandler(SaveSuulgatsSettings);
                 if (!IsWorkerTracked(suulgatsSettingsWorker))
                 {
-                    adList.Add(new AdItem(suulgatsSettingsWorker));
+                    adList.Add(new QueuedWorker(suulgatsSettingsWorker));
                 }
             }
 
@@ -661,10 +661,10 @@ namespace AdsPanel
                 isCategoryBusy = true;
                 insuranceStatusWorker = new BackgroundWorker();
                 insuranceStatusWorker.DoWork += new DoWorkEventHandler(SyncInsuranceStatuses);
-                insuranceStatusWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnSyncCompleted2);
+                insuranceStatusWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnInsuranceSyncCompleted);
                 if (!IsWorkerTracked(insuranceStatusWorker))
                 {
-                    adList.Add(new AdItem(insuranceStatusWorker));
+                    adList.Add(new QueuedWorker(insuranceStatusWorker));
                 }
             }
 
@@ -676,7 +676,7 @@ namespace AdsPanel
                 userActionsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLogWorkerCompleted);
                 if (!IsWorkerTracked(userActionsWorker))
                 {
-                    adList.Add(new AdItem(userActionsWorker));
+                    adList.Add(new QueuedWorker(userActionsWorker));
                 }
             }
         }

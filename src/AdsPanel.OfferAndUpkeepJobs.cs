@@ -30,7 +30,7 @@ namespace AdsPanel
         /// </summary>
         private void LoadOfferTables(object sender, DoWorkEventArgs e)
         {
-            if (!IsInitializedMEDATAOfflineModule())
+            if (!IsOnlineWithLocalDb())
             {
                 return;
             }
@@ -122,7 +122,7 @@ namespace AdsPanel
                 }
             }
 
-            customMsgClickHandler = FOffer_fill1;
+            customMsgClickHandler = OpenOfferModule;
 
             // An empty lastMessageText means no notice and no reminder timer. Example: 12 rows give
             // "ХАРГАЛ.САНАЛ/12".
@@ -137,7 +137,7 @@ namespace AdsPanel
         /// The offer reports need the local database (its name goes to the service): true when the
         /// host's connection is set and the panel is not in offline mode.
         /// </summary>
-        private static bool IsInitializedMEDATAOfflineModule()
+        private static bool IsOnlineWithLocalDb()
         {
             return !Is_In_Offline_Mode && FormPlugin.DBRes.conn != null;
         }
@@ -145,7 +145,7 @@ namespace AdsPanel
         /// <summary>
         /// A click on the offers notice: opens the host's offer module with the loaded reports.
         /// </summary>
-        private void FOffer_fill1(object submitted_input, IctaaSendResult result)
+        private void OpenOfferModule(object submitted_input, IctaaSendResult result)
         {
             is_AMAR_offer_module_opened_first_time = false;
             if (FormPlugin.ShowModule("FOffer", new object[] { dt_AMAR_Offer_DirectOrder, dt_AMAR_Offer_All }).resultList == null)
@@ -251,7 +251,7 @@ namespace AdsPanel
         /// ExecuteScalar takes the first row, which the ascending order makes the oldest. No rows
         /// gives null.
         /// </summary>
-        private void backgroundWorkerDoHomeMsgInfo1_DoWork(object sender, DoWorkEventArgs e)
+        private void WarnOfWaitingComplaints(object sender, DoWorkEventArgs e)
         {
             SqlConnection connTemp = OpenInnerDbConnection();
             if (connTemp == null)
@@ -475,7 +475,7 @@ namespace AdsPanel
             writeLog.Invoke(msg, msgType, msgColor, isBold, isOnce, isOnIcon, onClick, msgKey, msgFont);
         }
 
-        private void backgroundWorkerDoHomeMsgInfo3_DoWork(object sender, DoWorkEventArgs e)
+        private void WarnOnVistaOrServer2008(object sender, DoWorkEventArgs e)
         {
             // Any exception while reading the OS version leaves the flag false, so no notice
             // appears.
