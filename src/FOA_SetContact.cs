@@ -57,7 +57,7 @@ namespace AdsPanel
         string dansShinev_tbl = "fd_dans_mergejil_sp_dansShine_sel";
         string url_opn_come_msg = FormPlugin.PortalEntryMsgURL;
 
-        private void FOA_FOA_SetContact_Load(object sender, EventArgs e)
+        private void FOA_SetContact_Load(object sender, EventArgs e)
         { 
         }
 
@@ -65,7 +65,7 @@ namespace AdsPanel
         /// The steps run in order. The merchant row fills the first defaults, and the warehouse row
         /// then overrides only the fields it holds meaningful values for.
         /// </summary>
-        private void FOA_FOA_SetContact_Shown(object sender, EventArgs e)
+        private void FOA_SetContact_Shown(object sender, EventArgs e)
         {
             FormPlugin.DBRes.Fill(DS, "fd_suulgach_merchant_sp_data_sel", "suulgachMedeelel_DT");
             // Assumes the procedure returns at least one row. An empty result throws here, before
@@ -1492,8 +1492,8 @@ namespace AdsPanel
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = StringLookup.bp(-1312339108);
-            this.Load += new System.EventHandler(this.FOA_FOA_SetContact_Load);
-            this.Shown += new System.EventHandler(this.FOA_FOA_SetContact_Shown);
+            this.Load += new System.EventHandler(this.FOA_SetContact_Load);
+            this.Shown += new System.EventHandler(this.FOA_SetContact_Shown);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.panel2.ResumeLayout(false);
