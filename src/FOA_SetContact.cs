@@ -36,8 +36,8 @@ namespace AdsPanel
         private DevExpress.XtraEditors.TextEdit tb_dans;
         private DevExpress.XtraEditors.LabelControl labelControl5;
         private System.Windows.Forms.Panel panel3;
-        private DevExpress.XtraEditors.SimpleButton simpleButton1;
-        private DevExpress.XtraEditors.SimpleButton simpleButton2;
+        private DevExpress.XtraEditors.SimpleButton CancelFormButton;
+        private DevExpress.XtraEditors.SimpleButton SaveButton;
         private System.Windows.Forms.WebBrowser webBrowser1;
         private DevExpress.XtraEditors.LabelControl labelControl8;
         private System.ComponentModel.BackgroundWorker backgroundWorker1;
@@ -216,7 +216,7 @@ namespace AdsPanel
         /// Validates all required fields and reports every failure in one message. Nothing is saved
         /// while any error is listed.
         /// </summary>
-        private void simpleButton2_Click(object sender, EventArgs e)
+        private void SaveButton_Click(object sender, EventArgs e)
         {
             string errors = string.Empty;
 
@@ -1204,8 +1204,8 @@ namespace AdsPanel
             this.labelControl2 = new DevExpress.XtraEditors.LabelControl();
             this.tb_dans = new DevExpress.XtraEditors.TextEdit();
             this.panel3 = new System.Windows.Forms.Panel();
-            this.simpleButton1 = new DevExpress.XtraEditors.SimpleButton();
-            this.simpleButton2 = new DevExpress.XtraEditors.SimpleButton();
+            this.CancelFormButton = new DevExpress.XtraEditors.SimpleButton();
+            this.SaveButton = new DevExpress.XtraEditors.SimpleButton();
             this.backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
             this.button1 = new System.Windows.Forms.Button();
             this.panel1.SuspendLayout();
@@ -1423,41 +1423,41 @@ namespace AdsPanel
             // panel3
             // 
             this.panel3.BackColor = System.Drawing.Color.Honeydew;
-            this.panel3.Controls.Add(this.simpleButton1);
-            this.panel3.Controls.Add(this.simpleButton2);
+            this.panel3.Controls.Add(this.CancelFormButton);
+            this.panel3.Controls.Add(this.SaveButton);
             this.panel3.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panel3.Location = new System.Drawing.Point(0, 530);
             this.panel3.Name = StringLookup.bp(-1312338978);
             this.panel3.Size = new System.Drawing.Size(732, 42);
             this.panel3.TabIndex = 1;
             // 
-            // simpleButton1
+            // CancelFormButton
             // 
-            this.simpleButton1.Appearance.BackColor = System.Drawing.Color.White;
-            this.simpleButton1.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
-            this.simpleButton1.Appearance.Options.UseBackColor = true;
-            this.simpleButton1.Appearance.Options.UseFont = true;
-            this.simpleButton1.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
-            this.simpleButton1.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.simpleButton1.Location = new System.Drawing.Point(644, 10);
-            this.simpleButton1.Name = StringLookup.bp(-1312338991);
-            this.simpleButton1.Size = new System.Drawing.Size(79, 23);
-            this.simpleButton1.TabIndex = 1;
-            this.simpleButton1.Text = StringLookup.bp(-1312339006);
+            this.CancelFormButton.Appearance.BackColor = System.Drawing.Color.White;
+            this.CancelFormButton.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
+            this.CancelFormButton.Appearance.Options.UseBackColor = true;
+            this.CancelFormButton.Appearance.Options.UseFont = true;
+            this.CancelFormButton.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
+            this.CancelFormButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.CancelFormButton.Location = new System.Drawing.Point(644, 10);
+            this.CancelFormButton.Name = StringLookup.bp(-1312338991);
+            this.CancelFormButton.Size = new System.Drawing.Size(79, 23);
+            this.CancelFormButton.TabIndex = 1;
+            this.CancelFormButton.Text = StringLookup.bp(-1312339006);
             // 
-            // simpleButton2
+            // SaveButton
             // 
-            this.simpleButton2.Appearance.BackColor = System.Drawing.Color.FromArgb(192, 255, 192);
-            this.simpleButton2.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
-            this.simpleButton2.Appearance.Options.UseBackColor = true;
-            this.simpleButton2.Appearance.Options.UseFont = true;
-            this.simpleButton2.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
-            this.simpleButton2.Location = new System.Drawing.Point(535, 10);
-            this.simpleButton2.Name = StringLookup.bp(-1312339021);
-            this.simpleButton2.Size = new System.Drawing.Size(103, 23);
-            this.simpleButton2.TabIndex = 0;
-            this.simpleButton2.Text = StringLookup.bp(-1312339034);
-            this.simpleButton2.Click += new System.EventHandler(this.simpleButton2_Click);
+            this.SaveButton.Appearance.BackColor = System.Drawing.Color.FromArgb(192, 255, 192);
+            this.SaveButton.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
+            this.SaveButton.Appearance.Options.UseBackColor = true;
+            this.SaveButton.Appearance.Options.UseFont = true;
+            this.SaveButton.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
+            this.SaveButton.Location = new System.Drawing.Point(535, 10);
+            this.SaveButton.Name = StringLookup.bp(-1312339021);
+            this.SaveButton.Size = new System.Drawing.Size(103, 23);
+            this.SaveButton.TabIndex = 0;
+            this.SaveButton.Text = StringLookup.bp(-1312339034);
+            this.SaveButton.Click += new System.EventHandler(this.SaveButton_Click);
             // 
             // backgroundWorker1
             // 
@@ -1478,10 +1478,10 @@ namespace AdsPanel
             // 
             // FOA_SetContact
             // 
-            this.AcceptButton = this.simpleButton2;
+            this.AcceptButton = this.SaveButton;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.simpleButton1;
+            this.CancelButton = this.CancelFormButton;
             this.ClientSize = new System.Drawing.Size(734, 574);
             this.Controls.Add(this.panel1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;

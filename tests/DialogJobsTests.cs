@@ -217,7 +217,7 @@ namespace AdsPanel.Tests
                     Assert.Equal(System.Drawing.Color.Yellow, districts.Properties.Appearance.BackColor);
                     if (district != "") districts.EditValue = district;
                     if (register != "") Ui.Field<TextEdit>(form, "tb_dans").EditValue = register;
-                    Ui.Field<SimpleButton>(form, "simpleButton2").PerformClick();
+                    Ui.Field<SimpleButton>(form, "SaveButton").PerformClick();
 
                     if (message != null)
                     {
