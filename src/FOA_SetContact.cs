@@ -40,7 +40,7 @@ namespace AdsPanel
         private DevExpress.XtraEditors.SimpleButton SaveButton;
         private System.Windows.Forms.WebBrowser webBrowser1;
         private DevExpress.XtraEditors.LabelControl labelControl8;
-        private System.ComponentModel.BackgroundWorker backgroundWorker1;
+        private System.ComponentModel.BackgroundWorker pageWorker;
         private DevExpress.XtraEditors.LabelControl labelControl6;
         private DevExpress.XtraEditors.TextEdit tb_salesPhone;
         private System.Windows.Forms.Button button1;
@@ -132,7 +132,7 @@ namespace AdsPanel
             }
 
             // Loads the announcement page only after the form is shown and the fields are filled.
-            backgroundWorker1.RunWorkerAsync();
+            pageWorker.RunWorkerAsync();
         }
 
         /// <summary>
@@ -390,7 +390,7 @@ namespace AdsPanel
         /// without its page. The check runs on the worker's thread; the browser and the form are
         /// touched on the form's own thread.
         /// </summary>
-        private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
+        private void pageWorker_DoWork(object sender, DoWorkEventArgs e)
         {
 
             if (FormPlugin.CheckForInternetConnection())
@@ -417,7 +417,7 @@ namespace AdsPanel
         /// <summary>
         /// Hides the loading label once the navigation request has been issued.
         /// </summary>
-        private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void pageWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             labelControl8.Visible = false;
         }
@@ -1206,7 +1206,7 @@ namespace AdsPanel
             this.panel3 = new System.Windows.Forms.Panel();
             this.CancelFormButton = new DevExpress.XtraEditors.SimpleButton();
             this.SaveButton = new DevExpress.XtraEditors.SimpleButton();
-            this.backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
+            this.pageWorker = new System.ComponentModel.BackgroundWorker();
             this.button1 = new System.Windows.Forms.Button();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -1459,11 +1459,11 @@ namespace AdsPanel
             this.SaveButton.Text = StringLookup.bp(-1312339034);
             this.SaveButton.Click += new System.EventHandler(this.SaveButton_Click);
             // 
-            // backgroundWorker1
+            // pageWorker
             // 
-            this.backgroundWorker1.WorkerSupportsCancellation = true;
-            this.backgroundWorker1.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorker1_DoWork);
-            this.backgroundWorker1.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.backgroundWorker1_RunWorkerCompleted);
+            this.pageWorker.WorkerSupportsCancellation = true;
+            this.pageWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.pageWorker_DoWork);
+            this.pageWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.pageWorker_RunWorkerCompleted);
             // 
             // button1
             // 

@@ -255,7 +255,7 @@ namespace AdsPanel.Tests
                     {
                         Exception error = null;
                         bool done = false;
-                        Ui.Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorker1").RunWorkerCompleted += (s, e) => { error = e.Error; done = true; };
+                        Ui.Field<System.ComponentModel.BackgroundWorker>(form, "pageWorker").RunWorkerCompleted += (s, e) => { error = e.Error; done = true; };
                         form.Show();
                         for (int i = 0; i < 100 && !done; i++) Ui.Pump(1);
                         Assert.True(done);
