@@ -210,35 +210,35 @@ namespace AdsPanel
 
             // The local row is written first. If it fails, the method returns before any web call,
             // so the service is never told about a warehouse that was not saved locally.
-            SqlCommand RndExecSqlCmd = new SqlCommand(StringLookup.bp(-1312337288) + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString(), Conn);
-            RndExecSqlCmd.Parameters.Add(StringLookup.bp(-1312307560), SqlDbType.NVarChar, 50).Value = ConvertAsciiToUnicode(CompanyTIN_TextEdit.EditValue.ToString().Trim());
-            RndExecSqlCmd.Parameters.Add(StringLookup.bp(-1312311874), SqlDbType.NVarChar, 50).Value = staff_category_lookupedit.EditValue;
-            RndExecSqlCmd.Parameters.Add(StringLookup.bp(-1312311900), SqlDbType.NVarChar, 50).Value = staff_category_code_lookupedit.EditValue;
+            SqlCommand cmd = new SqlCommand(StringLookup.bp(-1312337288) + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString(), Conn);
+            cmd.Parameters.Add(StringLookup.bp(-1312307560), SqlDbType.NVarChar, 50).Value = ConvertAsciiToUnicode(CompanyTIN_TextEdit.EditValue.ToString().Trim());
+            cmd.Parameters.Add(StringLookup.bp(-1312311874), SqlDbType.NVarChar, 50).Value = staff_category_lookupedit.EditValue;
+            cmd.Parameters.Add(StringLookup.bp(-1312311900), SqlDbType.NVarChar, 50).Value = staff_category_code_lookupedit.EditValue;
             // A null or DBNull code is stored as DBNull rather than being converted. In practice
             // this branch follows the earlier check, which already rejects an empty code.
             if (CompanyCode_TextEdit.EditValue != null && CompanyCode_TextEdit.EditValue != DBNull.Value)
             {
-                RndExecSqlCmd.Parameters.Add(StringLookup.bp(-1312306135), SqlDbType.NVarChar, 50).Value = ConvertAsciiToUnicode(CompanyCode_TextEdit.EditValue.ToString().Trim());
+                cmd.Parameters.Add(StringLookup.bp(-1312306135), SqlDbType.NVarChar, 50).Value = ConvertAsciiToUnicode(CompanyCode_TextEdit.EditValue.ToString().Trim());
             }
             else
             {
-                RndExecSqlCmd.Parameters.Add(StringLookup.bp(-1312306135), SqlDbType.NVarChar, 50).Value = DBNull.Value;
+                cmd.Parameters.Add(StringLookup.bp(-1312306135), SqlDbType.NVarChar, 50).Value = DBNull.Value;
             }
-            RndExecSqlCmd.Parameters.Add(StringLookup.bp(-1312311926), SqlDbType.NVarChar, 500).Value = ConvertAsciiToUnicode(CompanyName_Memoext.EditValue.ToString().Trim());
+            cmd.Parameters.Add(StringLookup.bp(-1312311926), SqlDbType.NVarChar, 500).Value = ConvertAsciiToUnicode(CompanyName_Memoext.EditValue.ToString().Trim());
 
             try
             {
-                RndExecSqlCmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
-            catch (Exception rndEx)
+            catch (Exception ex)
             {
                 // The command is cleared and disposed on both the error path and the success path,
                 // so the form holds no command after a save attempt.
-                RndExecSqlCmd.Parameters.Clear(); RndExecSqlCmd.Dispose();
-                PluginInterface.FormPlugin.SetOrShowErrMsg(StringLookup.bp(-1312340400) + rndEx.Message); return;
+                cmd.Parameters.Clear(); cmd.Dispose();
+                PluginInterface.FormPlugin.SetOrShowErrMsg(StringLookup.bp(-1312340400) + ex.Message); return;
             }
 
-            RndExecSqlCmd.Parameters.Clear(); RndExecSqlCmd.Dispose();
+            cmd.Parameters.Clear(); cmd.Dispose();
 
             bool Succeeded = false;
             // The first delegate does the web call. The second closes the dialog with OK when the
@@ -509,11 +509,11 @@ namespace AdsPanel
             }
             askFrm.Dispose();
 
-            SqlCommand RndExecSqlCmd = new SqlCommand(StringLookup.bp(-1312337015)
+            SqlCommand cmd = new SqlCommand(StringLookup.bp(-1312337015)
                                     + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString(), Conn);
             try
             {
-                RndExecSqlCmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
             catch (SqlException Ex)
             {
@@ -613,10 +613,10 @@ namespace AdsPanel
         /// </summary>
         private void SkipButton_Click(object sender, EventArgs e)
         {
-            SqlCommand RndExecSqlCmd = new SqlCommand(StringLookup.bp(-1312336182) + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString(), Conn);
+            SqlCommand cmd = new SqlCommand(StringLookup.bp(-1312336182) + PluginInterface.FormPlugin.DefaultSettings.active_warehouse_id.ToString(), Conn);
             try
             {
-                RndExecSqlCmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
             catch (SqlException Ex)
             {
