@@ -217,7 +217,7 @@ namespace AdsPanel.Tests
                     Assert.Equal(System.Drawing.Color.Yellow, districts.Properties.Appearance.BackColor);
                     if (district != "") districts.EditValue = district;
                     if (register != "") Ui.Field<TextEdit>(form, "tb_dans").EditValue = register;
-                    Ui.Field<SimpleButton>(form, "simpleButton2").PerformClick();
+                    Ui.Field<SimpleButton>(form, "SaveButton").PerformClick();
 
                     if (message != null)
                     {
@@ -255,7 +255,7 @@ namespace AdsPanel.Tests
                     {
                         Exception error = null;
                         bool done = false;
-                        Ui.Field<System.ComponentModel.BackgroundWorker>(form, "backgroundWorker1").RunWorkerCompleted += (s, e) => { error = e.Error; done = true; };
+                        Ui.Field<System.ComponentModel.BackgroundWorker>(form, "pageWorker").RunWorkerCompleted += (s, e) => { error = e.Error; done = true; };
                         form.Show();
                         for (int i = 0; i < 100 && !done; i++) Ui.Pump(1);
                         Assert.True(done);

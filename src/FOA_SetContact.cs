@@ -36,11 +36,11 @@ namespace AdsPanel
         private DevExpress.XtraEditors.TextEdit tb_dans;
         private DevExpress.XtraEditors.LabelControl labelControl5;
         private System.Windows.Forms.Panel panel3;
-        private DevExpress.XtraEditors.SimpleButton simpleButton1;
-        private DevExpress.XtraEditors.SimpleButton simpleButton2;
+        private DevExpress.XtraEditors.SimpleButton CancelFormButton;
+        private DevExpress.XtraEditors.SimpleButton SaveButton;
         private System.Windows.Forms.WebBrowser webBrowser1;
         private DevExpress.XtraEditors.LabelControl labelControl8;
-        private System.ComponentModel.BackgroundWorker backgroundWorker1;
+        private System.ComponentModel.BackgroundWorker pageWorker;
         private DevExpress.XtraEditors.LabelControl labelControl6;
         private DevExpress.XtraEditors.TextEdit tb_salesPhone;
         private System.Windows.Forms.Button button1;
@@ -57,7 +57,7 @@ namespace AdsPanel
         string dansShinev_tbl = "fd_dans_mergejil_sp_dansShine_sel";
         string url_opn_come_msg = FormPlugin.PortalEntryMsgURL;
 
-        private void FOA_FOA_SetContact_Load(object sender, EventArgs e)
+        private void FOA_SetContact_Load(object sender, EventArgs e)
         { 
         }
 
@@ -65,7 +65,7 @@ namespace AdsPanel
         /// The steps run in order. The merchant row fills the first defaults, and the warehouse row
         /// then overrides only the fields it holds meaningful values for.
         /// </summary>
-        private void FOA_FOA_SetContact_Shown(object sender, EventArgs e)
+        private void FOA_SetContact_Shown(object sender, EventArgs e)
         {
             FormPlugin.DBRes.Fill(DS, "fd_suulgach_merchant_sp_data_sel", "suulgachMedeelel_DT");
             // Assumes the procedure returns at least one row. An empty result throws here, before
@@ -132,7 +132,7 @@ namespace AdsPanel
             }
 
             // Loads the announcement page only after the form is shown and the fields are filled.
-            backgroundWorker1.RunWorkerAsync();
+            pageWorker.RunWorkerAsync();
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace AdsPanel
         /// Validates all required fields and reports every failure in one message. Nothing is saved
         /// while any error is listed.
         /// </summary>
-        private void simpleButton2_Click(object sender, EventArgs e)
+        private void SaveButton_Click(object sender, EventArgs e)
         {
             string errors = string.Empty;
 
@@ -390,7 +390,7 @@ namespace AdsPanel
         /// without its page. The check runs on the worker's thread; the browser and the form are
         /// touched on the form's own thread.
         /// </summary>
-        private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
+        private void pageWorker_DoWork(object sender, DoWorkEventArgs e)
         {
 
             if (FormPlugin.CheckForInternetConnection())
@@ -417,7 +417,7 @@ namespace AdsPanel
         /// <summary>
         /// Hides the loading label once the navigation request has been issued.
         /// </summary>
-        private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void pageWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             labelControl8.Visible = false;
         }
@@ -1204,9 +1204,9 @@ namespace AdsPanel
             this.labelControl2 = new DevExpress.XtraEditors.LabelControl();
             this.tb_dans = new DevExpress.XtraEditors.TextEdit();
             this.panel3 = new System.Windows.Forms.Panel();
-            this.simpleButton1 = new DevExpress.XtraEditors.SimpleButton();
-            this.simpleButton2 = new DevExpress.XtraEditors.SimpleButton();
-            this.backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
+            this.CancelFormButton = new DevExpress.XtraEditors.SimpleButton();
+            this.SaveButton = new DevExpress.XtraEditors.SimpleButton();
+            this.pageWorker = new System.ComponentModel.BackgroundWorker();
             this.button1 = new System.Windows.Forms.Button();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -1423,47 +1423,47 @@ namespace AdsPanel
             // panel3
             // 
             this.panel3.BackColor = System.Drawing.Color.Honeydew;
-            this.panel3.Controls.Add(this.simpleButton1);
-            this.panel3.Controls.Add(this.simpleButton2);
+            this.panel3.Controls.Add(this.CancelFormButton);
+            this.panel3.Controls.Add(this.SaveButton);
             this.panel3.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panel3.Location = new System.Drawing.Point(0, 530);
             this.panel3.Name = StringLookup.bp(-1312338978);
             this.panel3.Size = new System.Drawing.Size(732, 42);
             this.panel3.TabIndex = 1;
             // 
-            // simpleButton1
+            // CancelFormButton
             // 
-            this.simpleButton1.Appearance.BackColor = System.Drawing.Color.White;
-            this.simpleButton1.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
-            this.simpleButton1.Appearance.Options.UseBackColor = true;
-            this.simpleButton1.Appearance.Options.UseFont = true;
-            this.simpleButton1.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
-            this.simpleButton1.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.simpleButton1.Location = new System.Drawing.Point(644, 10);
-            this.simpleButton1.Name = StringLookup.bp(-1312338991);
-            this.simpleButton1.Size = new System.Drawing.Size(79, 23);
-            this.simpleButton1.TabIndex = 1;
-            this.simpleButton1.Text = StringLookup.bp(-1312339006);
+            this.CancelFormButton.Appearance.BackColor = System.Drawing.Color.White;
+            this.CancelFormButton.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
+            this.CancelFormButton.Appearance.Options.UseBackColor = true;
+            this.CancelFormButton.Appearance.Options.UseFont = true;
+            this.CancelFormButton.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
+            this.CancelFormButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.CancelFormButton.Location = new System.Drawing.Point(644, 10);
+            this.CancelFormButton.Name = StringLookup.bp(-1312338991);
+            this.CancelFormButton.Size = new System.Drawing.Size(79, 23);
+            this.CancelFormButton.TabIndex = 1;
+            this.CancelFormButton.Text = StringLookup.bp(-1312339006);
             // 
-            // simpleButton2
+            // SaveButton
             // 
-            this.simpleButton2.Appearance.BackColor = System.Drawing.Color.FromArgb(192, 255, 192);
-            this.simpleButton2.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
-            this.simpleButton2.Appearance.Options.UseBackColor = true;
-            this.simpleButton2.Appearance.Options.UseFont = true;
-            this.simpleButton2.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
-            this.simpleButton2.Location = new System.Drawing.Point(535, 10);
-            this.simpleButton2.Name = StringLookup.bp(-1312339021);
-            this.simpleButton2.Size = new System.Drawing.Size(103, 23);
-            this.simpleButton2.TabIndex = 0;
-            this.simpleButton2.Text = StringLookup.bp(-1312339034);
-            this.simpleButton2.Click += new System.EventHandler(this.simpleButton2_Click);
+            this.SaveButton.Appearance.BackColor = System.Drawing.Color.FromArgb(192, 255, 192);
+            this.SaveButton.Appearance.Font = new System.Drawing.Font(StringLookup.bp(-1312340134), 10F, System.Drawing.FontStyle.Bold);
+            this.SaveButton.Appearance.Options.UseBackColor = true;
+            this.SaveButton.Appearance.Options.UseFont = true;
+            this.SaveButton.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.Flat;
+            this.SaveButton.Location = new System.Drawing.Point(535, 10);
+            this.SaveButton.Name = StringLookup.bp(-1312339021);
+            this.SaveButton.Size = new System.Drawing.Size(103, 23);
+            this.SaveButton.TabIndex = 0;
+            this.SaveButton.Text = StringLookup.bp(-1312339034);
+            this.SaveButton.Click += new System.EventHandler(this.SaveButton_Click);
             // 
-            // backgroundWorker1
+            // pageWorker
             // 
-            this.backgroundWorker1.WorkerSupportsCancellation = true;
-            this.backgroundWorker1.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorker1_DoWork);
-            this.backgroundWorker1.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.backgroundWorker1_RunWorkerCompleted);
+            this.pageWorker.WorkerSupportsCancellation = true;
+            this.pageWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.pageWorker_DoWork);
+            this.pageWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.pageWorker_RunWorkerCompleted);
             // 
             // button1
             // 
@@ -1478,10 +1478,10 @@ namespace AdsPanel
             // 
             // FOA_SetContact
             // 
-            this.AcceptButton = this.simpleButton2;
+            this.AcceptButton = this.SaveButton;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.simpleButton1;
+            this.CancelButton = this.CancelFormButton;
             this.ClientSize = new System.Drawing.Size(734, 574);
             this.Controls.Add(this.panel1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
@@ -1492,8 +1492,8 @@ namespace AdsPanel
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = StringLookup.bp(-1312339108);
-            this.Load += new System.EventHandler(this.FOA_FOA_SetContact_Load);
-            this.Shown += new System.EventHandler(this.FOA_FOA_SetContact_Shown);
+            this.Load += new System.EventHandler(this.FOA_SetContact_Load);
+            this.Shown += new System.EventHandler(this.FOA_SetContact_Shown);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.panel2.ResumeLayout(false);
