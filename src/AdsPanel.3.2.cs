@@ -562,7 +562,7 @@ namespace AdsPanel
                 if (IsSyncStillFresh())
                 {
                     cacheLoader.DoWork += new DoWorkEventHandler(EnsureExchangeUrl);
-                    cacheLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnBankImportCompleted);
+                    cacheLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnExchangeUrlEnsured);
                     if (!IsWorkerTracked(cacheLoader))
                     {
                         adList.Add(new AdItem(cacheLoader));

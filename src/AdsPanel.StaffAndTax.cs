@@ -696,7 +696,7 @@ VALUES(getdate()
             }
         }
 
-        private void OnBankImportCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void OnExchangeUrlEnsured(object sender, RunWorkerCompletedEventArgs e)
         {
         }
 
