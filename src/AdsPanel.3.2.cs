@@ -350,7 +350,7 @@ namespace AdsPanel
                 }
             }
 
-            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && !is_AMAR_zahialga_opened && emiinsanBoxState == StringLookup.bp(-1312299327) && !Is_In_Offline_Mode && is_start_finished && IsReady())
+            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && !is_AMAR_zahialga_opened && emiinsanBoxState == StringLookup.bp(-1312299327) && !Is_In_Offline_Mode && is_start_finished && IsAnnouncementLoaded())
             {
                 lastSupplierIndex++;
                 // The counter reads 0 after the increment only when it started at -1, which forces
@@ -384,7 +384,7 @@ namespace AdsPanel
                 }
             }
 
-            if (!Is_In_Offline_Mode && isBannerBusy && is_start_finished && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && IsReady() && !isAnnouncementShown && !isBannerEnabled)
+            if (!Is_In_Offline_Mode && isBannerBusy && is_start_finished && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && IsAnnouncementLoaded() && !isAnnouncementShown && !isBannerEnabled)
             {
                 ShowStartupAnnouncement();
             }

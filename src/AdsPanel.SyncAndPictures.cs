@@ -304,13 +304,13 @@ namespace AdsPanel
         }
 
         /// <summary>
-        /// Ready means the startup announcement image is loaded and can be shown.
+        /// True once the startup announcement image is loaded and can be shown.
         /// </summary>
-        private bool IsReady()
+        private bool IsAnnouncementLoaded()
         {
             return isBannerShown;
         }
-        private void SetReady(bool @value)
+        private void SetAnnouncementLoaded(bool @value)
         {
             isBannerShown = @value;
         }
@@ -410,7 +410,7 @@ namespace AdsPanel
         {
             if (imageUrl != string.Empty && announcementImage != null)
             {
-                SetReady(true);
+                SetAnnouncementLoaded(true);
             }
             else
             {
