@@ -511,7 +511,7 @@ namespace AdsPanel
                 if (offerWorker == null)
                 {
                     offerWorker = new BackgroundWorker();
-                    offerWorker.DoWork += new DoWorkEventHandler(LoadAdImage);
+                    offerWorker.DoWork += new DoWorkEventHandler(LoadLoginBackground);
                 }
                 if (!IsWorkerTracked(offerWorker) && !offerWorker.IsBusy)
                 {

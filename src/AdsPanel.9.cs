@@ -132,7 +132,7 @@ namespace AdsPanel
         public static Image img_Main_Back = null;
         public static bool is_Img_Main_Back_Loaded = false;
         public static bool is_Img_LoginBack_Loaded = false;
-        /// <summary>The login screen's background picture (LoadAdImage); the host reads it.</summary>
+        /// <summary>The login screen's background picture (LoadLoginBackground); the host reads it.</summary>
         public static Image img_LoginBack = null;
         private static int sessionId = 0;
         private static com_some.com_somei comHelper = null;

@@ -605,7 +605,7 @@ namespace AdsPanel
         /// Loads the login background in the same way as the main background. It uses the
         /// partner's login_back columns and keeps the result in img_LoginBack.
         /// </summary>
-        private void LoadAdImage(object sender, DoWorkEventArgs e)
+        private void LoadLoginBackground(object sender, DoWorkEventArgs e)
         {
             is_Img_LoginBack_Loaded = true;
             int login_back_id = -1;

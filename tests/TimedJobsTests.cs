@@ -92,7 +92,7 @@ namespace AdsPanel.Tests
         [Theory]
         [InlineData("LoadAnnouncementImage", "announcementImage", "-1312299313 _ 3 _ 2026-12-31.jpg")]
         [InlineData("LoadMainBackground", "img_Main_Back", "NO_NAME _ 4 _ 2026-11-30.png")]
-        [InlineData("LoadAdImage", "img_LoginBack", "login_back _ 5 _ 2026-12-01.jpg")]
+        [InlineData("LoadLoginBackground", "img_LoginBack", "login_back _ 5 _ 2026-12-01.jpg")]
         public void EachPartnerPictureIsDownloadedAndCachedUnderItsIdAndDate(string job, string field, string file)
         {
             Central("INSERT INTO Dravonix_Partner (com_regno, com_dbname, com_server, DefaultWarehouseID, lang, ForRamadanJpgURL, ForRamadanJpgID, ForRamadanJpgTill_ByDate, app_url, app_id, String1, login_back_url, login_back_id, login_back_date) " +
