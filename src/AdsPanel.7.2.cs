@@ -145,7 +145,7 @@ namespace AdsPanel
             // bannerWorker
             // 
             this.bannerWorker.WorkerSupportsCancellation = true;
-            this.bannerWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CheckWarehouseInput);
+            this.bannerWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CountUnlinkedCashiers);
             // 
             // saveWorker
             // 

@@ -199,7 +199,7 @@ namespace AdsPanel
         }
         #endregion
 
-        private void CheckWarehouseInput(object sender, DoWorkEventArgs e)
+        private void CountUnlinkedCashiers(object sender, DoWorkEventArgs e)
         {
             // Skipped while either id is still unset (-1).
             if (FormPlugin.DefaultSettings.active_warehouse_id == -1 || orion_partner_id == -1) return;

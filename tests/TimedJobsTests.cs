@@ -281,14 +281,14 @@ namespace AdsPanel.Tests
         [Theory]
         [InlineData(1, "Info|Green||Цахим баримт бүртгэлгүй кассчинд холбохгүй бол техник үйлчилгээ авахад хүндрэл учруулах магадлалтай. Санхүү-Бусад-Цахим баримт хэсгээс холбох боломжтой. Холбох шаардлагатай кассчин: 2")]
         [InlineData(2, null)]
-        public void CheckWarehouseInputCountsTheUnlinkedCashiersOnlyForThePartnersOwnWarehouse(int partnerWarehouse, string line)
+        public void CountUnlinkedCashiersCountsOnlyForThePartnersOwnWarehouse(int partnerWarehouse, string line)
         {
             Central("INSERT INTO Dravonix_Partner (com_regno, DefaultWarehouseID) VALUES (@r, " + partnerWarehouse + ")", "@r", regno);
             Central("INSERT INTO Emd_Cashier (com_regno, local_name, is_involved) VALUES (@r, N'Menuulj', 0), (@r, N'Menuulj', 0), (@r, N'Menuulj', 1), (@r, N'other', 0)", "@r", regno);
             AdsPanel.orion_partner_id = PartnerId();
             try
             {
-                Run("CheckWarehouseInput", new DoWorkEventArgs(null));
+                Run("CountUnlinkedCashiers", new DoWorkEventArgs(null));
             }
             finally
             {

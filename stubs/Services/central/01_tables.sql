@@ -36,7 +36,7 @@ CREATE TABLE Dravonix_Devices (
     is_involved bit NOT NULL DEFAULT 0
 )
 GO
--- E-receipt cashiers registered on the server (CheckWarehouseInput counts those not yet linked).
+-- E-receipt cashiers registered on the server (CountUnlinkedCashiers counts those not yet linked).
 CREATE TABLE Emd_Cashier (
     ID int IDENTITY(1,1) PRIMARY KEY,
     com_regno nvarchar(50) NULL,
