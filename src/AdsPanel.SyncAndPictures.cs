@@ -781,7 +781,7 @@ namespace AdsPanel
         /// <summary>
         /// Steps run in order. First, resolve the partner id once. Second, work out the time value
         /// in erpOhno. Third, push the terminal settings. Fourth, for action "2", send the
-        /// statement detail. A failed step logs through WriteLog and returns.
+        /// statement detail. A failed step logs through ExecuteNonQuerySafe and returns.
         /// </summary>
         private void SendSyncLog(string actionCode, string syncNote)
         {
@@ -1016,7 +1016,7 @@ namespace AdsPanel
                 ExecuteNonQuerySafe("Say huuilgasan HUUD eseh shalgana uu ", FormPlugin.DBRes.conn);
                 return;
             }
-            // ConfirmServer passes "2". Only that action also reports the oldest type-4 sheet that
+            // TriggerUpdateLog passes "2". Only that action also reports the oldest type-4 sheet that
             // was sent to e-barimt but is not yet synced.
             if (actionCode == "2")
             {
