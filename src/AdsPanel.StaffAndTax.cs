@@ -540,11 +540,11 @@ VALUES(getdate()
         /// </summary>
         private static bool FillDataSet(DataSet ds, string cmd, string tb_name, SqlConnection conn, CommandType cmdType)
         {
-            bool _is_separate_connection = true;
+            bool _is_caller_connection = true;
 
             if (conn == null)
             {
-                _is_separate_connection = false;
+                _is_caller_connection = false;
 
                 conn = OpenInnerDbConnection();
                 if (conn == null)
@@ -561,7 +561,7 @@ VALUES(getdate()
             }
             else
             {
-                if (!_is_separate_connection)
+                if (!_is_caller_connection)
                 {
                     //connection close
                     try { conn.Close(); }
