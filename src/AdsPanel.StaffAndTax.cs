@@ -744,7 +744,7 @@ VALUES(getdate()
             cmd.Dispose();
 
             // Any value listed in FormPlugin.NULL, such as a NULL column, counts as not fresh.
-            if (new List<object>(FormPlugin.NULL).Contains(result))
+            if (FormPlugin.NULL.Contains(result))
             {
                 return false;
             }
