@@ -310,9 +310,9 @@ namespace AdsPanel
         {
             return isBannerShown;
         }
-        private void SetAnnouncementLoaded(bool @value)
+        private void SetAnnouncementLoaded(bool value)
         {
-            isBannerShown = @value;
+            isBannerShown = value;
         }
 
         /// <summary>
