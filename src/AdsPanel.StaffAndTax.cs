@@ -1193,31 +1193,31 @@ VALUES(getdate()
                                                                                                                    {
                                                                                                                        QueryResponseData qrd = new QueryResponseData();
 
-                                                                                                                       FQuestQPayInfoModel kk = new FQuestQPayInfoModel();
-                                                                                                                       kk.com_id = FormPlugin.com_regno;
-                                                                                                                       kk.datasbae_name = FormPlugin.DBRes.conn.Database;
-                                                                                                                       kk.datasbae_server = FormPlugin.com_server;
-                                                                                                                       kk.ebarimt_user_name = string.Empty;
-                                                                                                                       kk.ebarimt_password = string.Empty;
+                                                                                                                       FQuestQPayInfoModel qpayInfo = new FQuestQPayInfoModel();
+                                                                                                                       qpayInfo.com_id = FormPlugin.com_regno;
+                                                                                                                       qpayInfo.datasbae_name = FormPlugin.DBRes.conn.Database;
+                                                                                                                       qpayInfo.datasbae_server = FormPlugin.com_server;
+                                                                                                                       qpayInfo.ebarimt_user_name = string.Empty;
+                                                                                                                       qpayInfo.ebarimt_password = string.Empty;
 
-                                                                                                                       kk.download_app = "LDAAA1";
-                                                                                                                       kk.download_listen = "127.0.0.1:1111";
-                                                                                                                       kk.download_ping_url = string.Empty;
-                                                                                                                       kk.download_product = string.Empty;
+                                                                                                                       qpayInfo.download_app = "LDAAA1";
+                                                                                                                       qpayInfo.download_listen = "127.0.0.1:1111";
+                                                                                                                       qpayInfo.download_ping_url = string.Empty;
+                                                                                                                       qpayInfo.download_product = string.Empty;
 
-                                                                                                                       kk.is_list_exchange_log_active = 0;
-                                                                                                                       kk.is_emd_db_conn_ok = FormPlugin.is_db_online;
-                                                                                                                       kk.is_token_work_ok = 0;
-                                                                                                                       kk.on_startup_msg = 0;
+                                                                                                                       qpayInfo.is_list_exchange_log_active = 0;
+                                                                                                                       qpayInfo.is_emd_db_conn_ok = FormPlugin.is_db_online;
+                                                                                                                       qpayInfo.is_token_work_ok = 0;
+                                                                                                                       qpayInfo.on_startup_msg = 0;
 
-                                                                                                                       kk.qpay_custom_terminal_id = FormPlugin.com_regno + @"01";
-                                                                                                                       kk.qpay_app_name = string.Empty;
+                                                                                                                       qpayInfo.qpay_custom_terminal_id = FormPlugin.com_regno + @"01";
+                                                                                                                       qpayInfo.qpay_app_name = string.Empty;
 
-                                                                                                                       kk.lastmodifieddata = 0;
-                                                                                                                       kk.staffs_upd_time = 30;
+                                                                                                                       qpayInfo.lastmodifieddata = 0;
+                                                                                                                       qpayInfo.staffs_upd_time = 30;
 
                                                                                                                        qrd.data_type = DataTableType.FQuestQPayInfoModel;
-                                                                                                                       qrd.data = new List<FQuestQPayInfoModel> { kk };
+                                                                                                                       qrd.data = new List<FQuestQPayInfoModel> { qpayInfo };
 
                                                                                                                        // The module receives the dispatcher name, the
                                                                                                                        // module name and the payload, in this order.
