@@ -731,9 +731,8 @@ namespace AdsPanel
             command.Parameters.Add("@is_vat_tulugch", SqlDbType.Bit).Value = res.vatpayer;
             command.Parameters.Add("@hand_olgogc", SqlDbType.Bit).Value = res.citypayer;
             command.Parameters.Add("@is_enable_VAT", SqlDbType.Bit).Value = FormPlugin.DefaultSettings.is_enable_VAT;
-            // flag records a failed update, so the stored VAT setting is neither changed nor saved
-            // after a SQL error.
-            bool flag = false;
+            // After a failed update the stored VAT setting is neither changed nor saved.
+            bool updateFailed = false;
             try
             {
                 command.ExecuteNonQuery();
@@ -749,7 +748,7 @@ namespace AdsPanel
                 catch
                 {
                 }
-                flag = true;
+                updateFailed = true;
                 writeLog("ERROR!!! Талбараас бүртгэлтэй этгээдийн ХХОА/НӨАТ төлөгч/ эсэх агуулга татахад алдаа гарлаа: " + exception.Message, FormPlugin.HomeMessageType.error, Color.Black, false, true, true, null, string.Empty, null);
             }
             try
@@ -763,7 +762,7 @@ namespace AdsPanel
             command.Dispose();
             // The VAT flag is copied into DefaultSettings and logged only when the update
             // succeeded and the flag really changed. An unchanged status causes no write.
-            if (!flag && (FormPlugin.DefaultSettings.is_VAT_tulugch != res.vatpayer))
+            if (!updateFailed && (FormPlugin.DefaultSettings.is_VAT_tulugch != res.vatpayer))
             {
                 FormPlugin.DefaultSettings.is_VAT_tulugch = res.vatpayer;
                 ExecuteNonQuerySafe("SaveAPIsettings", FormPlugin.DBRes.conn);
