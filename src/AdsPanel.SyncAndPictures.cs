@@ -959,20 +959,20 @@ namespace AdsPanel
             }
             plugin.webapi_add_sql_param("@epos_reader_id", "in", 50, FormPlugin.DefaultSettings.epos_reader_id);
             plugin.webapi_add_sql_param("@IsEPosConnected", "in", 0, FormPlugin.DefaultSettings.IsEPosConnected);
-            bool flag = false;
+            bool runAsTask = false;
             try
             {
                 // @is_run_as_the_task is true only when the OS version is exactly 6.1. If reading
-                // the version throws, the flag stays false and the sync goes on.
+                // the version throws, runAsTask stays false and the sync goes on.
                 if ((Environment.OSVersion.Version.Major == 6) && (Environment.OSVersion.Version.Minor == 1))
                 {
-                    flag = true;
+                    runAsTask = true;
                 }
             }
             catch
             {
             }
-            plugin.webapi_add_sql_param("@is_run_as_the_task", "in", 0, flag);
+            plugin.webapi_add_sql_param("@is_run_as_the_task", "in", 0, runAsTask);
             plugin.webapi_add_sql_param("@PCName", "in", 50, FormPlugin.ISNULL(SystemInformation.ComputerName, DBNull.Value));
             plugin.webapi_add_sql_param("@branchNo", "in", 50, FormPlugin.NULLIF(FormPlugin.DefaultSettings.posapi_branchNo, string.Empty));
             plugin.webapi_add_sql_param("@terminal_regno", "in", 50, FormPlugin.NULLIF(FormPlugin.DefaultSettings.posapi_regno, string.Empty));
