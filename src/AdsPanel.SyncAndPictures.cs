@@ -462,27 +462,27 @@ namespace AdsPanel
             // Nothing is downloaded until the table is set.
             if (dt_AMAR_Reclams_Huge == null) return;
 
-            string ext1, file_name1;
-            string[] banner_url1;
+            string ext, file_name;
+            string[] banner_url;
             foreach (DataRow row in dt_AMAR_Reclams_Huge.Rows)
             {
-                file_name1 = string.Empty;
-                ext1 = string.Empty;
+                file_name = string.Empty;
+                ext = string.Empty;
                 // Column "j" holds the image URL. The cache name uses columns c, g, e and a.
-                banner_url1 = row["j"].ToString().Split('/');
-                if (banner_url1.Length > 0 && banner_url1[banner_url1.Length - 1].Trim() != string.Empty)
+                banner_url = row["j"].ToString().Split('/');
+                if (banner_url.Length > 0 && banner_url[banner_url.Length - 1].Trim() != string.Empty)
                 {
-                    ext1 = Path.GetExtension(banner_url1[banner_url1.Length - 1].Trim()).ToLower();
-                    file_name1 = "dravonix_id_-1514888852" + row["c"].ToString() + " _ " + row["g"].ToString() + " _ " + row["e"].ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", row["a"]) + ext1;
+                    ext = Path.GetExtension(banner_url[banner_url.Length - 1].Trim()).ToLower();
+                    file_name = "dravonix_id_-1514888852" + row["c"].ToString() + " _ " + row["g"].ToString() + " _ " + row["e"].ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", row["a"]) + ext;
 
-                    if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name1))
+                    if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name))
                     {
-                        Image img0 = null;
+                        Image img = null;
                         WebRequest req = WebRequest.Create(row["j"].ToString());
                         try
                         {
                             using (WebResponse wr = req.GetResponse())
-                            using (Stream redirectedStream = wr.GetResponseStream()) img0 = System.Drawing.Image.FromStream(redirectedStream);
+                            using (Stream redirectedStream = wr.GetResponseStream()) img = System.Drawing.Image.FromStream(redirectedStream);
                         }
                         catch
                         {
@@ -492,22 +492,22 @@ namespace AdsPanel
                         }
                         // Checked again after the download, since the file may have been written
                         // meanwhile.
-                        if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name1))
+                        if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name))
                         {
                             try
                             {
-                                if (ext1 == ".jpg" || ext1 == ".jpeg")
-                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Jpeg);
-                                if (ext1 == ".png")
-                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Png);
-                                if (ext1 == ".bmp")
-                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Bmp);
+                                if (ext == ".jpg" || ext == ".jpeg")
+                                    img.Save(Application.StartupPath + "/__adsimg/" + file_name, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                if (ext == ".png")
+                                    img.Save(Application.StartupPath + "/__adsimg/" + file_name, System.Drawing.Imaging.ImageFormat.Png);
+                                if (ext == ".bmp")
+                                    img.Save(Application.StartupPath + "/__adsimg/" + file_name, System.Drawing.Imaging.ImageFormat.Bmp);
                             }
                             catch { }
                         }
                         // The image is only needed for saving, so it is disposed whether or not
                         // the save worked.
-                        img0.Dispose(); img0 = null;
+                        img.Dispose(); img = null;
                     }
                 }
             }
