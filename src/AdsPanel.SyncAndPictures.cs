@@ -35,7 +35,7 @@ namespace AdsPanel
             string TABLE_1 = "1130f1e0-d828-4ac0-9110-22d7d669ea4d";
             List<SqlParameter> list_params = new List<SqlParameter>(); FormPlugin.AddParam(list_params, new SqlParameter("@dravonix_id_1635049293", SqlDbType.Int)).Value = FormPlugin.DefaultSettings.active_warehouse_id;
             string record_no, emd_jor_no, vat_bill_id;
-            int j;
+            int row_count;
             EMD_Common_Output  output_response;
             DateTime temp_dt = DateTime.Now;
             // The window starts at the first of the previous month during the first ten days. On 7
@@ -158,12 +158,12 @@ namespace AdsPanel
                 writeLog(error_count.ToString() + " НӨАТ-т орлогоо ЕБаримт-д илгээхэд алдаа гарлаа. Төв цэсний Хяналт хэсгээс шалгана уу. ",
                     FormPlugin.HomeMessageType.Oper, Color.Red, false, true, false, null, string.Empty, new Font("Pala", 10));
             }
-            // j is the total number of rows fetched. For example, 10 rows with 7 sent and 3 failed
+            // The first figure counts every row fetched. For example, 10 rows with 7 sent and 3 failed
             // report 10, 7 and 3.
-            j = ds.Tables[TABLE_1].Rows.Count;
-            if (j > 0)
+            row_count = ds.Tables[TABLE_1].Rows.Count;
+            if (row_count > 0)
             {
-                writeLog(j.ToString() + " тооцоо НӨАТ-т орлогоо нь илгээгдэхгүй байна. " +
+                writeLog(row_count.ToString() + " тооцоо НӨАТ-т орлогоо нь илгээгдэхгүй байна. " +
                     succ_count.ToString() + " амжилттай илгээлээ. " +
                     error_count.ToString() + " тооцоо илгээхэд алдаа гарлаа. Төв цэсний Хяналт хэсгээс шалгана уу.",
                     FormPlugin.HomeMessageType.Oper, Color.Red, false, false, true, null, string.Empty, new Font("Pala", 10));
