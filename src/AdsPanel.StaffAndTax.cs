@@ -78,8 +78,8 @@ namespace AdsPanel
             // the import stops.
             if (result != PluginInterface.FormPlugin.empty_webtoken_value && result != string.Empty)
             {
-                List<List<object>> _d = JsonConvert.DeserializeObject<List<List<object>>>(result);
-                if (_d.Count == 0)
+                List<List<object>> rows = JsonConvert.DeserializeObject<List<List<object>>>(result);
+                if (rows.Count == 0)
                 {
                     //connection close
                     try { conn.Close(); }
@@ -90,7 +90,7 @@ namespace AdsPanel
 
                 // Only the first returned row is used, and its columns are read by position. Any
                 // change to the column order of employee_atbank shifts every index used below.
-                _employee_atbank = _d[0];
+                _employee_atbank = rows[0];
 
                 // Column 23 holds employee_id. It is used later to deactivate this employee's
                 // other rows.
