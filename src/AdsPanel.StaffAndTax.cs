@@ -627,8 +627,7 @@ VALUES(getdate()
             if (conn == null)
                 return;
 
-            string cmdstr = @"INSERT INTO harvalt.user_session(created_date, user_id, user_login_name, warehouse_id) VALUES(GETDATE(), @initiator_user_id, @user_login_name, @warehouse_id);SELECT SCOPE_IDENTITY()";
-            SqlCommand cmd = new SqlCommand(cmdstr, conn);
+            SqlCommand cmd = new SqlCommand(@"INSERT INTO harvalt.user_session(created_date, user_id, user_login_name, warehouse_id) VALUES(GETDATE(), @initiator_user_id, @user_login_name, @warehouse_id);SELECT SCOPE_IDENTITY()", conn);
 
             cmd.Parameters.Add("@initiator_user_id", SqlDbType.Int).Value = FormPlugin.UserID;
             cmd.Parameters.Add("@user_login_name", SqlDbType.NVarChar, 50).Value = FormPlugin.UserLoginName;
@@ -660,8 +659,7 @@ VALUES(getdate()
         {
             // The row is matched on the session id and also on the user, login name and warehouse.
             // If any of these change after LoadSessionId, no row is updated.
-            string cmdstr = @"UPDATE harvalt.user_session SET modified_date = GETDATE() WHERE _id = @session_id AND user_id = @initiator_user_id AND user_login_name = @user_login_name AND warehouse_id = @warehouse_id";
-            SqlCommand cmd = new SqlCommand(cmdstr, conn);
+            SqlCommand cmd = new SqlCommand(@"UPDATE harvalt.user_session SET modified_date = GETDATE() WHERE _id = @session_id AND user_id = @initiator_user_id AND user_login_name = @user_login_name AND warehouse_id = @warehouse_id", conn);
 
             cmd.Parameters.Add("@initiator_user_id", SqlDbType.Int).Value = FormPlugin.UserID;
             cmd.Parameters.Add("@user_login_name", SqlDbType.NVarChar, 50).Value = FormPlugin.UserLoginName;
@@ -717,8 +715,7 @@ VALUES(getdate()
 
             // active_warehouse_id is an integer setting, and it is appended directly to the SQL
             // text.
-            string cmdstr = @"SELECT nd_user_time FROM stock_warehouse WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString();
-            SqlCommand cmd = new SqlCommand(cmdstr, conn);
+            SqlCommand cmd = new SqlCommand(@"SELECT nd_user_time FROM stock_warehouse WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString(), conn);
 
             object result = DBNull.Value;
 
@@ -799,8 +796,7 @@ VALUES(getdate()
                 if (conn == null)
                     return;
 
-                string cmd_text = @"UPDATE stock_warehouse SET active_warehouse_merchantTin = @active_warehouse_merchantTin WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString();
-                SqlCommand cmd = new SqlCommand(cmd_text, conn);
+                SqlCommand cmd = new SqlCommand(@"UPDATE stock_warehouse SET active_warehouse_merchantTin = @active_warehouse_merchantTin WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString(), conn);
                 cmd.Parameters.Add("@active_warehouse_merchantTin", SqlDbType.NVarChar, 50).Value = companies_merchantTin;
 
                 try
