@@ -145,12 +145,12 @@ namespace AdsPanel
             // warehouseInputWorker
             // 
             this.warehouseInputWorker.WorkerSupportsCancellation = true;
-            this.warehouseInputWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CheckWarehouseInput);
+            this.warehouseInputWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CountUnlinkedCashiers);
             // 
             // saveWorker
             // 
             this.saveWorker.WorkerSupportsCancellation = true;
-            this.saveWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CheckLicense);
+            this.saveWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CountDevicesWithoutBackup);
             // 
             // mainBackWorker
             // 

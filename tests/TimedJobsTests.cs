@@ -92,7 +92,7 @@ namespace AdsPanel.Tests
         [Theory]
         [InlineData("LoadAnnouncementImage", "announcementImage", "-1312299313 _ 3 _ 2026-12-31.jpg")]
         [InlineData("LoadMainBackground", "img_Main_Back", "NO_NAME _ 4 _ 2026-11-30.png")]
-        [InlineData("LoadAdImage", "img_LoginBack", "login_back _ 5 _ 2026-12-01.jpg")]
+        [InlineData("LoadLoginBackground", "img_LoginBack", "login_back _ 5 _ 2026-12-01.jpg")]
         public void EachPartnerPictureIsDownloadedAndCachedUnderItsIdAndDate(string job, string field, string file)
         {
             Central("INSERT INTO Dravonix_Partner (com_regno, com_dbname, com_server, DefaultWarehouseID, lang, ForRamadanJpgURL, ForRamadanJpgID, ForRamadanJpgTill_ByDate, app_url, app_id, String1, login_back_url, login_back_id, login_back_date) " +
@@ -281,14 +281,14 @@ namespace AdsPanel.Tests
         [Theory]
         [InlineData(1, "Info|Green||Цахим баримт бүртгэлгүй кассчинд холбохгүй бол техник үйлчилгээ авахад хүндрэл учруулах магадлалтай. Санхүү-Бусад-Цахим баримт хэсгээс холбох боломжтой. Холбох шаардлагатай кассчин: 2")]
         [InlineData(2, null)]
-        public void CheckWarehouseInputCountsTheUnlinkedCashiersOnlyForThePartnersOwnWarehouse(int partnerWarehouse, string line)
+        public void CountUnlinkedCashiersCountsOnlyForThePartnersOwnWarehouse(int partnerWarehouse, string line)
         {
             Central("INSERT INTO Dravonix_Partner (com_regno, DefaultWarehouseID) VALUES (@r, " + partnerWarehouse + ")", "@r", regno);
             Central("INSERT INTO Emd_Cashier (com_regno, local_name, is_involved) VALUES (@r, N'Menuulj', 0), (@r, N'Menuulj', 0), (@r, N'Menuulj', 1), (@r, N'other', 0)", "@r", regno);
             AdsPanel.orion_partner_id = PartnerId();
             try
             {
-                Run("CheckWarehouseInput", new DoWorkEventArgs(null));
+                Run("CountUnlinkedCashiers", new DoWorkEventArgs(null));
             }
             finally
             {

@@ -35,7 +35,7 @@ namespace AdsPanel
             string TABLE_1 = "1130f1e0-d828-4ac0-9110-22d7d669ea4d";
             List<SqlParameter> list_params = new List<SqlParameter>(); FormPlugin.AddParam(list_params, new SqlParameter("@dravonix_id_1635049293", SqlDbType.Int)).Value = FormPlugin.DefaultSettings.active_warehouse_id;
             string record_no, emd_jor_no, vat_bill_id;
-            int j;
+            int row_count;
             EMD_Common_Output  output_response;
             DateTime temp_dt = DateTime.Now;
             // The window starts at the first of the previous month during the first ten days. On 7
@@ -158,12 +158,12 @@ namespace AdsPanel
                 writeLog(error_count.ToString() + " НӨАТ-т орлогоо ЕБаримт-д илгээхэд алдаа гарлаа. Төв цэсний Хяналт хэсгээс шалгана уу. ",
                     FormPlugin.HomeMessageType.Oper, Color.Red, false, true, false, null, string.Empty, new Font("Pala", 10));
             }
-            // j is the total number of rows fetched. For example, 10 rows with 7 sent and 3 failed
+            // The first figure counts every row fetched. For example, 10 rows with 7 sent and 3 failed
             // report 10, 7 and 3.
-            j = ds.Tables[TABLE_1].Rows.Count;
-            if (j > 0)
+            row_count = ds.Tables[TABLE_1].Rows.Count;
+            if (row_count > 0)
             {
-                writeLog(j.ToString() + " тооцоо НӨАТ-т орлогоо нь илгээгдэхгүй байна. " +
+                writeLog(row_count.ToString() + " тооцоо НӨАТ-т орлогоо нь илгээгдэхгүй байна. " +
                     succ_count.ToString() + " амжилттай илгээлээ. " +
                     error_count.ToString() + " тооцоо илгээхэд алдаа гарлаа. Төв цэсний Хяналт хэсгээс шалгана уу.",
                     FormPlugin.HomeMessageType.Oper, Color.Red, false, false, true, null, string.Empty, new Font("Pala", 10));
@@ -199,7 +199,7 @@ namespace AdsPanel
         }
         #endregion
 
-        private void CheckWarehouseInput(object sender, DoWorkEventArgs e)
+        private void CountUnlinkedCashiers(object sender, DoWorkEventArgs e)
         {
             // Skipped while either id is still unset (-1).
             if (FormPlugin.DefaultSettings.active_warehouse_id == -1 || orion_partner_id == -1) return;
@@ -268,7 +268,7 @@ namespace AdsPanel
         /// Counts devices not yet involved for this company, database and server, and logs the
         /// count either way. Only a positive count gets a click action.
         /// </summary>
-        private void CheckLicense(object sender, DoWorkEventArgs e)
+        private void CountDevicesWithoutBackup(object sender, DoWorkEventArgs e)
         {
             int out_val = 0;
 
@@ -304,15 +304,15 @@ namespace AdsPanel
         }
 
         /// <summary>
-        /// Ready means the startup announcement image is loaded and can be shown.
+        /// True once the startup announcement image is loaded and can be shown.
         /// </summary>
-        private bool IsReady()
+        private bool IsAnnouncementLoaded()
         {
             return isBannerShown;
         }
-        private void SetReady(bool @value)
+        private void SetAnnouncementLoaded(bool value)
         {
-            isBannerShown = @value;
+            isBannerShown = value;
         }
 
         /// <summary>
@@ -410,7 +410,7 @@ namespace AdsPanel
         {
             if (imageUrl != string.Empty && announcementImage != null)
             {
-                SetReady(true);
+                SetAnnouncementLoaded(true);
             }
             else
             {
@@ -462,27 +462,27 @@ namespace AdsPanel
             // Nothing is downloaded until the table is set.
             if (dt_AMAR_Reclams_Huge == null) return;
 
-            string ext1, file_name1;
-            string[] banner_url1;
+            string ext, file_name;
+            string[] banner_url;
             foreach (DataRow row in dt_AMAR_Reclams_Huge.Rows)
             {
-                file_name1 = string.Empty;
-                ext1 = string.Empty;
+                file_name = string.Empty;
+                ext = string.Empty;
                 // Column "j" holds the image URL. The cache name uses columns c, g, e and a.
-                banner_url1 = row["j"].ToString().Split('/');
-                if (banner_url1.Length > 0 && banner_url1[banner_url1.Length - 1].Trim() != string.Empty)
+                banner_url = row["j"].ToString().Split('/');
+                if (banner_url.Length > 0 && banner_url[banner_url.Length - 1].Trim() != string.Empty)
                 {
-                    ext1 = Path.GetExtension(banner_url1[banner_url1.Length - 1].Trim()).ToLower();
-                    file_name1 = "dravonix_id_-1514888852" + row["c"].ToString() + " _ " + row["g"].ToString() + " _ " + row["e"].ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", row["a"]) + ext1;
+                    ext = Path.GetExtension(banner_url[banner_url.Length - 1].Trim()).ToLower();
+                    file_name = "dravonix_id_-1514888852" + row["c"].ToString() + " _ " + row["g"].ToString() + " _ " + row["e"].ToString() + " _ " + String.Format("{0:yyyy-MM-dd}", row["a"]) + ext;
 
-                    if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name1))
+                    if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name))
                     {
-                        Image img0 = null;
+                        Image img = null;
                         WebRequest req = WebRequest.Create(row["j"].ToString());
                         try
                         {
                             using (WebResponse wr = req.GetResponse())
-                            using (Stream redirectedStream = wr.GetResponseStream()) img0 = System.Drawing.Image.FromStream(redirectedStream);
+                            using (Stream redirectedStream = wr.GetResponseStream()) img = System.Drawing.Image.FromStream(redirectedStream);
                         }
                         catch
                         {
@@ -492,22 +492,22 @@ namespace AdsPanel
                         }
                         // Checked again after the download, since the file may have been written
                         // meanwhile.
-                        if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name1))
+                        if (!File.Exists(Application.StartupPath + "\\__adsimg\\" + file_name))
                         {
                             try
                             {
-                                if (ext1 == ".jpg" || ext1 == ".jpeg")
-                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Jpeg);
-                                if (ext1 == ".png")
-                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Png);
-                                if (ext1 == ".bmp")
-                                    img0.Save(Application.StartupPath + "/__adsimg/" + file_name1, System.Drawing.Imaging.ImageFormat.Bmp);
+                                if (ext == ".jpg" || ext == ".jpeg")
+                                    img.Save(Application.StartupPath + "/__adsimg/" + file_name, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                if (ext == ".png")
+                                    img.Save(Application.StartupPath + "/__adsimg/" + file_name, System.Drawing.Imaging.ImageFormat.Png);
+                                if (ext == ".bmp")
+                                    img.Save(Application.StartupPath + "/__adsimg/" + file_name, System.Drawing.Imaging.ImageFormat.Bmp);
                             }
                             catch { }
                         }
                         // The image is only needed for saving, so it is disposed whether or not
                         // the save worked.
-                        img0.Dispose(); img0 = null;
+                        img.Dispose(); img = null;
                     }
                 }
             }
@@ -605,7 +605,7 @@ namespace AdsPanel
         /// Loads the login background in the same way as the main background. It uses the
         /// partner's login_back columns and keeps the result in img_LoginBack.
         /// </summary>
-        private void LoadAdImage(object sender, DoWorkEventArgs e)
+        private void LoadLoginBackground(object sender, DoWorkEventArgs e)
         {
             is_Img_LoginBack_Loaded = true;
             int login_back_id = -1;
@@ -731,9 +731,8 @@ namespace AdsPanel
             command.Parameters.Add("@is_vat_tulugch", SqlDbType.Bit).Value = res.vatpayer;
             command.Parameters.Add("@hand_olgogc", SqlDbType.Bit).Value = res.citypayer;
             command.Parameters.Add("@is_enable_VAT", SqlDbType.Bit).Value = FormPlugin.DefaultSettings.is_enable_VAT;
-            // flag records a failed update, so the stored VAT setting is neither changed nor saved
-            // after a SQL error.
-            bool flag = false;
+            // After a failed update the stored VAT setting is neither changed nor saved.
+            bool updateFailed = false;
             try
             {
                 command.ExecuteNonQuery();
@@ -749,7 +748,7 @@ namespace AdsPanel
                 catch
                 {
                 }
-                flag = true;
+                updateFailed = true;
                 writeLog("ERROR!!! Талбараас бүртгэлтэй этгээдийн ХХОА/НӨАТ төлөгч/ эсэх агуулга татахад алдаа гарлаа: " + exception.Message, FormPlugin.HomeMessageType.error, Color.Black, false, true, true, null, string.Empty, null);
             }
             try
@@ -763,7 +762,7 @@ namespace AdsPanel
             command.Dispose();
             // The VAT flag is copied into DefaultSettings and logged only when the update
             // succeeded and the flag really changed. An unchanged status causes no write.
-            if (!flag && (FormPlugin.DefaultSettings.is_VAT_tulugch != res.vatpayer))
+            if (!updateFailed && (FormPlugin.DefaultSettings.is_VAT_tulugch != res.vatpayer))
             {
                 FormPlugin.DefaultSettings.is_VAT_tulugch = res.vatpayer;
                 ExecuteNonQuerySafe("SaveAPIsettings", FormPlugin.DBRes.conn);
@@ -781,7 +780,7 @@ namespace AdsPanel
         /// <summary>
         /// Steps run in order. First, resolve the partner id once. Second, work out the time value
         /// in erpOhno. Third, push the terminal settings. Fourth, for action "2", send the
-        /// statement detail. A failed step logs through WriteLog and returns.
+        /// statement detail. A failed step logs through ExecuteNonQuerySafe and returns.
         /// </summary>
         private void SendSyncLog(string actionCode, string syncNote)
         {
@@ -960,20 +959,20 @@ namespace AdsPanel
             }
             plugin.webapi_add_sql_param("@epos_reader_id", "in", 50, FormPlugin.DefaultSettings.epos_reader_id);
             plugin.webapi_add_sql_param("@IsEPosConnected", "in", 0, FormPlugin.DefaultSettings.IsEPosConnected);
-            bool flag = false;
+            bool runAsTask = false;
             try
             {
                 // @is_run_as_the_task is true only when the OS version is exactly 6.1. If reading
-                // the version throws, the flag stays false and the sync goes on.
+                // the version throws, runAsTask stays false and the sync goes on.
                 if ((Environment.OSVersion.Version.Major == 6) && (Environment.OSVersion.Version.Minor == 1))
                 {
-                    flag = true;
+                    runAsTask = true;
                 }
             }
             catch
             {
             }
-            plugin.webapi_add_sql_param("@is_run_as_the_task", "in", 0, flag);
+            plugin.webapi_add_sql_param("@is_run_as_the_task", "in", 0, runAsTask);
             plugin.webapi_add_sql_param("@PCName", "in", 50, FormPlugin.ISNULL(SystemInformation.ComputerName, DBNull.Value));
             plugin.webapi_add_sql_param("@branchNo", "in", 50, FormPlugin.NULLIF(FormPlugin.DefaultSettings.posapi_branchNo, string.Empty));
             plugin.webapi_add_sql_param("@terminal_regno", "in", 50, FormPlugin.NULLIF(FormPlugin.DefaultSettings.posapi_regno, string.Empty));
@@ -1016,7 +1015,7 @@ namespace AdsPanel
                 ExecuteNonQuerySafe("Say huuilgasan HUUD eseh shalgana uu ", FormPlugin.DBRes.conn);
                 return;
             }
-            // ConfirmServer passes "2". Only that action also reports the oldest type-4 sheet that
+            // TriggerUpdateLog passes "2". Only that action also reports the oldest type-4 sheet that
             // was sent to e-barimt but is not yet synced.
             if (actionCode == "2")
             {

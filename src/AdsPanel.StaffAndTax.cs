@@ -78,8 +78,8 @@ namespace AdsPanel
             // the import stops.
             if (result != PluginInterface.FormPlugin.empty_webtoken_value && result != string.Empty)
             {
-                List<List<object>> _d = JsonConvert.DeserializeObject<List<List<object>>>(result);
-                if (_d.Count == 0)
+                List<List<object>> rows = JsonConvert.DeserializeObject<List<List<object>>>(result);
+                if (rows.Count == 0)
                 {
                     //connection close
                     try { conn.Close(); }
@@ -90,7 +90,7 @@ namespace AdsPanel
 
                 // Only the first returned row is used, and its columns are read by position. Any
                 // change to the column order of employee_atbank shifts every index used below.
-                _employee_atbank = _d[0];
+                _employee_atbank = rows[0];
 
                 // Column 23 holds employee_id. It is used later to deactivate this employee's
                 // other rows.
@@ -540,11 +540,11 @@ VALUES(getdate()
         /// </summary>
         private static bool FillDataSet(DataSet ds, string cmd, string tb_name, SqlConnection conn, CommandType cmdType)
         {
-            bool _is_separate_connection = true;
+            bool _is_caller_connection = true;
 
             if (conn == null)
             {
-                _is_separate_connection = false;
+                _is_caller_connection = false;
 
                 conn = OpenInnerDbConnection();
                 if (conn == null)
@@ -561,7 +561,7 @@ VALUES(getdate()
             }
             else
             {
-                if (!_is_separate_connection)
+                if (!_is_caller_connection)
                 {
                     //connection close
                     try { conn.Close(); }
@@ -627,8 +627,7 @@ VALUES(getdate()
             if (conn == null)
                 return;
 
-            string cmdstr = @"INSERT INTO harvalt.user_session(created_date, user_id, user_login_name, warehouse_id) VALUES(GETDATE(), @initiator_user_id, @user_login_name, @warehouse_id);SELECT SCOPE_IDENTITY()";
-            SqlCommand cmd = new SqlCommand(cmdstr, conn);
+            SqlCommand cmd = new SqlCommand(@"INSERT INTO harvalt.user_session(created_date, user_id, user_login_name, warehouse_id) VALUES(GETDATE(), @initiator_user_id, @user_login_name, @warehouse_id);SELECT SCOPE_IDENTITY()", conn);
 
             cmd.Parameters.Add("@initiator_user_id", SqlDbType.Int).Value = FormPlugin.UserID;
             cmd.Parameters.Add("@user_login_name", SqlDbType.NVarChar, 50).Value = FormPlugin.UserLoginName;
@@ -660,8 +659,7 @@ VALUES(getdate()
         {
             // The row is matched on the session id and also on the user, login name and warehouse.
             // If any of these change after LoadSessionId, no row is updated.
-            string cmdstr = @"UPDATE harvalt.user_session SET modified_date = GETDATE() WHERE _id = @session_id AND user_id = @initiator_user_id AND user_login_name = @user_login_name AND warehouse_id = @warehouse_id";
-            SqlCommand cmd = new SqlCommand(cmdstr, conn);
+            SqlCommand cmd = new SqlCommand(@"UPDATE harvalt.user_session SET modified_date = GETDATE() WHERE _id = @session_id AND user_id = @initiator_user_id AND user_login_name = @user_login_name AND warehouse_id = @warehouse_id", conn);
 
             cmd.Parameters.Add("@initiator_user_id", SqlDbType.Int).Value = FormPlugin.UserID;
             cmd.Parameters.Add("@user_login_name", SqlDbType.NVarChar, 50).Value = FormPlugin.UserLoginName;
@@ -696,7 +694,7 @@ VALUES(getdate()
             }
         }
 
-        private void OnBankImportCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void OnExchangeUrlEnsured(object sender, RunWorkerCompletedEventArgs e)
         {
         }
 
@@ -717,8 +715,7 @@ VALUES(getdate()
 
             // active_warehouse_id is an integer setting, and it is appended directly to the SQL
             // text.
-            string cmdstr = @"SELECT nd_user_time FROM stock_warehouse WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString();
-            SqlCommand cmd = new SqlCommand(cmdstr, conn);
+            SqlCommand cmd = new SqlCommand(@"SELECT nd_user_time FROM stock_warehouse WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString(), conn);
 
             object result = DBNull.Value;
 
@@ -744,7 +741,7 @@ VALUES(getdate()
             cmd.Dispose();
 
             // Any value listed in FormPlugin.NULL, such as a NULL column, counts as not fresh.
-            if (new List<object>(FormPlugin.NULL).Contains(result))
+            if (FormPlugin.NULL.Contains(result))
             {
                 return false;
             }
@@ -799,8 +796,7 @@ VALUES(getdate()
                 if (conn == null)
                     return;
 
-                string cmd_text = @"UPDATE stock_warehouse SET active_warehouse_merchantTin = @active_warehouse_merchantTin WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString();
-                SqlCommand cmd = new SqlCommand(cmd_text, conn);
+                SqlCommand cmd = new SqlCommand(@"UPDATE stock_warehouse SET active_warehouse_merchantTin = @active_warehouse_merchantTin WHERE _id = " + FormPlugin.DefaultSettings.active_warehouse_id.ToString(), conn);
                 cmd.Parameters.Add("@active_warehouse_merchantTin", SqlDbType.NVarChar, 50).Value = companies_merchantTin;
 
                 try
@@ -1193,31 +1189,31 @@ VALUES(getdate()
                                                                                                                    {
                                                                                                                        QueryResponseData qrd = new QueryResponseData();
 
-                                                                                                                       FQuestQPayInfoModel kk = new FQuestQPayInfoModel();
-                                                                                                                       kk.com_id = FormPlugin.com_regno;
-                                                                                                                       kk.datasbae_name = FormPlugin.DBRes.conn.Database;
-                                                                                                                       kk.datasbae_server = FormPlugin.com_server;
-                                                                                                                       kk.ebarimt_user_name = string.Empty;
-                                                                                                                       kk.ebarimt_password = string.Empty;
+                                                                                                                       FQuestQPayInfoModel qpayInfo = new FQuestQPayInfoModel();
+                                                                                                                       qpayInfo.com_id = FormPlugin.com_regno;
+                                                                                                                       qpayInfo.datasbae_name = FormPlugin.DBRes.conn.Database;
+                                                                                                                       qpayInfo.datasbae_server = FormPlugin.com_server;
+                                                                                                                       qpayInfo.ebarimt_user_name = string.Empty;
+                                                                                                                       qpayInfo.ebarimt_password = string.Empty;
 
-                                                                                                                       kk.download_app = "LDAAA1";
-                                                                                                                       kk.download_listen = "127.0.0.1:1111";
-                                                                                                                       kk.download_ping_url = string.Empty;
-                                                                                                                       kk.download_product = string.Empty;
+                                                                                                                       qpayInfo.download_app = "LDAAA1";
+                                                                                                                       qpayInfo.download_listen = "127.0.0.1:1111";
+                                                                                                                       qpayInfo.download_ping_url = string.Empty;
+                                                                                                                       qpayInfo.download_product = string.Empty;
 
-                                                                                                                       kk.is_list_exchange_log_active = 0;
-                                                                                                                       kk.is_emd_db_conn_ok = FormPlugin.is_db_online;
-                                                                                                                       kk.is_token_work_ok = 0;
-                                                                                                                       kk.on_startup_msg = 0;
+                                                                                                                       qpayInfo.is_list_exchange_log_active = 0;
+                                                                                                                       qpayInfo.is_emd_db_conn_ok = FormPlugin.is_db_online;
+                                                                                                                       qpayInfo.is_token_work_ok = 0;
+                                                                                                                       qpayInfo.on_startup_msg = 0;
 
-                                                                                                                       kk.qpay_custom_terminal_id = FormPlugin.com_regno + @"01";
-                                                                                                                       kk.qpay_app_name = string.Empty;
+                                                                                                                       qpayInfo.qpay_custom_terminal_id = FormPlugin.com_regno + @"01";
+                                                                                                                       qpayInfo.qpay_app_name = string.Empty;
 
-                                                                                                                       kk.lastmodifieddata = 0;
-                                                                                                                       kk.staffs_upd_time = 30;
+                                                                                                                       qpayInfo.lastmodifieddata = 0;
+                                                                                                                       qpayInfo.staffs_upd_time = 30;
 
                                                                                                                        qrd.data_type = DataTableType.FQuestQPayInfoModel;
-                                                                                                                       qrd.data = new List<FQuestQPayInfoModel> { kk };
+                                                                                                                       qrd.data = new List<FQuestQPayInfoModel> { qpayInfo };
 
                                                                                                                        // The module receives the dispatcher name, the
                                                                                                                        // module name and the payload, in this order.
