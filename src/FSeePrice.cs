@@ -118,10 +118,10 @@ namespace AdsPanel
             teWord.SelectAll();
             // Loading in Shown rather than Load lets the form appear before the stored procedure
             // runs; it runs only when no table was supplied beforehand.
-            if (ds.Tables.Count == 0) Utils();
+            if (ds.Tables.Count == 0) LoadPrices();
         }
 
-        private void _utils()
+        private void FillPrices()
         {
             SqlDataAdapter command;
             command = new SqlDataAdapter("EPPA_Sun_Employee_Tree_SeePrice", Conn);
@@ -144,9 +144,9 @@ namespace AdsPanel
             command.Dispose();
         }
 
-        private void Utils()
+        private void LoadPrices()
         {
-            ShowLoading(_utils);
+            ShowLoading(FillPrices);
             // Runs after ShowLoading returns. If the fill failed, ds has no table and the grid
             // stays empty.
             if (ds.Tables.Count > 0) gcGrid.DataSource = ds.Tables[0];
