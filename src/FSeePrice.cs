@@ -190,9 +190,9 @@ namespace AdsPanel
 
         private void teWord_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Codes 48–57 are the top-row digit keys D0–D9; the typed character is replaced with
-            // that digit whatever the keyboard layout produces.
-            if ((int)_keys >= 48 && (int)_keys <= 57)
+            // For the top-row digit keys D0–D9 the typed character is replaced with that digit
+            // whatever the keyboard layout produces.
+            if (_keys >= Keys.D0 && _keys <= Keys.D9)
                 switch (_keys)
                 {
                     case Keys.D0: e.KeyChar = '0'; break;
