@@ -245,22 +245,22 @@ namespace AdsPanel
 			ShowLoading(delegate
 			{
 				DataRow log = ds.Tables[TableName].Rows[0];
-				c7_input input = new c7_input();
+				DataBalanceRequest input = new DataBalanceRequest();
 				input.balance_date = Convert.ToDateTime(log["date"]).ToString("yyyy-MM-dd");
 				input.idempotency_key = log["key"].ToString();
-				input.rows = JsonConvert.DeserializeObject<List<c7_input_rows>>(JsonConvert.SerializeObject(ds.Tables[TableName]));
+				input.rows = JsonConvert.DeserializeObject<List<DataBalanceRow>>(JsonConvert.SerializeObject(ds.Tables[TableName]));
 				res = SendData_ForEMYaam(input);
 				if (!res.is_succeeded) return;
 
 				// The send is kept in its log row: when, and how many rows the service took.
 				DBRes.AddParam(new SqlParameter("@RowID", SqlDbType.Int)).Value = log["RowID"];
-				DBRes.AddParam(new SqlParameter("@SuccededRowCount", SqlDbType.Int)).Value = ((c7_output)res.data).data.row_total;
+				DBRes.AddParam(new SqlParameter("@SuccededRowCount", SqlDbType.Int)).Value = ((DataBalanceResponse)res.data).data.row_total;
 				DBRes.Fill(ds, "UPDATE EMYaam_send_log SET SendDate = GETDATE(), SuccededRowCount = @SuccededRowCount WHERE RowID = @RowID", "Sent", CommandType.Text, true, _conn, null);
 			});
 			return res;
 		}
 
-		static Common_Output SendData_ForEMYaam(c7_input input)
+		static Common_Output SendData_ForEMYaam(DataBalanceRequest input)
 		{
 			Common_Output res = new Common_Output();
 			res.is_succeeded = true;
@@ -324,7 +324,7 @@ namespace AdsPanel
 			{
 				// The body is parsed only after a success status. A parse failure also counts as a
 				// failed send.
-				res.data = JsonConvert.DeserializeObject<c7_output>(Output_HttpData);
+				res.data = JsonConvert.DeserializeObject<DataBalanceResponse>(Output_HttpData);
 			}
 			catch (Exception ex)
 			{
@@ -903,14 +903,14 @@ namespace AdsPanel
 		/// These property names are the JSON field names of the request, so renaming one changes
 		/// what the service receives.
 		/// </summary>
-		public class c7_input
+		public class DataBalanceRequest
 		{
 			public string balance_date { get; set; }
 			public string idempotency_key { get; set; }
-			public List<c7_input_rows> rows { get; set; }
+			public List<DataBalanceRow> rows { get; set; }
 		}
 
-		public class c7_input_rows
+		public class DataBalanceRow
 		{
 			public string org_reg_no { get; set; }
 			public string org_type { get; set; }
@@ -931,14 +931,14 @@ namespace AdsPanel
 		/// The service response. It is filled only when the status is a success and the body
 		/// parses.
 		/// </summary>
-		public class c7_output
+		public class DataBalanceResponse
 		{
 			public bool success { get; set; }
 			public string message { get; set; }
-			public c7_output_data data { get; set; }
+			public DataBalanceResult data { get; set; }
 		}
 
-		public class c7_output_data
+		public class DataBalanceResult
 		{
 			public int id { get; set; }
 			public string status { get; set; }
