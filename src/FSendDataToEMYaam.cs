@@ -107,7 +107,7 @@ namespace AdsPanel
 			}
 		}
 
-		private void _Load(object sender, EventArgs e)
+		private void FSendDataToEMYaam_Load(object sender, EventArgs e)
 		{
 			gridView.KeyDown += new System.Windows.Forms.KeyEventHandler(this.gridView_KeyDown);
 			gridView.RowCellStyle += new RowCellStyleEventHandler(view_RowCellStyle);
@@ -125,7 +125,7 @@ namespace AdsPanel
 			deDate1.EditValue = DateTime.Now;
 		}
 
-		private void _Shown(object sender, EventArgs e)
+		private void FSendDataToEMYaam_Shown(object sender, EventArgs e)
 		{
 			DBRes.Fill(dsMain, "select top 1 * from SalePanelSetups", "SalePanelSetups");
 			// Rows[0] requires at least one row in SalePanelSetups. If the value is NULL, the
@@ -165,7 +165,7 @@ namespace AdsPanel
 			gridControl.DataSource = dsMain.Tables[MainTableName];
 		}
 
-		private void DoFinishFillData(object sender, EventArgs e)
+		private void simpleButtonReport_Click(object sender, EventArgs e)
 		{
 			// Reset so that a row handle from an earlier run is never refocused. Refocusing
 			// happens only when the value is above -1.
@@ -369,7 +369,7 @@ namespace AdsPanel
 			buttonAnSend_Click(null, null);
 		}
 
-		private void simpleButton1_Click(object sender, EventArgs e)
+		private void checkEdit1_CheckedChanged(object sender, EventArgs e)
 		{
 			// Skips the write while the form is still loading.
 			if (isLoading) return;
@@ -391,10 +391,10 @@ namespace AdsPanel
         {
 			if (!PluginInterface._static._MouseCheck(e, gridView)) return;
 
-			simpleButton3_Click(null, null);
+			simpleButton1_Click(null, null);
 		}
 
-		private void simpleButton3_Click(object sender, EventArgs e)
+		private void simpleButton1_Click(object sender, EventArgs e)
 		{
 			int ID = -1;
 			try
@@ -429,7 +429,7 @@ namespace AdsPanel
 
 		private void cMenuDetailView_Click(object sender, EventArgs e)
 		{
-			simpleButton3_Click(null, null);
+			simpleButton1_Click(null, null);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -550,7 +550,7 @@ namespace AdsPanel
             this.checkEdit1.Properties.Caption = "Яам руу жагсаалт илгээхдээ ЭМД-ээс Яам руу 2024-06-05-аас эхнээс шалгаж илгээх";
             this.checkEdit1.Size = new System.Drawing.Size(234, 52);
             this.checkEdit1.TabIndex = 63;
-            this.checkEdit1.CheckedChanged += new System.EventHandler(this.simpleButton1_Click);
+            this.checkEdit1.CheckedChanged += new System.EventHandler(this.checkEdit1_CheckedChanged);
             // 
             // deDate
             // 
@@ -581,7 +581,7 @@ namespace AdsPanel
             this.simpleButtonReport.Size = new System.Drawing.Size(234, 59);
             this.simpleButtonReport.TabIndex = 8;
             this.simpleButtonReport.Text = "Шүүлт хэсэг дэх нөхцөл дээр тулгуурлан жагсаалт хүснэгт дээр харагдана.";
-            this.simpleButtonReport.Click += new System.EventHandler(this.DoFinishFillData);
+            this.simpleButtonReport.Click += new System.EventHandler(this.simpleButtonReport_Click);
             // 
             // simpleButton2
             // 
@@ -835,7 +835,7 @@ namespace AdsPanel
             this.simpleButton1.Size = new System.Drawing.Size(255, 23);
             this.simpleButton1.TabIndex = 65;
             this.simpleButton1.Text = "Дэлгэрэнгүй харах...";
-            this.simpleButton1.Click += new System.EventHandler(this.simpleButton3_Click);
+            this.simpleButton1.Click += new System.EventHandler(this.simpleButton1_Click);
             // 
             // FSendDataToEMYaam
             // 
@@ -849,8 +849,8 @@ namespace AdsPanel
             this.Name = "FSendDataToEMYaam";
             this.ShowIcon = false;
             this.Text = "Яам, ЭМД-ын амьд эм солилцох хоцорсон сургуулилт (hfa sdtsolilt)";
-            this.Load += new System.EventHandler(this._Load);
-            this.Shown += new System.EventHandler(this._Shown);
+            this.Load += new System.EventHandler(this.FSendDataToEMYaam_Load);
+            this.Shown += new System.EventHandler(this.FSendDataToEMYaam_Shown);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.panelSearchBox.ResumeLayout(false);
