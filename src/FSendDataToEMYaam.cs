@@ -48,7 +48,7 @@ namespace AdsPanel
 		/// Builds clipboard text from the selected cells: tabs between cells and CRLF between rows.
 		/// Example: two rows with cells a, b and c, d give "a\tb\r\nc\td".
 		/// </summary>
-		private string CheckCellValues(GridView view)
+		private string GetSelectedCellsText(GridView view)
 		{
 			string col_sep = "	";
 			string row_sep = "\r\n";
@@ -100,7 +100,7 @@ namespace AdsPanel
 					// copy.
 					if (!view.IsEditing)
 					{
-						Clipboard.SetDataObject(this.CheckCellValues(view));
+						Clipboard.SetDataObject(this.GetSelectedCellsText(view));
 						e.Handled = true;
 					}
 				}
@@ -191,12 +191,12 @@ namespace AdsPanel
 			}
 		}
 
-		public static bool LoadDataAndCreateLog(DateTime _ddd, SqlConnection _conn)
+		public static bool LoadDataAndCreateLog(DateTime date, SqlConnection _conn)
 		{
 			DataSet ds = new DataSet();
 			string TableName = "TableName";
 			DBRes.AddParam(new SqlParameter("@partner_id", SqlDbType.Int)).Value = PartnerID;
-			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = _ddd;
+			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = date;
 
 			if (!DBRes.Fill(ds, "usp_s01_load_data_EMYaam", TableName, CommandType.StoredProcedure, false, _conn, null)) return false;
 			
@@ -207,7 +207,7 @@ namespace AdsPanel
 			return !HasError;
 		}
 
-		public static Common_Output SendChosenLogData(int log_id, DateTime _ddd, SqlConnection _conn)
+		public static Common_Output SendChosenLogData(int log_id, DateTime date, SqlConnection _conn)
 		{
 			DataSet ds = new DataSet();
 			string TableName = "TableName";
@@ -226,7 +226,7 @@ namespace AdsPanel
 			{
 				DBRes.AddParam(new SqlParameter("@log_id", SqlDbType.Int)).Value = DBNull.Value;
 			}
-			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = _ddd;
+			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = date;
 			if (!DBRes.Fill(ds, "usp_s07_load_send_data_log_EMYaam", TableName))
 			{
 				res.is_succeeded = false;
