@@ -98,7 +98,7 @@ namespace AdsPanel
         #endregion
 
         #region CRITERIA
-        private void simpleButton_Search_Click(object sender, EventArgs e)
+        private void simpleButton_Apply_Click(object sender, EventArgs e)
         {
             // At least one answer is required before anything is sent.
             if (checkEdit_Choice_1.Checked == false && checkEdit_Choice_2.Checked == false && checkEdit_Choice_3.Checked == false && checkEdit_Choice_4.Checked == false && checkEdit_Choice_5.Checked == false && checkEdit_Choice_6.Checked == false)
@@ -298,7 +298,7 @@ namespace AdsPanel
             this.simpleButton_Apply.Size = new System.Drawing.Size(153, 23);
             this.simpleButton_Apply.TabIndex = 0;
             this.simpleButton_Apply.Text = global::AdsPanel.Resources.Messages.sys_msg_1283;
-            this.simpleButton_Apply.Click += new System.EventHandler(this.simpleButton_Search_Click);
+            this.simpleButton_Apply.Click += new System.EventHandler(this.simpleButton_Apply_Click);
             // 
             // labelControl_Title
             // 
