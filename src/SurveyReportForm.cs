@@ -29,7 +29,7 @@ namespace AdsPanel
         /// thread (a throw's in RunWorkerCompleted) and read in RunWorkerCompleted, so nothing
         /// else should touch it while the worker runs.
         /// </summary>
-        string sup_opt_txt = string.Empty;
+        string error_text = string.Empty;
         #endregion
 
         #region BASIC
@@ -165,7 +165,7 @@ namespace AdsPanel
 
                 if (result.msg != string.Empty)
                 {
-                    sup_opt_txt = result.msg;
+                    error_text = result.msg;
                 }
                 else
                 {
@@ -187,7 +187,7 @@ namespace AdsPanel
             if (e.Error != null)
             {
                 working_error = true;
-                sup_opt_txt = e.Error.Message;
+                error_text = e.Error.Message;
             }
 
             if (working_error == true)
@@ -196,8 +196,8 @@ namespace AdsPanel
                 simpleButton_Apply.Enabled = true;
                 simpleButton_Apply.Text = global::AdsPanel.Resources.Messages.sys_msg_1283;
 
-                if(sup_opt_txt != string.Empty) {
-                    MessageBox.Show(this, sup_opt_txt);
+                if(error_text != string.Empty) {
+                    MessageBox.Show(this, error_text);
                 }
                 else
                 {
