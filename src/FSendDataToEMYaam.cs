@@ -48,7 +48,7 @@ namespace AdsPanel
 		/// Builds clipboard text from the selected cells: tabs between cells and CRLF between rows.
 		/// Example: two rows with cells a, b and c, d give "a\tb\r\nc\td".
 		/// </summary>
-		private string CheckCellValues(GridView view)
+		private string GetSelectedCellsText(GridView view)
 		{
 			string col_sep = "	";
 			string row_sep = "\r\n";
@@ -100,14 +100,14 @@ namespace AdsPanel
 					// copy.
 					if (!view.IsEditing)
 					{
-						Clipboard.SetDataObject(this.CheckCellValues(view));
+						Clipboard.SetDataObject(this.GetSelectedCellsText(view));
 						e.Handled = true;
 					}
 				}
 			}
 		}
 
-		private void _Load(object sender, EventArgs e)
+		private void FSendDataToEMYaam_Load(object sender, EventArgs e)
 		{
 			gridView.KeyDown += new System.Windows.Forms.KeyEventHandler(this.gridView_KeyDown);
 			gridView.RowCellStyle += new RowCellStyleEventHandler(view_RowCellStyle);
@@ -125,7 +125,7 @@ namespace AdsPanel
 			deDate1.EditValue = DateTime.Now;
 		}
 
-		private void _Shown(object sender, EventArgs e)
+		private void FSendDataToEMYaam_Shown(object sender, EventArgs e)
 		{
 			DBRes.Fill(dsMain, "select top 1 * from SalePanelSetups", "SalePanelSetups");
 			// Rows[0] requires at least one row in SalePanelSetups. If the value is NULL, the
@@ -165,7 +165,7 @@ namespace AdsPanel
 			gridControl.DataSource = dsMain.Tables[MainTableName];
 		}
 
-		private void DoFinishFillData(object sender, EventArgs e)
+		private void simpleButtonReport_Click(object sender, EventArgs e)
 		{
 			// Reset so that a row handle from an earlier run is never refocused. Refocusing
 			// happens only when the value is above -1.
@@ -191,12 +191,12 @@ namespace AdsPanel
 			}
 		}
 
-		public static bool LoadDataAndCreateLog(DateTime _ddd, SqlConnection _conn)
+		public static bool LoadDataAndCreateLog(DateTime date, SqlConnection _conn)
 		{
 			DataSet ds = new DataSet();
 			string TableName = "TableName";
 			DBRes.AddParam(new SqlParameter("@partner_id", SqlDbType.Int)).Value = PartnerID;
-			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = _ddd;
+			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = date;
 
 			if (!DBRes.Fill(ds, "usp_s01_load_data_EMYaam", TableName, CommandType.StoredProcedure, false, _conn, null)) return false;
 			
@@ -207,7 +207,7 @@ namespace AdsPanel
 			return !HasError;
 		}
 
-		public static Common_Output SendChosenLogData(int log_id, DateTime _ddd, SqlConnection _conn)
+		public static Common_Output SendChosenLogData(int log_id, DateTime date, SqlConnection _conn)
 		{
 			DataSet ds = new DataSet();
 			string TableName = "TableName";
@@ -226,7 +226,7 @@ namespace AdsPanel
 			{
 				DBRes.AddParam(new SqlParameter("@log_id", SqlDbType.Int)).Value = DBNull.Value;
 			}
-			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = _ddd;
+			DBRes.AddParam(new SqlParameter("@date", SqlDbType.DateTime)).Value = date;
 			if (!DBRes.Fill(ds, "usp_s07_load_send_data_log_EMYaam", TableName))
 			{
 				res.is_succeeded = false;
@@ -245,22 +245,22 @@ namespace AdsPanel
 			ShowLoading(delegate
 			{
 				DataRow log = ds.Tables[TableName].Rows[0];
-				c7_input input = new c7_input();
+				DataBalanceRequest input = new DataBalanceRequest();
 				input.balance_date = Convert.ToDateTime(log["date"]).ToString("yyyy-MM-dd");
 				input.idempotency_key = log["key"].ToString();
-				input.rows = JsonConvert.DeserializeObject<List<c7_input_rows>>(JsonConvert.SerializeObject(ds.Tables[TableName]));
+				input.rows = JsonConvert.DeserializeObject<List<DataBalanceRow>>(JsonConvert.SerializeObject(ds.Tables[TableName]));
 				res = SendData_ForEMYaam(input);
 				if (!res.is_succeeded) return;
 
 				// The send is kept in its log row: when, and how many rows the service took.
 				DBRes.AddParam(new SqlParameter("@RowID", SqlDbType.Int)).Value = log["RowID"];
-				DBRes.AddParam(new SqlParameter("@SuccededRowCount", SqlDbType.Int)).Value = ((c7_output)res.data).data.row_total;
+				DBRes.AddParam(new SqlParameter("@SuccededRowCount", SqlDbType.Int)).Value = ((DataBalanceResponse)res.data).data.row_total;
 				DBRes.Fill(ds, "UPDATE EMYaam_send_log SET SendDate = GETDATE(), SuccededRowCount = @SuccededRowCount WHERE RowID = @RowID", "Sent", CommandType.Text, true, _conn, null);
 			});
 			return res;
 		}
 
-		static Common_Output SendData_ForEMYaam(c7_input input)
+		static Common_Output SendData_ForEMYaam(DataBalanceRequest input)
 		{
 			Common_Output res = new Common_Output();
 			res.is_succeeded = true;
@@ -324,7 +324,7 @@ namespace AdsPanel
 			{
 				// The body is parsed only after a success status. A parse failure also counts as a
 				// failed send.
-				res.data = JsonConvert.DeserializeObject<c7_output>(Output_HttpData);
+				res.data = JsonConvert.DeserializeObject<DataBalanceResponse>(Output_HttpData);
 			}
 			catch (Exception ex)
 			{
@@ -369,7 +369,7 @@ namespace AdsPanel
 			buttonAnSend_Click(null, null);
 		}
 
-		private void simpleButton1_Click(object sender, EventArgs e)
+		private void checkEdit1_CheckedChanged(object sender, EventArgs e)
 		{
 			// Skips the write while the form is still loading.
 			if (isLoading) return;
@@ -391,10 +391,10 @@ namespace AdsPanel
         {
 			if (!PluginInterface._static._MouseCheck(e, gridView)) return;
 
-			simpleButton3_Click(null, null);
+			simpleButton1_Click(null, null);
 		}
 
-		private void simpleButton3_Click(object sender, EventArgs e)
+		private void simpleButton1_Click(object sender, EventArgs e)
 		{
 			int ID = -1;
 			try
@@ -429,7 +429,7 @@ namespace AdsPanel
 
 		private void cMenuDetailView_Click(object sender, EventArgs e)
 		{
-			simpleButton3_Click(null, null);
+			simpleButton1_Click(null, null);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -550,7 +550,7 @@ namespace AdsPanel
             this.checkEdit1.Properties.Caption = "Яам руу жагсаалт илгээхдээ ЭМД-ээс Яам руу 2024-06-05-аас эхнээс шалгаж илгээх";
             this.checkEdit1.Size = new System.Drawing.Size(234, 52);
             this.checkEdit1.TabIndex = 63;
-            this.checkEdit1.CheckedChanged += new System.EventHandler(this.simpleButton1_Click);
+            this.checkEdit1.CheckedChanged += new System.EventHandler(this.checkEdit1_CheckedChanged);
             // 
             // deDate
             // 
@@ -581,7 +581,7 @@ namespace AdsPanel
             this.simpleButtonReport.Size = new System.Drawing.Size(234, 59);
             this.simpleButtonReport.TabIndex = 8;
             this.simpleButtonReport.Text = "Шүүлт хэсэг дэх нөхцөл дээр тулгуурлан жагсаалт хүснэгт дээр харагдана.";
-            this.simpleButtonReport.Click += new System.EventHandler(this.DoFinishFillData);
+            this.simpleButtonReport.Click += new System.EventHandler(this.simpleButtonReport_Click);
             // 
             // simpleButton2
             // 
@@ -835,7 +835,7 @@ namespace AdsPanel
             this.simpleButton1.Size = new System.Drawing.Size(255, 23);
             this.simpleButton1.TabIndex = 65;
             this.simpleButton1.Text = "Дэлгэрэнгүй харах...";
-            this.simpleButton1.Click += new System.EventHandler(this.simpleButton3_Click);
+            this.simpleButton1.Click += new System.EventHandler(this.simpleButton1_Click);
             // 
             // FSendDataToEMYaam
             // 
@@ -849,8 +849,8 @@ namespace AdsPanel
             this.Name = "FSendDataToEMYaam";
             this.ShowIcon = false;
             this.Text = "Яам, ЭМД-ын амьд эм солилцох хоцорсон сургуулилт (hfa sdtsolilt)";
-            this.Load += new System.EventHandler(this._Load);
-            this.Shown += new System.EventHandler(this._Shown);
+            this.Load += new System.EventHandler(this.FSendDataToEMYaam_Load);
+            this.Shown += new System.EventHandler(this.FSendDataToEMYaam_Shown);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
             this.panelSearchBox.ResumeLayout(false);
@@ -903,14 +903,14 @@ namespace AdsPanel
 		/// These property names are the JSON field names of the request, so renaming one changes
 		/// what the service receives.
 		/// </summary>
-		public class c7_input
+		public class DataBalanceRequest
 		{
 			public string balance_date { get; set; }
 			public string idempotency_key { get; set; }
-			public List<c7_input_rows> rows { get; set; }
+			public List<DataBalanceRow> rows { get; set; }
 		}
 
-		public class c7_input_rows
+		public class DataBalanceRow
 		{
 			public string org_reg_no { get; set; }
 			public string org_type { get; set; }
@@ -931,14 +931,14 @@ namespace AdsPanel
 		/// The service response. It is filled only when the status is a success and the body
 		/// parses.
 		/// </summary>
-		public class c7_output
+		public class DataBalanceResponse
 		{
 			public bool success { get; set; }
 			public string message { get; set; }
-			public c7_output_data data { get; set; }
+			public DataBalanceResult data { get; set; }
 		}
 
-		public class c7_output_data
+		public class DataBalanceResult
 		{
 			public int id { get; set; }
 			public string status { get; set; }

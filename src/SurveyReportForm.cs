@@ -29,7 +29,7 @@ namespace AdsPanel
         /// thread (a throw's in RunWorkerCompleted) and read in RunWorkerCompleted, so nothing
         /// else should touch it while the worker runs.
         /// </summary>
-        string sup_opt_txt = string.Empty;
+        string error_text = string.Empty;
         #endregion
 
         #region BASIC
@@ -98,7 +98,7 @@ namespace AdsPanel
         #endregion
 
         #region CRITERIA
-        private void simpleButton_Search_Click(object sender, EventArgs e)
+        private void simpleButton_Apply_Click(object sender, EventArgs e)
         {
             // At least one answer is required before anything is sent.
             if (checkEdit_Choice_1.Checked == false && checkEdit_Choice_2.Checked == false && checkEdit_Choice_3.Checked == false && checkEdit_Choice_4.Checked == false && checkEdit_Choice_5.Checked == false && checkEdit_Choice_6.Checked == false)
@@ -165,7 +165,7 @@ namespace AdsPanel
 
                 if (result.msg != string.Empty)
                 {
-                    sup_opt_txt = result.msg;
+                    error_text = result.msg;
                 }
                 else
                 {
@@ -187,7 +187,7 @@ namespace AdsPanel
             if (e.Error != null)
             {
                 working_error = true;
-                sup_opt_txt = e.Error.Message;
+                error_text = e.Error.Message;
             }
 
             if (working_error == true)
@@ -196,8 +196,8 @@ namespace AdsPanel
                 simpleButton_Apply.Enabled = true;
                 simpleButton_Apply.Text = global::AdsPanel.Resources.Messages.sys_msg_1283;
 
-                if(sup_opt_txt != string.Empty) {
-                    MessageBox.Show(this, sup_opt_txt);
+                if(error_text != string.Empty) {
+                    MessageBox.Show(this, error_text);
                 }
                 else
                 {
@@ -298,7 +298,7 @@ namespace AdsPanel
             this.simpleButton_Apply.Size = new System.Drawing.Size(153, 23);
             this.simpleButton_Apply.TabIndex = 0;
             this.simpleButton_Apply.Text = global::AdsPanel.Resources.Messages.sys_msg_1283;
-            this.simpleButton_Apply.Click += new System.EventHandler(this.simpleButton_Search_Click);
+            this.simpleButton_Apply.Click += new System.EventHandler(this.simpleButton_Apply_Click);
             // 
             // labelControl_Title
             // 
