@@ -150,7 +150,7 @@ namespace AdsPanel
             // saveWorker
             // 
             this.saveWorker.WorkerSupportsCancellation = true;
-            this.saveWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CountDevicesWithoutBackup);
+            this.saveWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.CheckLicense);
             // 
             // mainBackWorker
             // 

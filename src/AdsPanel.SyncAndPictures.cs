@@ -268,7 +268,7 @@ namespace AdsPanel
         /// Counts devices not yet involved for this company, database and server, and logs the
         /// count either way. Only a positive count gets a click action.
         /// </summary>
-        private void CountDevicesWithoutBackup(object sender, DoWorkEventArgs e)
+        private void CheckLicense(object sender, DoWorkEventArgs e)
         {
             int out_val = 0;
 

@@ -54,7 +54,7 @@ namespace AdsPanel.Tests
         }
 
         [Fact]
-        public void CountDevicesWithoutBackupLogsTheCountOfTheCompanysUninvolvedDevicesOnTheCentralDatabase()
+        public void CheckLicenseLogsTheCountOfTheCompanysUninvolvedDevicesOnTheCentralDatabase()
         {
             string saveUrl = FormPlugin.WebApiUrl;
             object saveRegno = FormPlugin.com_regno, saveServer = FormPlugin.com_server;
@@ -73,11 +73,11 @@ namespace AdsPanel.Tests
                 // The device name is the local database's name (the connection is not opened).
                 FormPlugin.DBRes.conn = new SqlConnection("Data Source=127.0.0.1,1;Initial Catalog=shop_db;User ID=x;Password=x");
 
-                List<string> log = Run("CountDevicesWithoutBackup");
+                List<string> log = Run("CheckLicense");
                 Assert.Contains("Dual|Green|Нөөц холболт хийгээгүй, тусламж түр зогсоосон төхөөрөмж байна: 2", log);
 
                 FormPlugin.com_server = "srv2";
-                log = Run("CountDevicesWithoutBackup");
+                log = Run("CheckLicense");
                 Assert.Contains("Dual|Black|Нөөц холболт хийгээгүй, тусламж түр зогсоосон төхөөрөмж байна: 0", log);
             }
             finally

@@ -27,7 +27,7 @@ CREATE TABLE Dravonix_Partner (
     login_back_date datetime NULL
 )
 GO
--- Devices of a company (CountDevicesWithoutBackup counts those not yet involved).
+-- Devices of a company (CheckLicense counts those not yet involved).
 CREATE TABLE Dravonix_Devices (
     ID int IDENTITY(1,1) PRIMARY KEY,
     com_regno nvarchar(50) NULL,
