@@ -663,7 +663,7 @@ and (ii.Instructed=0 or ii.Instructed is null) and pp.ReceiptCode is not null an
         /// </summary>
         private void LoadAdItems(object sender, DoWorkEventArgs e)
         {
-            isOfferBusy = true;
+            isAdItemsStarted = true;
             DataRow dr;
             DataSet ds = new DataSet();
             PluginInterface.FormPlugin form_plugin;

@@ -317,9 +317,9 @@ namespace AdsPanel
         {
             // The flag is never cleared here, so this folder cleanup runs on the first tick only.
             // The first file that cannot be deleted stops the loop, and the rest stay.
-            if (!isLoadingReclams)
+            if (!isFolderCleanupDone)
             {
-                isLoadingReclams = true;
+                isFolderCleanupDone = true;
                 // A folder that does not exist has nothing to delete (GetFiles would throw on this timer tick).
                 if (Directory.Exists(Application.StartupPath + StringLookup.bp(-1312294431)))
                 foreach (string file in Directory.GetFiles(Application.StartupPath + StringLookup.bp(-1312294431), StringLookup.bp(-1312294439), SearchOption.TopDirectoryOnly))
@@ -336,9 +336,9 @@ namespace AdsPanel
                 }
             }
 
-            if (is_start_finished && !isSupplierLoaded && FormPlugin.DefaultSettings.is_log_user_action)
+            if (is_start_finished && !isSessionIdQueued && FormPlugin.DefaultSettings.is_log_user_action)
             {
-                isSupplierLoaded = true;
+                isSessionIdQueued = true;
                 if (sessionIdWorker == null)
                 {
                     sessionIdWorker = new BackgroundWorker();
@@ -352,13 +352,13 @@ namespace AdsPanel
 
             if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && !is_AMAR_zahialga_opened && emiinsanBoxState == StringLookup.bp(-1312299327) && !Is_In_Offline_Mode && is_start_finished && IsAnnouncementLoaded())
             {
-                lastSupplierIndex++;
+                amarTablesTicks++;
                 // The counter reads 0 after the increment only when it started at -1, which forces
-                // an immediate run. Otherwise the job runs every refreshDelay ticks. This worker
+                // an immediate run. Otherwise the job runs every amarTablesDelay ticks. This worker
                 // is started directly, outside the queue.
-                if (lastSupplierIndex == 0 || refreshDelay <= lastSupplierIndex)
+                if (amarTablesTicks == 0 || amarTablesDelay <= amarTablesTicks)
                 {
-                    lastSupplierIndex = 0;
+                    amarTablesTicks = 0;
                     if (amarTablesWorker == null)
                     {
                         amarTablesWorker = new BackgroundWorker();
@@ -369,9 +369,9 @@ namespace AdsPanel
                 }
             }
 
-            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && !isBannerEnabled && !isBannerBusy)
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && !isAnnouncementDone && !isAnnouncementQueued)
             {
-                isBannerBusy = true;
+                isAnnouncementQueued = true;
                 if (announcementImageWorker == null)
                 {
                     announcementImageWorker = new BackgroundWorker();
@@ -384,7 +384,7 @@ namespace AdsPanel
                 }
             }
 
-            if (!Is_In_Offline_Mode && isBannerBusy && is_start_finished && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && IsAnnouncementLoaded() && !isAnnouncementShown && !isBannerEnabled)
+            if (!Is_In_Offline_Mode && isAnnouncementQueued && is_start_finished && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > -1 && IsAnnouncementLoaded() && !isAnnouncementShown && !isAnnouncementDone)
             {
                 ShowStartupAnnouncement();
             }
@@ -404,16 +404,16 @@ namespace AdsPanel
             // download or decode is in flight.
             if (emiinsanBoxState != StringLookup.bp(-1312296620) && !bw_ReclamPic.IsBusy)
             {
-                selectedAdIndex++;
-                if (selectedAdIndex >= maxAdCount && FormPlugin.orion_token != string.Empty)
+                reclamTicks++;
+                if (reclamTicks >= reclamDelay && FormPlugin.orion_token != string.Empty)
                 {
-                    selectedAdIndex = 0;
-                    // On the first cycle that reaches maxAdCount, the picture list is fetched and
+                    reclamTicks = 0;
+                    // On the first cycle that reaches reclamDelay, the picture list is fetched and
                     // AdvanceReclamPicture shows the first picture. After that, each cycle just
                     // steps the index. With 5 rows, index 4 steps to 5 and wraps to 0.
-                    if (!isLoadingOffers)
+                    if (!isReclamListRequested)
                     {
-                        isLoadingOffers = true;
+                        isReclamListRequested = true;
                         if (photoWorker == null)
                         {
                             photoWorker = new BackgroundWorker();
@@ -434,14 +434,14 @@ namespace AdsPanel
                 }
             }
 
-            if (!isReclamShown && !Is_In_Offline_Mode && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.is_enable_VAT && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished)
+            if (!isVatResendQueued && !Is_In_Offline_Mode && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.is_enable_VAT && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished)
             {
                 vatResendTicks++;
-                // Fires once after vatResendDelay qualifying ticks. isReclamShown keeps it from
+                // Fires once after vatResendDelay qualifying ticks. isVatResendQueued keeps it from
                 // firing again.
                 if (vatResendTicks >= vatResendDelay && !vatResendWorker.IsBusy)
                 {
-                    isReclamShown = true;
+                    isVatResendQueued = true;
                     if (!IsWorkerTracked(vatResendWorker))
                     {
                         adList.Add(new QueuedWorker(vatResendWorker));
@@ -449,7 +449,7 @@ namespace AdsPanel
                 }
             }
 
-            if (!isBusy && !Is_In_Offline_Mode)
+            if (!isEmdConstsRun && !Is_In_Offline_Mode)
             {
                 emdConstsTicks++;
                 if (emdConstsTicks >= emdConstsDelay && !emdConstsWorker.IsBusy && !IsWorkerTracked(emdConstsWorker))
@@ -486,24 +486,24 @@ namespace AdsPanel
                 }
             }
 
-            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isOfferBusy && !adItemsWorker.IsBusy && !IsWorkerTracked(adItemsWorker))
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isAdItemsStarted && !adItemsWorker.IsBusy && !IsWorkerTracked(adItemsWorker))
             {
                 adList.Add(new QueuedWorker(adItemsWorker));
             }
 
             if (!Is_In_Offline_Mode && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.orion_token != string.Empty)
             {
-                // frameCount == 0 lets the first qualifying tick enqueue right away. After that,
-                // the job is enqueued every refreshInterval ticks.
-                if (frameCount == 0 || frameCount >= refreshInterval)
+                // homeMessageTicks == 0 lets the first qualifying tick enqueue right away. After that,
+                // the job is enqueued every homeMessageDelay ticks.
+                if (homeMessageTicks == 0 || homeMessageTicks >= homeMessageDelay)
                 {
-                    frameCount = 0;
+                    homeMessageTicks = 0;
                     if (!homeMessageWorker.IsBusy && !IsWorkerTracked(homeMessageWorker))
                     {
                         adList.Add(new QueuedWorker(homeMessageWorker));
                     }
                 }
-                frameCount++;
+                homeMessageTicks++;
             }
 
             if (!Is_In_Offline_Mode && !is_Img_LoginBack_Loaded && FormPlugin.DefaultSettings.suulgats_id > -1 && FormPlugin.orion_token != string.Empty && is_start_finished)
@@ -525,12 +525,12 @@ namespace AdsPanel
                 }
             }
 
-            if (!Is_In_Offline_Mode && !isSupplierBusy && FormPlugin.orion_token != string.Empty)
+            if (!Is_In_Offline_Mode && !isBankAccountsQueued && FormPlugin.orion_token != string.Empty)
             {
-                hoverIndex++;
-                // Enqueues once the counter passes maxLoadAttempts. isSupplierBusy then blocks any
+                bankAccountsTicks++;
+                // Enqueues once the counter passes bankAccountsDelay. isBankAccountsQueued then blocks any
                 // further enqueue.
-                if (maxLoadAttempts < hoverIndex)
+                if (bankAccountsDelay < bankAccountsTicks)
                 {
                     if (bankAccountsWorker == null)
                     {
@@ -539,15 +539,15 @@ namespace AdsPanel
                     }
                     if (!IsWorkerTracked(bankAccountsWorker) && !bankAccountsWorker.IsBusy)
                     {
-                        isSupplierBusy = true;
+                        isBankAccountsQueued = true;
                         adList.Add(new QueuedWorker(bankAccountsWorker));
                     }
                 }
             }
 
-            if (is_start_finished && isBannerEnabled && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && !isSuppInfoLoaded)
+            if (is_start_finished && isAnnouncementDone && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && !isMerchantTinQueued)
             {
-                isSuppInfoLoaded = true;
+                isMerchantTinQueued = true;
                 merchantTinWorker.DoWork += new DoWorkEventHandler(SyncMerchantTin);
                 merchantTinWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnTinSyncCompleted);
                 if (!IsWorkerTracked(merchantTinWorker))
@@ -556,9 +556,9 @@ namespace AdsPanel
                 }
             }
 
-            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && !isSuppInfoBusy)
+            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && !isExchangeUrlChecked)
             {
-                isSuppInfoBusy = true;
+                isExchangeUrlChecked = true;
                 if (IsSyncStillFresh())
                 {
                     exchangeUrlWorker.DoWork += new DoWorkEventHandler(EnsureExchangeUrl);
@@ -570,9 +570,9 @@ namespace AdsPanel
                 }
             }
 
-            if (is_start_finished && !isDirectOrderBusy && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2)
+            if (is_start_finished && !isExchangeUrlModeQueued && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2)
             {
-                isDirectOrderBusy = true;
+                isExchangeUrlModeQueued = true;
                 if (exchangeUrlModeWorker == null)
                 {
                     exchangeUrlModeWorker = new BackgroundWorker();
@@ -584,7 +584,7 @@ namespace AdsPanel
                 }
             }
 
-            if (emiinsanBoxState != StringLookup.bp(-1312296620) && is_start_finished && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isProductBusy && dt_AMAR_Reclams_Huge != null && dt_AMAR_Reclams_Huge.Rows.Count > 0)
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && is_start_finished && !Is_In_Offline_Mode && FormPlugin.orion_token != string.Empty && !isReclamImagesQueued && dt_AMAR_Reclams_Huge != null && dt_AMAR_Reclams_Huge.Rows.Count > 0)
             {
                 if (reclamImagesWorker == null)
                 {
@@ -593,14 +593,14 @@ namespace AdsPanel
                 }
                 if (!IsWorkerTracked(reclamImagesWorker) && !reclamImagesWorker.IsBusy)
                 {
-                    isProductBusy = true;
+                    isReclamImagesQueued = true;
                     adList.Add(new QueuedWorker(reclamImagesWorker));
                 }
             }
 
-            if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isReclamHugeLoaded)
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isJorSentQueued)
             {
-                isReclamHugeLoaded = true;
+                isJorSentQueued = true;
                 jorSentWorker = new BackgroundWorker();
                 jorSentWorker.DoWork += new DoWorkEventHandler(SyncJorSentStatuses);
                 if (!IsWorkerTracked(jorSentWorker))
@@ -615,9 +615,9 @@ namespace AdsPanel
                 writeLog(StringLookup.bp(-1312294598), FormPlugin.HomeMessageType.Warning, Color.Red, false, true, false, null, string.Empty, null);
             }
 
-            if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isPhotoListBusy)
+            if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isOfferCheckQueued)
             {
-                isPhotoListBusy = true;
+                isOfferCheckQueued = true;
                 if (offerCheckWorker == null)
                 {
                     offerCheckWorker = new BackgroundWorker();
@@ -630,9 +630,9 @@ namespace AdsPanel
                 }
             }
 
-            if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isStatusBusy && is_AMAR_offer_module_opened_first_time && isPhotoListBusy)
+            if (emiinsanBoxState == StringLookup.bp(-1312299327) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && is_start_finished && !isOfferTablesQueued && is_AMAR_offer_module_opened_first_time && isOfferCheckQueued)
             {
-                isStatusBusy = true;
+                isOfferTablesQueued = true;
                 if (offerTablesWorker == null)
                 {
                     offerTablesWorker = new BackgroundWorker();
@@ -645,9 +645,9 @@ namespace AdsPanel
                 }
             }
 
-            if (FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && is_start_finished && !isStartupBusy)
+            if (FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.suulgats_id > 0 && is_start_finished && !isSuulgatsSettingsQueued)
             {
-                isStartupBusy = true;
+                isSuulgatsSettingsQueued = true;
                 suulgatsSettingsWorker = new BackgroundWorker();
                 suulgatsSettingsWorker.DoWork += new DoWorkEventHandler(SaveSuulgatsSettings);
                 if (!IsWorkerTracked(suulgatsSettingsWorker))
@@ -656,9 +656,9 @@ namespace AdsPanel
                 }
             }
 
-            if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isCategoryBusy)
+            if (emiinsanBoxState != StringLookup.bp(-1312296620) && FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.DefaultSettings.nd_username != string.Empty && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && HasValidPosapiRegno() && HasValidComRegno() && is_start_finished && !isInsuranceStatusQueued)
             {
-                isCategoryBusy = true;
+                isInsuranceStatusQueued = true;
                 insuranceStatusWorker = new BackgroundWorker();
                 insuranceStatusWorker.DoWork += new DoWorkEventHandler(SyncInsuranceStatuses);
                 insuranceStatusWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnInsuranceSyncCompleted);
@@ -668,9 +668,9 @@ namespace AdsPanel
                 }
             }
 
-            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && is_start_finished && !isCustomMsgShown)
+            if (FormPlugin.DefaultSettings.active_warehouse_id > 0 && FormPlugin.orion_token != string.Empty && FormPlugin.DefaultSettings.posapi_Version == FormPlugin.DefaultSettings.POSAPI_VERSION.V2 && FormPlugin.DefaultSettings.is_enable_VAT && is_start_finished && !isUserActionsQueued)
             {
-                isCustomMsgShown = true;
+                isUserActionsQueued = true;
                 userActionsWorker = new BackgroundWorker();
                 userActionsWorker.DoWork += new DoWorkEventHandler(LogUserActionsIfDue);
                 userActionsWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnLogWorkerCompleted);

@@ -177,8 +177,8 @@ namespace AdsPanel
 
         private void RunSqlCommand(object sender, DoWorkEventArgs e)
         {
-            // isBusy is set here and is not cleared by this method.
-            isBusy = true;
+            // isEmdConstsRun is set here and is not cleared by this method.
+            isEmdConstsRun = true;
             SqlConnection conn = OpenInnerDbConnection();
             // With no connection the worker ends before any command runs.
             if (conn == null) return;
@@ -308,11 +308,11 @@ namespace AdsPanel
         /// </summary>
         private bool IsAnnouncementLoaded()
         {
-            return isBannerShown;
+            return isAnnouncementReady;
         }
         private void SetAnnouncementLoaded(bool value)
         {
-            isBannerShown = value;
+            isAnnouncementReady = value;
         }
 
         /// <summary>
@@ -403,7 +403,7 @@ namespace AdsPanel
             }
         }
         /// <summary>
-        /// Success marks the announcement ready. Otherwise the banner is enabled at once, since no
+        /// Success marks the announcement ready. Otherwise the announcement is done at once, since no
         /// announcement will be shown.
         /// </summary>
         private void OnAnnouncementLoaded(object sender, RunWorkerCompletedEventArgs e)
@@ -414,7 +414,7 @@ namespace AdsPanel
             }
             else
             {
-                isBannerEnabled = true; return;
+                isAnnouncementDone = true; return;
             }
         }
 
@@ -427,11 +427,11 @@ namespace AdsPanel
             form.the_image = (Image)announcementImage.Clone();
             announcementImage.Dispose();
             announcementImage = null;
-            // Both outcomes enable the banner, so it appears after the announcement is closed
-            // either way.
+            // Both outcomes mark the announcement done, so the jobs that wait for it go on after it
+            // is closed either way.
             if (form.ShowDialog(this.ParentForm) == DialogResult.OK)
             {
-                isBannerEnabled = true;
+                isAnnouncementDone = true;
                 form.Dispose();
                 DataSet ds = new DataSet();
                 if (!FormPlugin.DBRes.Fill(ds, StringLookup.bp(-1312315606) + FormPlugin.UserID.ToString() + StringLookup.bp(-1312316245), StringLookup.bp(-1312300650)))
@@ -452,7 +452,7 @@ namespace AdsPanel
             }
             else
             {
-                isBannerEnabled = true;
+                isAnnouncementDone = true;
                 form.Dispose();
             }
         }

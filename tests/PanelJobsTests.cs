@@ -319,7 +319,7 @@ namespace AdsPanel.Tests
                 running.DoWork += (sender, e) => release.WaitOne();
                 running.RunWorkerAsync();
                 typeof(AdsPanel).GetField("amarTablesWorker", flags).SetValue(panel, running);
-                typeof(AdsPanel).GetField("isBannerShown", flags).SetValue(panel, true);
+                typeof(AdsPanel).GetField("isAnnouncementReady", flags).SetValue(panel, true);
                 typeof(AdsPanel).GetField("emiinsanBoxState", flags).SetValue(null, StringLookup.bp(-1312299327));
                 AdsPanel.is_start_finished = true;
                 FormPlugin.DefaultSettings.active_warehouse_id = 3;

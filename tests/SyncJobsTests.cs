@@ -201,7 +201,7 @@ namespace AdsPanel.Tests
             Local("INSERT INTO EMD_Consts (const_name, const_value) VALUES (N'j8', N'x')");
             using (AdsPanel panel = Run("RunSqlCommand"))
             {
-                Assert.True(Ui.Field<bool>(panel, "isBusy"));
+                Assert.True(Ui.Field<bool>(panel, "isEmdConstsRun"));
                 Assert.Equal(0, Convert.ToInt32(Local("SELECT COUNT(*) FROM EMD_Consts")));
             }
         }

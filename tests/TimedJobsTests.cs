@@ -114,7 +114,7 @@ namespace AdsPanel.Tests
             if (job == "LoadAnnouncementImage")
             {
                 Run("OnAnnouncementLoaded", new RunWorkerCompletedEventArgs(null, null, false));
-                Assert.True(Ui.Field<bool>(panel, "isBannerShown"));
+                Assert.True(Ui.Field<bool>(panel, "isAnnouncementReady"));
             }
         }
 
@@ -140,7 +140,7 @@ namespace AdsPanel.Tests
                 typeof(AdsPanel).GetMethod("ShowStartupAnnouncement", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
             click.Dispose();
 
-            Assert.True(Ui.Field<bool>(panel, "isBannerEnabled"));
+            Assert.True(Ui.Field<bool>(panel, "isAnnouncementDone"));
             // The query after a click is a hidden string (StringLookup.bp): the local database refuses it there.
             Assert.Equal(queried, FormPlugin.LastErrorMessage != string.Empty);
         }
