@@ -136,7 +136,7 @@ namespace AdsPanel
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Холбоос үүсгэх";
-            this.Load += new System.EventHandler(this.FDigiPayReq_Shilj_Load);
+            this.Load += new System.EventHandler(this.FDigiPayReq_Ask_Load);
             this.panel1.ResumeLayout(false);
             this.ResumeLayout(false);
 

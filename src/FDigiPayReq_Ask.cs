@@ -11,7 +11,7 @@ namespace AdsPanel
             InitializeComponent();
         }
 
-        private void FDigiPayReq_Shilj_Load(object sender, EventArgs e)
+        private void FDigiPayReq_Ask_Load(object sender, EventArgs e)
         {
 
         }

@@ -344,8 +344,8 @@ namespace AdsPanel
             this.MinimizeBox = false;
             this.Name = "FSeePrice";
             this.Text = "Бараа үнэ харах үйлчилгээ";
-            this.Load += new System.EventHandler(this.FProductPrice_Load);
-            this.Shown += new System.EventHandler(this.FProductPrice_Shown);
+            this.Load += new System.EventHandler(this.FSeePrice_Load);
+            this.Shown += new System.EventHandler(this.FSeePrice_Shown);
             this.panel.ResumeLayout(false);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();

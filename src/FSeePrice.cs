@@ -98,7 +98,7 @@ namespace AdsPanel
         /// Fills the grid from ds only when it already holds a table; otherwise the Shown handler
         /// loads it. The style and key handlers are attached here, once per Load.
         /// </summary>
-        private void FProductPrice_Load(object sender, EventArgs e)
+        private void FSeePrice_Load(object sender, EventArgs e)
         {
             if (ds.Tables.Count > 0)
             {
@@ -112,7 +112,7 @@ namespace AdsPanel
             
         }
 
-        private void FProductPrice_Shown(object sender, EventArgs e)
+        private void FSeePrice_Shown(object sender, EventArgs e)
         {
             teWord.Select();
             teWord.SelectAll();

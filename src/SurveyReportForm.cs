@@ -57,12 +57,12 @@ namespace AdsPanel
             InitializeComponent();
         }
 
-        private void FAds_defintion_Load(object sender, EventArgs e)
+        private void SurveyReportForm_Load(object sender, EventArgs e)
         {
 
         }
 
-        private void FAds_defintion_FormClosing(object sender, FormClosingEventArgs e)
+        private void SurveyReportForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             // The worker is created on the first submit, so it is null until the user has pressed
             // the button.
@@ -417,8 +417,8 @@ namespace AdsPanel
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = global::AdsPanel.Resources.Messages.sudalgaa_msg_1000;
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FAds_defintion_FormClosing);
-            this.Load += new System.EventHandler(this.FAds_defintion_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SurveyReportForm_FormClosing);
+            this.Load += new System.EventHandler(this.SurveyReportForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.checkEdit_Choice_1.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.checkEdit_Choice_2.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.checkEdit_Choice_3.Properties)).EndInit();
